@@ -1,0 +1,74 @@
+using UnityEngine;
+
+[AddComponentMenu("Shoot/Shoot Manager")]
+public class MapTest : MonoBehaviour
+{
+    public MapTest()
+    {
+    }
+    public static MapTest instance
+    {
+        get;
+        set;
+    }
+    public ShootStatus gameStatus
+    {
+        get;
+        set;
+    }
+
+    public GameObject playerGameObject
+    {
+        get;
+        set;
+    }
+    public Transform playerTransform
+    {
+        get;
+        set;
+    }
+    public PlayerShoot playerScript
+    {
+        get;
+        set;
+    }
+
+
+    private void Start()
+    {
+        instance = this;
+        GameDataMng.BattleInfo = new BattleInfo();
+        // With no user loaded (scene opened directly), app data, the database and a placeholder
+        // user are set up before anything reads them.
+        if (GameDataMng.UserInfo == null)
+        {
+            AppInfo.Get().Init();
+            GameDataMng.GameInfo = new GameInfo();
+            Database.instance.myInit();
+            GameDataMng.UserInfo = new UserInfo("Test");
+            GameDataMng.UserSetting = Setting.Load();
+        }
+        PlayerData playerData = UserInfoUtil.GetRoleSelected();
+        int num = GameDataMng.UserInfo.currentSelectCostume;
+        string gamePrefab = GameDataMng.GameInfo.CostumeConfigs[num].gamePrefab;
+        GameObject original = Resources.Load<GameObject>(gamePrefab);
+        this.playerGameObject = (Object.Instantiate(original) as GameObject);
+        if (this.playerGameObject != null)
+        {
+            this.playerGameObject.name = original.name;
+            this.playerTransform = this.playerGameObject.transform;
+            this.playerScript = this.playerGameObject.GetComponent<PlayerShoot>();
+        }
+        // This runs even when instantiation failed, so a prefab with no PlayerShoot will throw
+        // here.
+        this.playerScript.playerData = playerData;
+        // Battle speed comes from the selected role's data, so playerData has to be assigned
+        // first.
+        GameDataMng.BattleInfo.Speed = this.playerScript.playerData.speed;
+        this.gameStatus = ShootStatus.Idle;
+    }
+
+    public void SetAudio(bool enable)
+    {
+    }
+}

@@ -1,0 +1,149 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Linq;
+
+public class StateMission : SceneState 
+{
+    private List<UIMissionItem> missionList = new List<UIMissionItem>();
+
+    private void initIcon()
+    {
+       
+    }
+
+    void Start()
+    {
+        this.gameObject.SetActive(true);
+		UIStateManager.share.ShowCommon(true);
+        Init();        
+    }
+
+    void Init()
+    {
+        GameObject buttonReturn = GenericHelper.FindChildByName(transform.gameObject, "Button - Return", true);
+        UIEventListener.Get(buttonReturn).onClick = OnButtonReturn;
+        CheakLostMission();
+        InitMissionList();
+        initIcon();
+    }
+
+    void InitMissionList()
+    {
+        int dialyMissionNum = GameRuntimeData.dailyMissionNumber;
+        // A stored list is reused; daily missions are drawn only when the list is empty.
+        if (GameDataMng.UserInfo.missionList.Count > 0)
+        {           
+            SetMissionItem(GameDataMng.UserInfo.missionList);
+        }
+        else
+        {
+            SetDialyMissionList(dialyMissionNum, GameDataMng.UserInfo.missionList, GameDataMng.UserInfo.checkMissionList);
+            SetMissionItem(GameDataMng.UserInfo.missionList);
+            // The check list is cleared after drawing so no earlier marks carry over to the new
+            // missions.
+            GameDataMng.UserInfo.checkMissionList.Clear();
+        }
+    }
+
+    void SetMissionItem(Dictionary<int, int> tem)
+    {
+        GameObject grid = GenericHelper.FindChildByName(transform.gameObject, "Grid", true);
+        GameObject template_item = GenericHelper.FindChildByName(grid, "Template_Item", true);
+        foreach (var obj in tem)
+        {
+            GameObject item = NGUITools.AddChild(grid, template_item);
+            item.SetActive(true);
+            UIMissionItem missionItem = item.AddComponent<UIMissionItem>();
+            missionItem.Init(GameRuntimeData.allMissions[obj.Key]);
+            missionList.Add(missionItem);
+        }
+        grid.GetComponent<UIGrid>().repositionNow = true;
+    }
+
+    void SetDialyMissionList(int dialyMissionNumber, Dictionary<int, int> missionList, Dictionary<int, bool> cheackMissions)
+    {
+        // Mission ids are assumed to run from 1 to the count of allMissions; picks are drawn from
+        // that range.
+        int number = GameRuntimeData.allMissions.Count;
+        int i = 0;
+        // Loops until enough distinct ids are found; if dialyMissionNumber exceeds the number of
+        // missions this never ends.
+        while(i < dialyMissionNumber)
+        {
+            int num = UnityEngine.Random.Range(1,number + 1);
+            if (!missionList.ContainsKey(num))
+            {
+                missionList.Add(num,0);
+                i++;
+            }
+        }
+        cheackMissions.Clear();
+        UserInfoUtil.Save();
+    }
+
+    /// <summary>
+    /// Replaces stored missions whose ids no longer exist in allMissions with fresh random ids, one
+    /// for each removed id.
+    /// </summary>
+    void CheakLostMission()
+    {
+        List<int> tempRemoveMissionNumberList = new List<int>();
+        List<int> tempAddMissionNumberList = new List<int>();
+        if (GameDataMng.UserInfo.missionList.Count > 0)
+        {
+            foreach (var tempMission in GameDataMng.UserInfo.missionList)
+            {
+                if (!GameRuntimeData.allMissions.ContainsKey(tempMission.Key))
+                {
+                    tempRemoveMissionNumberList.Add(tempMission.Key);
+                    // Random ids are redrawn until the new one is in neither the stored list nor
+                    // the ids already added.
+                    while (tempAddMissionNumberList.Count < tempRemoveMissionNumberList.Count)
+                    { 
+                        var randomNumber = UnityEngine.Random.Range(1,GameRuntimeData.allMissions.Count+1);
+                        if (!GameDataMng.UserInfo.missionList.ContainsKey(randomNumber) && !tempAddMissionNumberList.Contains(randomNumber))
+                        {
+                            tempAddMissionNumberList.Add(randomNumber);
+                        }
+                    }
+                }
+            }
+
+            // Removal and addition happen after the loop because the dictionary cannot change
+            // while it is being enumerated.
+            foreach (var omitMissionNum in tempRemoveMissionNumberList)
+            {
+                GameDataMng.UserInfo.missionList.Remove(omitMissionNum);
+            }
+            foreach (var addMissionNum in tempAddMissionNumberList)
+            {
+                GameDataMng.UserInfo.missionList.Add(addMissionNum, 0);
+            }
+            // ToList copies the entries so items can be removed from checkMissionList during the
+            // loop.
+            foreach (var mission in GameDataMng.UserInfo.checkMissionList.ToList())
+            {
+                if (!GameRuntimeData.allMissions.ContainsKey(mission.Key))
+                {
+                    GameDataMng.UserInfo.checkMissionList.Remove(mission.Key);
+                }
+            }
+            UserInfoUtil.Save();
+        }
+    }
+
+    public void OnButtonReturn(GameObject go)
+    {
+        UIStateManager.share.ToStateMainMenu();
+    }
+	
+	public void ResetMission()
+	{
+		foreach (var item in missionList) {
+			if (item) {
+				Destroy(item.gameObject);
+			}
+		}
+		missionList.Clear();
+	}
+}
