@@ -1,5 +1,4 @@
 using UnityEngine;
-using vgame.tptc.model.models;
 
 [AddComponentMenu("UI/GS Panel Relive")]
 public class GSPanelRelive : SceneState

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Sirius.Protocol;
-using Sirius.Service;
 /// <summary>
 /// Character screen: browse roles, show level stats, buy or upgrade roles and pick costumes.
 /// </summary>

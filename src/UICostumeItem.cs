@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Sirius.Viewer;
 
 /// <summary>
 /// One costume entry in the character screen's grid; itemID encodes the role as (itemID / 1000 - 1)

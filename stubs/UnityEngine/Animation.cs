@@ -33,7 +33,13 @@ namespace UnityEngine
         public void AddEvent(AnimationEvent e) { events.Add(e); }
     }
 
-    public sealed class AnimationState
+    /// <summary>A reference to an engine-side state; true while it exists.</summary>
+    public class TrackedReference
+    {
+        public static implicit operator bool(TrackedReference r) { return r != null; }
+    }
+
+    public sealed class AnimationState : TrackedReference
     {
         internal Animation owner;
         public AnimationClip clip { get; internal set; }
@@ -48,7 +54,7 @@ namespace UnityEngine
         internal WrapMode mWrap = WrapMode.Default;
         public WrapMode wrapMode { get { return mWrap != WrapMode.Default ? mWrap : clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode; } set { mWrap = value; } }
         public float normalizedTime { get { return length > 0 ? time / length : 1f; } set { time = value * length; } }
-        public void AddMixingTransform(Transform mix) { }
+        public void AddMixingTransform(Transform mix, bool recursive = true) { }
     }
 
     public class Animation : Behaviour, IEnumerable, Engine.ITicked
@@ -138,7 +144,7 @@ namespace UnityEngine
             return s != null && s.enabled;
         }
 
-        public bool Play() { AnimationClip c = clip; return c != null && Play(c.name); }
+        public bool Play(PlayMode mode = PlayMode.StopSameLayer) { AnimationClip c = clip; return c != null && Play(c.name, mode); }
         public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
         public bool Play(string name, PlayMode mode)
         {
@@ -159,10 +165,10 @@ namespace UnityEngine
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
         public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
-        public AnimationState CrossFadeQueued(string name, float fadeLength) { return PlayQueued(name); }
-        public AnimationState PlayQueued(string name)
+        public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers) { return PlayQueued(name, queue); }
+        public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers)
         {
-            if (!isPlaying) { Play(name); return this[name]; }
+            if (queue == QueueMode.PlayNow || !isPlaying) { Play(name); return this[name]; }
             queued.Add(name);
             return this[name];
         }
@@ -253,6 +259,11 @@ namespace UnityEngine
         public bool IsName(string name) { return fullName == name || fullName != null && fullName.EndsWith("." + name); }
     }
 
+    public struct AnimatorTransitionInfo
+    {
+        public int userNameHash { get; internal set; }
+    }
+
     public class Animator : Behaviour, Engine.ITicked
     {
         class State
@@ -337,6 +348,8 @@ namespace UnityEngine
         public void SetLayerWeight(int layer, float w) { layerWeights[layer] = w; }
         public float GetLayerWeight(int layer) { return layerWeights.TryGetValue(layer, out float w) ? w : layer == 0 ? 1f : 0f; }
         public bool IsInTransition(int layer) { return false; }
+        /// <summary>State changes are instant here, so there is never a transition.</summary>
+        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer) { return new AnimatorTransitionInfo(); }
         public void Play(string name) { Play(name, 0, 0f); }
         public void Play(string name, int layer, float normalizedTime)
         {

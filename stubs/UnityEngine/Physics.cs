@@ -105,6 +105,8 @@ namespace UnityEngine
         public bool useGravity = true;
     }
 
+    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+
     public class CharacterController : Collider
     {
         public Vector3 center = Vector3.zero;
@@ -114,13 +116,13 @@ namespace UnityEngine
         internal override Bounds LocalBox { get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
 
         /// <summary>Moves by the motion; a downward move stops on the top of a solid box below.</summary>
-        public void Move(Vector3 motion)
+        public CollisionFlags Move(Vector3 motion)
         {
             float oldBottom = bounds.min.y;
             transform.position += motion;
             Bounds b = bounds;
             isGrounded = false;
-            if (motion.y > 1e-5f) return;
+            if (motion.y > 1e-5f) return CollisionFlags.None;
             const float skin = 0.01f;
             float best = float.NegativeInfinity;
             foreach (Collider c in Physics.Colliders())
@@ -135,7 +137,9 @@ namespace UnityEngine
             {
                 transform.position += new Vector3(0, best - b.min.y, 0);
                 isGrounded = true;
+                return CollisionFlags.Below;
             }
+            return CollisionFlags.None;
         }
     }
 
