@@ -18,7 +18,8 @@ static class Program
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 
         Engine.Start("GameStart");
-        Engine.Step();
+        // A few frames, so the first screen's Start methods have run before the first command.
+        Engine.Run(0.1f);
 
         string line;
         while ((line = input.ReadLine()) != null)

@@ -13,7 +13,7 @@ public class GuideHand : MonoBehaviour {
         }
         else
         {
-            StartCoroutine(AnimationPlayIgnoreTimeScale.Play(gameObject.animation, "guideArrowSway"));
+            StartCoroutine(AnimationPlayIgnoreTimeScale.Play(gameObject.animation, "guideArrowSway", true, null));
         }
 	}
 }

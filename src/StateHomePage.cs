@@ -411,7 +411,8 @@ public class StateHomePage : SceneState
     public void OnEnterHappyTime(GameObject go)
     {
         UIStateManager.share.ShowCommon(false);
-        UIStateManager.share.ToStateHappyTime();
+        // The button shows only in the week after registration; its page is the day of that week.
+        UIStateManager.share.ToStateHappyTime((ServerTime.CurrentSecond - GameDataMng.UserInfo.registerTime) / 86400);
     }
 
     public void OnEnterActivity(GameObject go)
@@ -995,6 +996,33 @@ public class StateHomePage : SceneState
         ShowWeapon();
         SetHomePageInfo(roleInfo);
     }
+
+    /// <summary>
+    /// Repeated by InvokeRepeating for costume 2001: one pass of StateCharacterUp's PlayFx loop, the
+    /// typhoon effect on the model shown until just before the next pass.
+    /// </summary>
+    void PlayFx()
+    {
+        if (typhoonFx == null)
+        {
+            GameObject prefab = Resources.Load("Effects/Player/fx_typhoon_UI") as GameObject;
+            typhoonFx = Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity);
+        }
+        typhoonFx.transform.SetParent(uiCharater.transform, false);
+        typhoonFx.SetActive(true);
+        StartCoroutine(HideFx(typhoonFx));
+    }
+
+    IEnumerator HideFx(GameObject fx)
+    {
+        yield return new WaitForSeconds(GameRuntimeData.loopAnimationTime - 0.2f);
+        if (fx != null)
+        {
+            fx.SetActive(false);
+        }
+    }
+
+    GameObject typhoonFx;
 
     private void ShowCharater()
     {

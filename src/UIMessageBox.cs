@@ -32,7 +32,7 @@ public class UIMessageBox : MonoBehaviour
         return Create(SceneState.mUIRoot, tmp, callback);
     }
 
-    public static UIMessageBox Create(MessageBoxData data,Action<int> callback)
+    public static UIMessageBox Create(MessageBoxData data,Action<int> callback = null)
     {
         return Create(SceneState.mUIRoot, data, callback);
     }
@@ -41,7 +41,7 @@ public class UIMessageBox : MonoBehaviour
     /// The holder object only carries this script; the visible panel is the instantiated prefab in
     /// root. Start runs on the next frame, so the panel is wired up after Create returns.
     /// </summary>
-    public static UIMessageBox Create(GameObject parent, MessageBoxData data, Action<int> callback)
+    public static UIMessageBox Create(GameObject parent, MessageBoxData data, Action<int> callback = null)
     {
         GameObject callMeObject = new GameObject();
         callMeObject.name = "MessageBox";

@@ -3,7 +3,6 @@ using Sirius.Protocol;
 using Thrift.Protocol;
 using UnityEngine;
 using System;
-using StageData;
 
 public class UserInfo
 {
@@ -322,8 +321,7 @@ public class UserInfo
             if (item.Key == stageId)
             {
                 // The loop runs Count + 1 times. Step 0 is keyed by keyIDOrig, and step i by
-                // StageConfigs[i].keyIDFollow, so StageConfigs[0] is never read and i == Count
-                // indexes one past the end. Duplicate keys throw on Add.
+                // StageConfigs[i - 1].keyIDFollow. Duplicate keys throw on Add.
                 for (int i = 0; i < item.Value.StageConfigs.Count + 1; i++)
                 {
                     ActivityInfo newactivitInfo = new ActivityInfo(item.Key, i);
@@ -333,7 +331,7 @@ public class UserInfo
                     }
                     else
                     {
-                        activityMissionList.Add(item.Value.StageConfigs[i].keyIDFollow, newactivitInfo);
+                        activityMissionList.Add(item.Value.StageConfigs[i - 1].keyIDFollow, newactivitInfo);
                     }
                 }
                 stageId += 1;
@@ -527,7 +525,7 @@ public class UserInfo
                     }
                     else
                     {
-                        GameDataMng.UserInfo.activityMissionList.Add(item.Value.StageConfigs[i].keyIDFollow, newactivitInfo);
+                        GameDataMng.UserInfo.activityMissionList.Add(item.Value.StageConfigs[i - 1].keyIDFollow, newactivitInfo);
                     }
                 }
                 stageId += 1;

@@ -1,12 +1,12 @@
 using UnityEngine;
 
 [AddComponentMenu("Shoot/Shoot Manager")]
-public class MapTest : MonoBehaviour
+public class ShootManager : MonoBehaviour
 {
-    public MapTest()
+    public ShootManager()
     {
     }
-    public static MapTest instance
+    public static ShootManager instance
     {
         get;
         set;
@@ -32,6 +32,11 @@ public class MapTest : MonoBehaviour
         get;
         set;
     }
+
+    // Music of the run's endings, played through this object's AudioSource.
+    public AudioClip successMusic;
+    public AudioClip failureMusic;
+    public AudioClip missionFailMusic;
 
 
     private void Start()
@@ -70,5 +75,33 @@ public class MapTest : MonoBehaviour
 
     public void SetAudio(bool enable)
     {
+    }
+
+    public bool IsRunning()
+    {
+        return this.gameStatus == ShootStatus.Running;
+    }
+
+    /// <summary>
+    /// Switches the music to the clip, as UIStateManager.SetMusicAndVoice does in the menu: the
+    /// track restarts only when the clip changes, and stays stopped while music is off.
+    /// </summary>
+    public void SetMusicAndVoice(AudioClip clip)
+    {
+        AudioSource music = gameObject.GetComponent<AudioSource>();
+        if (GameDataMng.UserSetting.IsMusicEnable())
+        {
+            if (music.clip != clip)
+            {
+                music.Stop();
+                music.clip = clip;
+                music.Play();
+            }
+        }
+        else
+        {
+            music.clip = clip;
+            music.Stop();
+        }
     }
 }

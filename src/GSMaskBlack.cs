@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Black mask overlay of the battle HUD (GSPanelMain.m_maskBlack).
+/// </summary>
+public class GSMaskBlack : MonoBehaviour
+{
+}
