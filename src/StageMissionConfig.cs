@@ -7,5 +7,6 @@ public class StageMissionConfig
     public string description;
     /// <summary>Resources path of the stage's picture.</summary>
     public string stagePicture;
+    /// <summary>True when the stage is open: StageMap covers and locks the stage when false.</summary>
     public bool isLocked;
 }

@@ -155,7 +155,7 @@ public class StagePrepare : SceneState
     void StartFight(GameObject go)
     {
         // The start button's collider is turned off first so repeated taps cannot spend energy
-        // twice; it is not re-enabled on the low-energy path here.
+        // twice; the low-energy path turns it back on.
         go.GetComponent<BoxCollider>().enabled = false;
         if (GameDataMng.UserInfo.finishGuide == false)
         { 
@@ -175,6 +175,7 @@ public class StagePrepare : SceneState
             data.Single = true;
 
             UIMessageBox.Create(this.gameObject, data);
+            go.GetComponent<BoxCollider>().enabled = true;
         }
     }
 

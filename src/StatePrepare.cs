@@ -87,8 +87,8 @@ public class StatePrepare : SceneState
 
     public void OnStartFight(GameObject go)
     {
-        // The start collider is disabled at once so repeated taps cannot spend energy twice; it is
-        // not enabled again on the no-energy path.
+        // The start collider is disabled at once so repeated taps cannot spend energy twice; the
+        // no-energy path enables it again.
         Collider collider = buttonStart.GetComponent<BoxCollider>();
         collider.enabled = false;
         StartCoroutine(StartFight());
@@ -124,6 +124,7 @@ public class StatePrepare : SceneState
         {
             MessageBoxData mbd = new MessageBoxData { body = "体力不足", Single = true };
             UIMessageBox.Create(mUIRoot, mbd, (int n) => { });
+            buttonStart.GetComponent<BoxCollider>().enabled = true;
         }
     }
 

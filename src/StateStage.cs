@@ -171,11 +171,9 @@ public class StateStage : SceneState
     private void ChangeToNextLevel()
     {
         int maxFinitStage = GameDataMng.GameInfo.StageFiniteConfigs.Count;
-        // Moves forward while stages exist past this map. The second test also advances when the
-        // count is at or below the previous map's end, so with fewer stages than the map start it
-        // still steps on.
+        // Moves forward while stages exist past this map, up to the last map.
         if (maxFinitStage > (int)stageMapFinite * 10
-            || maxFinitStage <= ((int)stageMapFinite - 1) * 10)
+            && stageMapFinite < StageMapFinite.Map3)
         {
             stageMapFinite++;
         }
