@@ -307,15 +307,17 @@ public class StageTests
         }
     }
 
-    /// <summary>The campaign list scrolls down a screen when the progress is in the second half of a map.</summary>
+    /// <summary>Back from a run the campaign opens on the saved map, a screen down when the progress is in its second half.</summary>
     [Theory]
-    [InlineData(1, 0f)]
-    [InlineData(6, -640f)]
-    public void CampaignScrollsToTheProgress(int openStages, float y)
+    [InlineData(1, 1, 0f)]
+    [InlineData(2, 16, -640f)]
+    public void CampaignOpensAtTheProgress(int map, int openStages, float y)
     {
         Home();
         Progress(new int[openStages]);
-        Play.Click("ButtonFinite");
+        GameDataMng.UserInfo.stageMapFinite = map;
+        BackFromRun(5);
+        Assert.NotNull(Play.Find("Map" + map));
         Assert.Equal(y, Play.Find("UIGrid").transform.localPosition.y);
     }
 
