@@ -53,6 +53,14 @@ public class ActivityInfo
     }
 
     /// <summary>
+    /// What the step asks for.
+    /// </summary>
+    public string GetDescription()
+    {
+        return step == 0 ? Config.description : StageConfig.description;
+    }
+
+    /// <summary>
     /// Item id to amount.
     /// </summary>
     public Dictionary<int, int> GetReward()

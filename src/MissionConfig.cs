@@ -13,7 +13,7 @@ public class MissionConfig
     public string description;
     /// <summary>Item id to amount.</summary>
     public Dictionary<int, int> rewards;
-    /// <summary>The mission's sprite and its reward's sprite.</summary>
+    /// <summary>The sprites of the first and the second reward.</summary>
     public string icon1;
     public string icon2;
 }

@@ -320,6 +320,8 @@ public class StateAccount : SceneState
         if (isNewDay)
         {
             SetDaylyMission();
+            GameDataMng.UserInfo.activityRecordInfo.ResetRecord();
+            GameRuntimeData.chooseModel = (int)UIStateId.Notice;
             GameDataMng.UserInfo.LastLoginTime = ServerTime.CurrentSecond;
 
             // On a new day the scene changes only after the save, so the new missions and login

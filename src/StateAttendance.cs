@@ -19,9 +19,8 @@ public class StateAttendance : SceneState
         UIEventListener.Get(btn_full).onClick = delegate(GameObject go) { ToSceneNotice(); };
 
         //判断今日是否已签到
-        bool statement = ServerTime.CurrentSecond > ServerTime.TodayEndTime(GameDataMng.UserInfo.LastLoginTime);
-        // statement is true when the current time is past the end of the last login day, meaning
-        // today's sign-in has not been taken yet.
+        bool statement = !GameDataMng.UserInfo.activityRecordInfo.isRewardToday;
+        // statement is true while today's sign-in reward has not been taken.
         DelegateAction(statement);
     }
 
@@ -124,7 +123,7 @@ public class StateAttendance : SceneState
     private void FillLoginReward()
     {
         int signDay = GameDataMng.UserInfo.SignInDays;
-        bool flagTem = ServerTime.CurrentSecond > ServerTime.TodayEndTime(GameDataMng.UserInfo.LastLoginTime);
+        bool flagTem = !GameDataMng.UserInfo.activityRecordInfo.isRewardToday;
         SetSignIn(flagTem,signDay);
     }
 
@@ -154,7 +153,7 @@ public class StateAttendance : SceneState
 
                 getFlag.SetActive(true);
                 
-                RewardShow scr = RewardShow.Create(mGameObject);
+                RewardShow scr = RewardShow.Create(mUIRoot);
 				scr.Init(ToSceneNotice);
 				
                 scr.AddItem(lc.ItemID, lc.Num);

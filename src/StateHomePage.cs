@@ -187,6 +187,7 @@ public class StateHomePage : SceneState
             SetEnterShopIcon();
             SetRoleIcon();
             ShowMissionFinishNumber();
+            ShowMilestoneFinishNumber();
             // Runs after Init so SelectRole already holds the restored or mission-chosen role.
             SetRoleInfo(SelectRole);
             UIStateManager.share.SetMusicAndVoice();
@@ -373,6 +374,7 @@ public class StateHomePage : SceneState
         UIEventListener.Get(m_enterHappyTime).onClick = OnEnterHappyTime;
         UIEventListener.Get(m_buttonActivity).onClick = OnEnterActivity;
         UIEventListener.Get(m_enterSkate).onClick = OnEnterSkate;
+        UIEventListener.Get(GenericHelper.FindChildByName(gameObject, "Button - Milestone", true)).onClick = (GameObject go) => { UIStateManager.share.ToStateMilestone(); };
 
         // Added after ToStateChallenge was set on line 287, so one tap starts both the challenge
         // transition and the delayed EnterStage.

@@ -54,6 +54,12 @@ public class StateLoading : SceneState
                 break;
             }
 
+            case UIStateId.Notice:
+            {
+                UIStateManager.share.ToStateNotice();
+                break;
+            }
+
             // Any value not listed, including an unset or stale choice, falls back to the main
             // menu so loading never stalls.
             default:

@@ -62,9 +62,8 @@ public class StateNotice : SceneState
     public void OnConfirm(GameObject go)
     {
         bool canget = false;
-        // The attendance screen follows only when the server time is past the end of the last
-        // login day.
-        if (ServerTime.CurrentSecond > ServerTime.TodayEndTime(GameDataMng.UserInfo.LastLoginTime))
+        // The attendance screen follows only while today's sign-in reward has not been taken.
+        if (!GameDataMng.UserInfo.activityRecordInfo.isRewardToday)
         {
             canget = true;
         }

@@ -260,7 +260,8 @@ public class UIActivity : MonoBehaviour
 
         // getPowerTimes counts claims still left. In the first window a value under 2 means
         // today's first claim is already used, and in the second window a value under 1 means both
-        // are used.
+        // are used. The handler is cleared first, so only a branch that allows a claim has one.
+        UIEventListener.Get(powerButton).onClick = null;
         if (Utility.IsRewardPowerTime1())
         {
             if (GameDataMng.UserInfo.activityRecordInfo.getPowerTimes < 2)
@@ -270,8 +271,7 @@ public class UIActivity : MonoBehaviour
             }
             else
             {
-                // 15 is the energy cap used here. At or above it the claim handler is never
-                // attached, and if an earlier build attached one it stays in place.
+                // 15 is the energy cap used here. At or above it no claim handler is attached.
                 if (EnergyHelper.Energy >= 15)
                 {
                     powerText.GetComponent<UILabel>().text = "体力已满";

@@ -2,15 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// One step row of an activity page (UIActivity): its two texts, up to four rewards with their
-/// icons, and a mark once it has been rewarded.
+/// One step row of an activity page (UIActivity): what the step asks for, up to four rewards with
+/// their icons, and a mark once it has been rewarded.
 /// </summary>
 public class UIItemActivity : MonoBehaviour
 {
     public void Init(ActivityInfo info)
     {
-        GenericHelper.FindChildWidgetByName<UILabel>(gameObject, "LabelFirst", true).text = info.GetFirstContent();
-        GenericHelper.FindChildWidgetByName<UILabel>(gameObject, "LabelSecond", true).text = info.GetSecondContent();
+        GenericHelper.FindChildWidgetByName<UILabel>(gameObject, "LabelDescription", true).text = info.GetDescription();
         GenericHelper.FindChildByName(gameObject, "Flag", true).SetActive(info.isReward);
 
         string[] icons = { info.GetIcon1(), info.GetIcon2(), info.GetIcon3(), info.GetIcon4() };

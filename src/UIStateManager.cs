@@ -38,6 +38,7 @@ public class UIStateManager : SceneState
 	public GameObject panel_ComicShow;
 	public GameObject panel_Skate;
 	public GameObject panel_Awesome;
+	public GameObject panel_Milestone;
 	
 	public bool changeMusic;
 	
@@ -78,6 +79,7 @@ public class UIStateManager : SceneState
 	private StateComicShow mStateComic;
 	private StateSkate mStateSkate;
 	private UIAwesome mStateAwesome;
+	private StateMilestone mStateMilestone;
 	
 	private UIMainCommon mStateCommon;
 	
@@ -112,6 +114,7 @@ public class UIStateManager : SceneState
 		mStateComic 			= AddChild<StateComicShow>(panel_ComicShow);
 		mStateSkate 			= AddChild<StateSkate>(panel_Skate);
 		mStateAwesome 			= AddChild<UIAwesome>(panel_Awesome);
+		mStateMilestone 		= AddChild<StateMilestone>(panel_Milestone);
     }
 	
 	public StateMainMenu GetMainMenu()
@@ -257,6 +260,11 @@ public class UIStateManager : SceneState
 	public void ToStateAwesome()
 	{
 		ChangeToState(mStateAwesome);
+	}
+	
+	public void ToStateMilestone()
+	{
+		ChangeToState(mStateMilestone);
 	}
 	
 	//显示金钱钻石体力

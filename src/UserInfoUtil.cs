@@ -202,11 +202,13 @@ public static class UserInfoUtil
     }
 
     /// <summary>
-    /// Records the sign-in card taken today; after the seventh the cycle starts again (0).
+    /// Records the sign-in card taken today; after the seventh the cycle starts again (0). Today's
+    /// reward is then taken until the next day's ActivityRecord.ResetRecord.
     /// </summary>
     public static void SignIn(int day)
     {
         GameDataMng.UserInfo.SignInDays = day % 7;
+        GameDataMng.UserInfo.activityRecordInfo.isRewardToday = true;
     }
 
     /// <summary>

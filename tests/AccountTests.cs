@@ -70,7 +70,7 @@ public class AccountTests
     public void GoodNameBuildsSavesAndEntersTheMenu()
     {
         string name = Play.NewName();
-        Play.Login(name);
+        Play.Login(name, true);
 
         UserInfo user = GameDataMng.UserInfo;
         Assert.Equal(name, user.Account);

@@ -29,13 +29,23 @@ static class Play
         Engine.Run(0.1f);
     }
 
-    /// <summary>Enters the game with the name on the account screen.</summary>
-    public static void Login(string name)
+    /// <summary>Enters the game with the name on the account screen. A day's first entry opens the notice
+    /// and the sign-in; unless stopAtNotice, they are passed (the day's card taken) on to the home page.</summary>
+    public static void Login(string name, bool stopAtNotice = false)
     {
         Start();
         Assert.True(Commands.Type("InputAccount " + name));
         Assert.True(Commands.Click("btnEnter"));
         Engine.Run(0.5f);
+        if (!stopAtNotice && Find("NextVersionTime") != null)
+        {
+            Click("ButtonConfirm");
+            Engine.Run(0.2f);
+            Click("ButtonSignin");
+            Engine.Run(0.2f);
+            Click("Panel - RewardShow(Clone)/ButtonConfirm");
+            Engine.Run(0.5f);
+        }
     }
 
     public static GameObject Find(string path)
