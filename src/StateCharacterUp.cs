@@ -650,6 +650,7 @@ public class StateCharacterUp : SceneState
 				uiCostume.buttonBuyRole = buttonBuyRole;
 		
 				uiCostume.init (item.Key, item.Value);
+				icon.SetActive (true);
 				itemList.Add (uiCostume);
 		
 			}
@@ -735,6 +736,7 @@ public class StateCharacterUp : SceneState
 			UIStateManager.share.ShowCommon (true);
 			SetDialyMission ();
 			SetRoleInfo (selectRole);
+			UserInfoUtil.Save();
 		} else {
 			createInforTalkLabel("钻石不足，是否去购买钻石？", 2);
 			return;
@@ -766,7 +768,6 @@ public class StateCharacterUp : SceneState
 		
 		GameRuntimeData.currentSelectPeople = SelectRole;
 		InitCharacterModel ();
-		ClearItemList ();
 	}
 	
 	/// <summary>

@@ -161,8 +161,8 @@ public class UICostumeItem : MonoBehaviour
 				if (GameDataMng.UserInfo.costumeList [itemID] == true)
 						return;
 
-				// IsLock == 0 is read as the role still being locked.
-				if (roleInfo.IsLock == 0) {
+				// A costume can't be bought while its role is still locked.
+				if (!roleInfo.IsUnLock ()) {
 						MessageBoxData messageBoxData = new MessageBoxData { body = "必须先解锁该角色", Single = true };
 						UIMessageBox.Create (mRoot, messageBoxData, null);
 				} else {
