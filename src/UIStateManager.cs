@@ -412,9 +412,10 @@ public class UIStateManager : SceneState
 	
 	public void SetMusicAndVoice(){
 		if(GameDataMng.UserSetting.IsMusicEnable()){//打开音乐
-			// The track is restarted only when the clip actually changes, so music that is already
-			// playing is not interrupted.
-			if(currentMusic.clip != musicInMainMenu){
+			// The track is restarted only when the clip changes or nothing plays (music turned back
+			// on), so music that is already playing is not interrupted.
+			if(currentMusic.clip != musicInMainMenu || !currentMusic.isPlaying){
+				currentMusic.mute = false;
 				currentMusic.Stop();
 				currentMusic.clip = musicInMainMenu;
 				currentMusic.Play();

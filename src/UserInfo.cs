@@ -243,6 +243,7 @@ public class UserInfo
         // A GUID's 16 bytes give 24 Base64 characters ending in "==". Trimming the padding leaves
         // a 22-character id.
         SUserId = Convert.ToBase64String(Guid.NewGuid().ToByteArray()).TrimEnd('=');
+        registerTime = ServerTime.CurrentSecond;
 
         // 添加初始武器
         AddWeapon(WeaponInfo.Create(0));
