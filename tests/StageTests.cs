@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Choosing a run: endless prepare, the station, the campaign, star rewards, choose mode.</summary>
+/// <summary>Choosing a run: endless prepare, the station, the campaign, star rewards (choose mode: MenuTests).</summary>
 public class StageTests
 {
     /// <summary>A logged-in player past the guide, on the home page.</summary>
@@ -229,16 +229,6 @@ public class StageTests
         Assert.Equal("已领取", Text(Rows("Grid")[0], "ButtonReward"));
         Assert.False(Rows("Grid")[0].FindChildByName("ButtonReward").GetComponent<Collider>().enabled);
         Assert.Equal(gold + 2000, user.Gold);
-    }
-
-    [Fact(Skip = "the home page's campaign tap leaves the page first, which ends its 0.5 s EnterStage coroutine (issue 3)")]
-    public void ChooseModeOpensAfterTheCampaignButtonAndGoesBack()
-    {
-        Home();
-        Play.Click("ButtonFinite");
-        Engine.Run(0.6f);
-        Play.Click("Button - Return");
-        Assert.NotNull(Play.Find("Map1"));
     }
 
     /// <summary>Both start buttons: no energy gives the message and the button stays usable; then one run costs one energy.</summary>
