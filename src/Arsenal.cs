@@ -34,10 +34,11 @@ public class Arsenal : MonoBehaviour
     public Action switchDelegate { get; set; }
 
 	/// <summary>
-	/// Three slots; slot 0 is the main weapon and slot 1 is what ExtraWeapon returns. Empty slots
-	/// stay null and are skipped by SwitchWeapon.
+	/// Four slots: slot 0 is the main weapon, slot 1 (what ExtraWeapon returns) the heavy weapon,
+	/// then the Dagger and Projectile that PlayerSkill takes by name. Empty slots stay null and are
+	/// skipped by SwitchWeapon.
 	/// </summary>
-	Weapon[] d_weapons = new Weapon[3];
+	Weapon[] d_weapons = new Weapon[4];
 
 	int d_curWeapon = 0;
     int d_preWeapon = 0;

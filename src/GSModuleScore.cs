@@ -280,7 +280,7 @@ public class GSModuleScore : MonoBehaviour {
 			"oncompletetarget", transform.gameObject, "oncomplete", "OnRewardFinish"));
     }
 	
-    void OnRewardOver()
+    void OnRewardFinish()
     {
         GameObject dd = GenericHelper.FindChildByName(transform.gameObject, "GoldenNumber", true);
         TweenAlpha per = dd.GetComponent<TweenAlpha>();

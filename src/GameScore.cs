@@ -60,10 +60,20 @@ public static class GameScore
         set { Run.gameTime = value; }
     }
 
+    /// <summary>
+    /// The HUD's hearts follow the HP: one shown for each whole point left.
+    /// </summary>
     public static float Hp
     {
         get { return Run.hp; }
-        set { Run.hp = value; }
+        set
+        {
+            Run.hp = value;
+            if (GSPanelMain.instance != null)
+            {
+                GSPanelMain.instance.UpdateHealthPoint((int)value);
+            }
+        }
     }
 
     /// <summary>

@@ -46,6 +46,8 @@ public class MapBlock : MonoBehaviour
     {
         barrierGroup = bg;
         neutralGroup = ng;
+        barrierDic.Clear();
+        dropDic.Clear();
 
 		mapRootScript = ms;
 
@@ -193,7 +195,6 @@ public class MapBlock : MonoBehaviour
 
                 if (drop != null)
                 {
-                    // Unlike barriers, a duplicate slot key here throws from Dictionary.Add.
                     dropDic.Add(tsf, drop);
                 }
             }

@@ -315,7 +315,7 @@ public class MapLoop : MonoBehaviour
 
             //在当前地图上
             //合成下一个地图的路线
-            if (d_nextMap.gameObject.activeSelf)
+            if (d_nextMap.m_gameObject.activeSelf)
             {
                 d_nextMap.m_transform.position = d_curMap.m_mapScript.mergePoint.position;
                 d_nextMap.m_transform.rotation = d_curMap.m_mapScript.mergePoint.rotation;

@@ -27,6 +27,7 @@ public class UICamera : MonoBehaviour
 
     void Awake()
     {
+        list.RemoveAll(c => c == null);
         list.Add(this);
         list.Sort((a, b) => b.GetComponent<Camera>().depth.CompareTo(a.GetComponent<Camera>().depth));
     }

@@ -44,6 +44,8 @@ namespace PathologicalGames
                 poolName = poolName.Replace("(Clone)", "");
             }
             PoolManager.Pools.Add(this);
+            // The prefab pools set in the inspector (a view) are made and preloaded here.
+            foreach (PrefabPool pool in _perPrefabPoolOptions) CreatePrefabPool(pool);
         }
 
         void OnDestroy()
