@@ -2,10 +2,8 @@
 // input, or from the file named as the argument), one a line: wait S, click NAME, type NAME TEXT,
 // key CODE, swipe up|down|left|right, show, quit.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -14,7 +12,6 @@ static class Program
     static int Main(string[] args)
     {
         Console.OutputEncoding = Encoding.UTF8;
-        Assembly.Load("Game");
         TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 
         Engine.Start("GameStart");

@@ -14,8 +14,6 @@ static class Play
     static Play()
     {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-        // As the host does: the views name the game's components, so their assembly must be loaded.
-        System.Reflection.Assembly.Load("Game");
     }
 
     /// <summary>A name no earlier test has used.</summary>
