@@ -89,15 +89,14 @@ public class GSPanelMission : MonoBehaviour
         int iMapId = MapLoop.instance.MapId;
         Debug.Log("iMapId="+iMapId);
         // Maps in the first two thirds, by integer math (mapNumber 9 gives ids up to 6), choose
-        // among the first three missions. Later maps use Range's exclusive upper bound, so the
-        // last entry is never picked.
+        // among the first three missions; later maps among all.
         if (iMapId <= 2 * MapLoop.instance.mapNumber / 3)
         {
             randId = UnityEngine.Random.Range(0, 3);
         }
         else
         {
-            randId = UnityEngine.Random.Range(0, missionConfig.Count - 1);
+            randId = UnityEngine.Random.Range(0, missionConfig.Count);
         }
         GameDataMng.BattleInfo.AddMission(missionConfig[randId].id);
         SetMissionNumber(GameDataMng.BattleInfo.CurrentMission);

@@ -193,6 +193,7 @@ public class GSPanelRelive : SceneState
         if ((specialEffectType == 4 && GameDataMng.BattleInfo.ReviveTime == 3))
         {
             GameRuntimeData.freeRevive = true;
+            buttonButton.enabled = true;
             label.SetActive(false);
             labelFree.SetActive(true);
         }
@@ -306,7 +307,7 @@ public class GSPanelRelive : SceneState
     /// </summary>
     void OnResurrect()
     {
-        if (GameDataMng.UserInfo.Diamond < GameDataMng.BattleInfo.GetRevivePrice())
+        if (!GameRuntimeData.freeRevive && GameDataMng.UserInfo.Diamond < GameDataMng.BattleInfo.GetRevivePrice())
         {
             return;
         }
@@ -326,13 +327,14 @@ public class GSPanelRelive : SceneState
             coldTimeLabel.SetActive(false);
         }
 
-        // The price is deducted even when freeRevive is set, because the flag is only cleared
-        // after the deduction.
-        UserInfoUtil.UseDiamond(GameDataMng.BattleInfo.GetRevivePrice());
-
+        // A free revive costs nothing.
         if (GameRuntimeData.freeRevive)
         {
             GameRuntimeData.freeRevive = false;
+        }
+        else
+        {
+            UserInfoUtil.UseDiamond(GameDataMng.BattleInfo.GetRevivePrice());
         }
 
 

@@ -70,7 +70,11 @@ public class GSStageMission : MonoBehaviour {
     }
 	// Update is called once per frame
 	void Update () {
-	
+        // A distance task counts the whole metres run.
+        if (IsDistanceContidion())
+        {
+            MissionCount(missionCondition, (int)GameScore.Mileage - missionNumber);
+        }
 	}
 
     public void MissionCount(string condition, int number)

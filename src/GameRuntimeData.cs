@@ -112,6 +112,8 @@ public static class GameRuntimeData
             && GameDataMng.BattleInfo.CurrentMission.GetCondition() == condition)
         {
             GameDataMng.BattleInfo.CurrentMission.Completion += amount;
+            // The run's mission popup shows the new count.
+            GSPanelMission.instance.SetMissionNumber(GameDataMng.BattleInfo.CurrentMission);
         }
     }
 

@@ -254,6 +254,9 @@ public class MapLoop : MonoBehaviour
 			d_nextMap = MapManager.Share.GetNextNextMap();
             
 			MapManager.Share.UpdateMapLoopTimes(true);
+
+            // A new map brings a new side mission once the last one is closed or finished.
+            GSPanelMain.instance.m_panelMission.SetActive(true);
 		}
 	}
 

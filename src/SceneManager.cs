@@ -21,6 +21,8 @@ public class SceneManager
 
     public void GotoNextScene(string sceneName)
     {
+        // A scene left from the pause would otherwise start with time stopped.
+        Time.timeScale = 1;
         Application.LoadLevel(sceneName);
     }
 

@@ -103,12 +103,10 @@ public class StateFinal : SceneState
 
         if (account != null)
         {
-            // A mileage of 0 or less falls through to the else branch and is graded 6, the same as
-            // more than 12000.
             int level = 1;
 
             //米路程在0~1500米时为1级，>1500米~3000米等级为2，>3000米~6000米等级为3，>6000米~9000米等级为4，>9000米~12000米为5，其余为6
-            if (mileage > 0 && mileage <= 1500)
+            if (mileage <= 1500)
             {
                 level = 1;
                 account.SetGameServer("已跑1500米之内");
