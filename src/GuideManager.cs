@@ -1,14 +1,16 @@
 using System.Collections.Generic;
+using pPool;
 
 /// <summary>
-/// Tutorial progress. The steps run in the order of GuideType, which is the order PlayerGuideMain
-/// handles them; a step is due when it is the first one not yet finished. Finished steps are
-/// recorded in UserInfo.guideInfo and saved.
+/// Tutorial progress. The steps run in the order of GuideType, the order the screens meet them: the
+/// home page asks for several steps at once and shows only the one that is due, the first one not
+/// yet finished. Finished steps are recorded in UserInfo.guideInfo and saved.
 /// </summary>
 public class GuideManager
 {
     public enum GuideType
     {
+        // The first run: from the home page through the campaign's first stage into the run.
         FirstBattlePrepareFight,
         FirstBattleChoose,
         FirstCheckMission,
@@ -20,22 +22,26 @@ public class GuideManager
         FirstUseHeavyWeapon,
         FirstUseItem,
         FirstReturnMainMenu,
+        // The weapon shop.
         FirstEnterWeaponShop,
         FirstSelectMP5,
         FirstBuyMP5,
         FirstUpgradeWeapon,
         FirstEquipWeapon,
         SecondReturnMainMenu,
+        // An endless run.
         SecondBattlePrepareFight,
         SecondBattleBuyItems,
         SecondBattleStartFight,
-        ThirdReturnMainMenu,
+        // The roles.
         FirstChangeRole,
         FirstBuyRole,
-        FirstSelectRole,
         FirstEnterRoleShop,
         FirstUpgradeRole,
         FourthReturnMainMenu,
+        // Steps that no screen shows come last, so they never hold the others up.
+        ThirdReturnMainMenu,
+        FirstSelectRole,
         FirstBattleShortSkill,
         FirstBattleMiddleSkill,
         FirstBattleLongSkill,
@@ -56,8 +62,12 @@ public class GuideManager
         }
     }
 
-    /// <summary>True while a step's hint is showing; set by PlayerGuideMain, cleared when the step finishes.</summary>
-    public bool IsGuiding;
+    /// <summary>True while a step's hint is showing; the home page reads it as GameRuntimeData.isGuide.</summary>
+    public bool IsGuiding
+    {
+        get { return GameRuntimeData.isGuide; }
+        set { GameRuntimeData.isGuide = value; }
+    }
 
     public bool CheckGuide(GuideType type)
     {
@@ -87,6 +97,32 @@ public class GuideManager
         guideInfo[guideId].success++;
         IsGuiding = false;
         UserInfoUtil.Save();
+
+        // The run's steps follow one another: the next comes a second after one is done, once
+        // the player has made the move.
+        if (guideId >= (int)GuideType.FirstBattleMovingLeft && guideId < (int)GuideType.FirstUseItem)
+        {
+            GSModuleInput.instance.StartCoroutine(pTween.Wait(1f, t => ShowBattleStep((GuideType)(guideId + 1))));
+        }
+    }
+
+    void ShowBattleStep(GuideType type)
+    {
+        switch (type)
+        {
+            case GuideType.FirstBattleMovingRight:
+                GSModuleInput.SetGuideMovingRight();
+                break;
+            case GuideType.FirstBattleControlJump:
+                GSModuleInput.SetGuideMovingJump();
+                break;
+            case GuideType.FirstUseHeavyWeapon:
+                GSModuleInput.SetGuideUsingHeavyWeapon();
+                break;
+            case GuideType.FirstUseItem:
+                GSModuleInput.SetGuideUsingItem();
+                break;
+        }
     }
 
     /// <summary>

@@ -11,6 +11,7 @@ public class PlayerGuide : MonoBehaviour
 
     private GameObject hint;
     private Transform[] targets;
+    private GameObject shownParent;
 
     /// <summary>
     /// The six vectors place the hint's parts relative to parent: the hand's position and rotation,
@@ -24,6 +25,12 @@ public class PlayerGuide : MonoBehaviour
         // A step shown again, for example when its screen opens again, replaces the earlier hint.
         OnLeave();
 
+        // The run's guide box is hidden between its steps: it shows with the hint.
+        if (!parent.gameObject.activeSelf)
+        {
+            shownParent = parent.gameObject;
+            shownParent.SetActive(true);
+        }
         hint = NGUITools.AddChild(parent.gameObject, Resources.Load<GameObject>("UI/Prefab/PlayerGuide"));
         Transform hand = hint.FindChildByName("Hand").transform;
         Transform tip = hint.FindChildByName("Tip").transform;
@@ -70,6 +77,11 @@ public class PlayerGuide : MonoBehaviour
         if (hint != null)
         {
             Destroy(hint);
+        }
+        if (shownParent != null)
+        {
+            shownParent.SetActive(false);
+            shownParent = null;
         }
     }
 }

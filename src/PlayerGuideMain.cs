@@ -101,6 +101,7 @@ public class PlayerGuideMain : MonoBehaviour
     {
         // Set before the switch, so even end_guide and unknown types overwrite the previous id.
         guide.id = (int)type;
+        mDestoryAction = callback;
         bool isGuiding = true;
 
         // Each case sets GameIsPause itself. end_guide and default leave it unchanged, so an
@@ -334,8 +335,12 @@ public class PlayerGuideMain : MonoBehaviour
             GameIsPause = false;
             Time.timeScale = 1f;
         }
-        if (mDestoryAction != null)
-           mDestoryAction();
+        // Taken first: with destroySelf the callback ends the step itself, which must not run it
+        // again or record the step twice.
+        Action destoryAction = mDestoryAction;
+        mDestoryAction = null;
+        if (destoryAction != null)
+           destoryAction();
             
         // Completion is reported only when a guide was created, so ending a step that never showed
         // does not mark it finished.
@@ -343,6 +348,7 @@ public class PlayerGuideMain : MonoBehaviour
         {
             GuideManager.Share.OnCheckGuideFinish(id);
             this.guide.OnLeave();
+            this.guide = null;
         }
         // Clearing the shared reference makes the next access to share build a fresh instance
         // rather than return one being destroyed.

@@ -71,9 +71,8 @@ public class PlayerInputHandler
 				{
 					_queuedInput = null;
 				}
-
 				// If we're on the ground, start the jump. 
-				if (this.CanJumpAndDown())
+				else if (this.CanJumpAndDown())
 					player.OnJump();
 
 				_queuedInput = null;

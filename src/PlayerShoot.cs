@@ -710,6 +710,11 @@ public class PlayerShoot : MonoBehaviour
         {
             ShooterInput.Instance.AcceptInput = true;
         }
+        else
+        {
+            // The guide's first swipe a second into the run, once Ready has locked the input.
+            StartCoroutine(pPool.pTween.Wait(1f, t => GSModuleInput.SetGuideMovingLeft()));
+        }
     }
 
     private PlayerAnimator playerAnimator;

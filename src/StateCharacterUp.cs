@@ -266,6 +266,7 @@ public class StateCharacterUp : SceneState
 		PlayerGuideMain.share.InitData(null, null, GuideManager.GuideType.end_guide ,null);
 		if (!GameDataMng.UserInfo.finishGuide) {
 			GameDataMng.UserInfo.finishGuide = true;
+			UserInfoUtil.Save ();
 		}
 		UIStateManager.share.ToStateMainMenu ();
 	}
