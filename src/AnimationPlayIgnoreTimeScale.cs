@@ -58,9 +58,11 @@ public static class AnimationPlayIgnoreTimeScale {
 			if (onComplete != null) {
 				onComplete ();
 			}
-		} else if (onComplete != null) {
-			// This branch only warns and plays normally; onComplete is not called.
-			Debug.LogWarning ("onComplete will not be called when you set \"ignoreTimeScale\" to true. Use Unity's animation handler instead!)");
+		} else {
+			// This branch plays normally; onComplete is not called, so it only warns of one.
+			if (onComplete != null) {
+				Debug.LogWarning ("onComplete will not be called when you set \"ignoreTimeScale\" to true. Use Unity's animation handler instead!)");
+			}
 			animation.Play (clipName);
 		}
 	}

@@ -185,7 +185,7 @@ public class Arsenal : MonoBehaviour
         string weaponRealName = weaponName.Substring(weaponName.IndexOf('_') + 1);
         for (int i = 0; i < d_weapons.Length; i++)
 		{
-            if(d_weapons[i].gameObject.name.StartsWith(weaponRealName, StringComparison.CurrentCultureIgnoreCase))
+            if(d_weapons[i] != null && d_weapons[i].gameObject.name.StartsWith(weaponRealName, StringComparison.CurrentCultureIgnoreCase))
             {
                 d_preWeapon = d_curWeapon;
                 d_curWeapon = i;

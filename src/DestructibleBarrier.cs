@@ -298,7 +298,7 @@ public class DestructibleBarrier : Barrier {
 		if (tagName.Equals("TrampleBox") && other.CompareTag("Player")) 
 		{
 			// Reuses an existing speed-up effect on the player rather than spawning a duplicate.
-			if (null == GenericHelper.FindChildByName(other, "fx_speedup(Clone)", true)) 
+			if (null == GenericHelper.FindChildByPartName(other, "fx_speedup", true)) 
 			{
 				GameObject parent = GenericHelper.FindChildByName(other, "Effect", true);
 				string prefabFileName = "fx_speedup";
@@ -307,7 +307,7 @@ public class DestructibleBarrier : Barrier {
 				// Effect child.
 				fxSlider.transform.SetParent (parent.transform, false);
 			} else {
-				fxSlider = GenericHelper.FindChildByName(other, "fx_speedup(Clone)", true);
+				fxSlider = GenericHelper.FindChildByPartName(other, "fx_speedup", true);
 				if(!fxSlider.activeSelf){
 					fxSlider.SetActive(true);
 				}

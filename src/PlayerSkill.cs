@@ -60,8 +60,8 @@ public class PlayerSkill : MonoBehaviour {
 		} else {
 			cdRate = 1;
 		}
-		Init ();
 		InitEffect ();
+		Init ();
 	}
 	#region 技能按钮CD
 	int useLimit;
@@ -247,12 +247,6 @@ public class PlayerSkill : MonoBehaviour {
 	public void  SetEffectPlasma(bool value)
 	{
 		effectPlasma.SetActive (value);
-		
-		if (!value) {
-			// Turning the plasma shield off destroys it. Later calls that activate effectPlasma
-			// then act on the destroyed object.
-			Destroy(effectPlasma);
-		}
 	}
 	
 	void HideCharging ()

@@ -21,6 +21,10 @@ public class SpawnerMissile : MonoBehaviour
     float d_range;
     float d_flown;
     bool d_flying = false;
+    /// <summary>
+    /// Where the missile was, seen from the player's body, a frame ago.
+    /// </summary>
+    Vector3 d_lastOffset;
 
     public void Config(WeaponData data)
     {
@@ -35,6 +39,7 @@ public class SpawnerMissile : MonoBehaviour
         Vector3 toward = PlayerShoot.instance.transform.position - _transform.position;
         toward.y = 0f;
         d_direction = toward.normalized;
+        d_lastOffset = _transform.position - (PlayerShoot.instance.transform.position + Vector3.up);
         d_flying = true;
     }
 
@@ -49,8 +54,14 @@ public class SpawnerMissile : MonoBehaviour
         d_verticalSpeed -= d_gravity * Time.deltaTime;
         d_flown += d_speed * Time.deltaTime;
 
-        Vector3 body = PlayerShoot.instance.transform.position + Vector3.up;
-        if (Vector3.Distance(body, _transform.position) < kHitRadius)
+        // The missile and the player close fast, so the hit is tested along the way the missile went
+        // this frame as seen from the body, not only where it ends.
+        Vector3 offset = _transform.position - (PlayerShoot.instance.transform.position + Vector3.up);
+        Vector3 moved = offset - d_lastOffset;
+        float along = Mathf.Clamp01(-Vector3.Dot(d_lastOffset, moved) / Mathf.Max(moved.sqrMagnitude, 1e-6f));
+        Vector3 nearest = d_lastOffset + moved * along;
+        d_lastOffset = offset;
+        if (nearest.magnitude < kHitRadius)
         {
             d_flying = false;
             PlayerShoot.instance.OnDamage(d_damage);

@@ -1,6 +1,7 @@
 // Starts the game as the host does (the first scene, a few frames) with the profile kept in a fresh folder,
 // and drives it through the host's commands.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -62,5 +63,20 @@ static class Play
     public static void Click(string path)
     {
         Assert.True(Commands.Click(path), "can't click " + path);
+    }
+
+    /// <summary>Runs frames of a run, first clearing the enemies and pickups its map rolls; those in
+    /// keep stay, and so does the loot enemies leave (it lies in the enemies' group).</summary>
+    public static void RunQuiet(float seconds, ICollection<GameObject> keep = null)
+    {
+        int frames = Mathf.RoundToInt(seconds * 30);
+        for (int i = 0; i <= frames; i++)
+        {
+            foreach (Barrier b in UnityEngine.Object.FindObjectsOfType<Barrier>())
+                if (keep == null || !keep.Contains(b.gameObject)) UnityEngine.Object.DestroyImmediate(b.gameObject);
+            foreach (Drop d in UnityEngine.Object.FindObjectsOfType<Drop>())
+                if ((keep == null || !keep.Contains(d.gameObject)) && d.transform.parent.name == "Neutrals") UnityEngine.Object.DestroyImmediate(d.gameObject);
+            if (i < frames) Engine.Step();
+        }
     }
 }

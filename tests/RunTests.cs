@@ -234,19 +234,19 @@ public class RunTests
     public void KillsInARowBuildTheComboThatMultipliesTheScore(string steps, int combo, int score, string praise)
     {
         Running();
-        Engine.Run(2f);
+        Play.RunQuiet(2f);
         for (int i = 0; i < steps.Length; i++)
         {
             if (steps[i] == '-')
             {
-                Engine.Run(5.5f);
+                Play.RunQuiet(5.5f);
                 continue;
             }
             GameScore.Kills += steps[i] - '0';
             Engine.Step();
             if (i < steps.Length - 1)
             {
-                Engine.Run(0.5f);
+                Play.RunQuiet(0.5f);
             }
         }
         Assert.Equal(combo + "X", Play.Label("Label - Combo"));

@@ -171,6 +171,8 @@ namespace UnityEngine
         {
             string key = type.FullName + ":" + path;
             if (cache.TryGetValue(key, out Object o)) return o;
+            // A view loaded as a GameObject is the same asset when asked for as an Object.
+            if (type == typeof(Object) && cache.TryGetValue(typeof(GameObject).FullName + ":" + path, out o)) return o;
             if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
             {
                 string file = Path.Combine(Root, path + ".view");
