@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 using PathologicalGames;
 
@@ -48,7 +49,8 @@ public static class Spawner
     }
 
     /// <summary>
-    /// Gives a spawned object back to the pool; anything the pool did not spawn is destroyed.
+    /// Gives a spawned object back to the pool; one already given back stays there for the next
+    /// Spawn, and anything the pool did not make is destroyed.
     /// </summary>
     public static void Kill(GameObject go)
     {
@@ -57,7 +59,7 @@ public static class Spawner
         {
             pool.Despawn(go.transform);
         }
-        else
+        else if (!pool.prefabPools.Values.Any(p => p.despawned.Contains(go.transform)))
         {
             Object.Destroy(go);
         }

@@ -397,7 +397,7 @@ public class CombatTests
     }
 
     /// <summary>The cold-time chip cuts cooldowns by its buff; the heavy weapon lasts longer and cools
-    /// sooner as the role's level grows.</summary>
+    /// sooner as the role's level grows, then serves again (held through a jump, when it stops).</summary>
     [Theory]
     [InlineData(1, 0, 8f, 40f)]
     [InlineData(1, 1, 8f, 32f)]
@@ -411,7 +411,8 @@ public class CombatTests
         });
         Play.Click("ButtonSkillLong");
         Assert.Equal(cooldown.ToString("F1"), Play.Label("ButtonSkillLong/CountDown"));
-        Run(lasts - 0.2f);
+        Commands.Swipe("up");
+        Run(lasts - 0.4f);
         Assert.Equal("Skill_LaserGun", Arsenal.instance.GetCurrentWeaponData().name);
         Run(0.3f);
         Assert.Equal("Glock12", Arsenal.instance.GetCurrentWeaponData().name);
@@ -419,6 +420,9 @@ public class CombatTests
         Assert.False(Play.Find("ButtonSkillLong").GetComponent<UIButton>().isEnabled);
         Run(0.3f);
         Assert.True(Play.Find("ButtonSkillLong").GetComponent<UIButton>().isEnabled);
+        Play.Click("ButtonSkillLong");
+        Assert.Equal("Skill_LaserGun", Arsenal.instance.GetCurrentWeaponData().name);
+        Assert.Empty(Debug.Errors);
     }
 
     /// <summary>A fired launcher throws, after its delay, projectiles that move on and hurt what they
