@@ -62,9 +62,6 @@ public class UIPopupList : UIWidgetContainer
     GameObject mChild;
     bool mExecuting = false;
 
-    /// <summary>Whether the list of items is shown.</summary>
-    public bool isOpen { get { return mChild != null; } }
-
     /// <summary>Setting it (an item chosen, or the first item at Start) runs onChange.</summary>
     public string value
     {

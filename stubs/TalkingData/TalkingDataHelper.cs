@@ -5,17 +5,12 @@ using UnityEngine;
 
 public enum AccountType
 {
-    ANONYMOUS = 0,
     REGISTERED = 1
 }
 
 public class TDGAAccount
 {
     public string AccountId { get; private set; }
-    public string AccountName { get; private set; }
-    public int Level { get; private set; }
-    public AccountType Type { get; private set; }
-    public string GameServer { get; private set; }
 
     internal TDGAAccount(string id)
     {
@@ -24,25 +19,21 @@ public class TDGAAccount
 
     public void SetAccountName(string name)
     {
-        AccountName = name;
         TalkingDataHelper.Record("SetAccountName", name);
     }
 
     public void SetLevel(int level)
     {
-        Level = level;
         TalkingDataHelper.Record("SetLevel", level.ToString());
     }
 
     public void SetAccountType(AccountType type)
     {
-        Type = type;
         TalkingDataHelper.Record("SetAccountType", type.ToString());
     }
 
     public void SetGameServer(string server)
     {
-        GameServer = server;
         TalkingDataHelper.Record("SetGameServer", server);
     }
 }

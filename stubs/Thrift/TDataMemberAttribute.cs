@@ -6,11 +6,8 @@ namespace Thrift.Protocol
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class TDataMemberAttribute : Attribute
     {
-        public int Id { get; private set; }
-
         public TDataMemberAttribute(int id)
         {
-            Id = id;
         }
     }
 }

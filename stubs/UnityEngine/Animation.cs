@@ -3,15 +3,14 @@
 // clip events fire at their time through SendMessage. An Animator keeps its parameters; its current state
 // is the first of its view's `states="Name=boolParam:length,..."` whose parameter is set (a state without
 // a parameter always qualifies).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+    public enum AnimationBlendMode { Blend = 0 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
@@ -19,9 +18,6 @@ namespace UnityEngine
     {
         public float time;
         public string functionName;
-        public string stringParameter;
-        public float floatParameter;
-        public int intParameter;
         public Object objectReferenceParameter;
     }
 
@@ -127,8 +123,6 @@ namespace UnityEngine
             States.Add(new AnimationState { owner = this, clip = use });
         }
 
-        public int GetClipCount() { return States.Count; }
-
         public bool isPlaying
         {
             get
@@ -164,7 +158,6 @@ namespace UnityEngine
 
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
-        public void CrossFade(string name, float fadeLength, PlayMode mode) { Play(name, mode); }
         public AnimationState CrossFadeQueued(string name, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers) { return PlayQueued(name, queue); }
         public AnimationState PlayQueued(string name, QueueMode queue = QueueMode.CompleteOthers)
         {
@@ -231,8 +224,7 @@ namespace UnityEngine
 
         void Fire(AnimationEvent e)
         {
-            object arg = e.objectReferenceParameter != null ? (object)e.objectReferenceParameter
-                : e.stringParameter != null ? (object)e.stringParameter : null;
+            object arg = e.objectReferenceParameter != null ? (object)e.objectReferenceParameter : null;
             gameObject.SendMessage(e.functionName, arg, SendMessageOptions.DontRequireReceiver);
         }
     }
@@ -252,11 +244,9 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string fullName;
         public int nameHash { get; internal set; }
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
-        public bool IsName(string name) { return fullName == name || fullName != null && fullName.EndsWith("." + name); }
     }
 
     public struct AnimatorTransitionInfo
@@ -277,7 +267,6 @@ namespace UnityEngine
         [SerializeField] string states = "";
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public bool applyRootMotion;
         readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         readonly HashSet<int> triggers = new HashSet<int>();
         readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
@@ -332,30 +321,17 @@ namespace UnityEngine
         }
 
         public void SetBool(int id, bool v) { parameters[id] = v; triggers.Remove(id); }
-        public void SetBool(string name, bool v) { SetBool(StringToHash(name), v); }
-        public bool GetBool(int id) { return parameters.TryGetValue(id, out object v) && v is bool b && b; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public void SetFloat(int id, float v) { parameters[id] = v; }
         public void SetFloat(string name, float v) { SetFloat(StringToHash(name), v); }
         public float GetFloat(int id) { return parameters.TryGetValue(id, out object v) && v is float f ? f : 0f; }
         public void SetInteger(int id, int v) { parameters[id] = v; }
-        public void SetInteger(string name, int v) { SetInteger(StringToHash(name), v); }
-        public int GetInteger(int id) { return parameters.TryGetValue(id, out object v) && v is int i ? i : 0; }
         public void SetTrigger(int id) { parameters[id] = true; triggers.Add(id); }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { if (triggers.Remove(id)) parameters[id] = false; }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void SetLayerWeight(int layer, float w) { layerWeights[layer] = w; }
-        public float GetLayerWeight(int layer) { return layerWeights.TryGetValue(layer, out float w) ? w : layer == 0 ? 1f : 0f; }
         public bool IsInTransition(int layer) { return false; }
         /// <summary>State changes are instant here, so there is never a transition.</summary>
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer) { return new AnimatorTransitionInfo(); }
-        public void Play(string name) { Play(name, 0, 0f); }
-        public void Play(string name, int layer, float normalizedTime)
-        {
-            State s = States.Find(x => x.name == name);
-            if (s != null) { current = s; stateTime = normalizedTime * s.length; }
-        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
@@ -363,7 +339,6 @@ namespace UnityEngine
             if (current == null) return new AnimatorStateInfo();
             return new AnimatorStateInfo
             {
-                fullName = "Base Layer." + current.name,
                 nameHash = StringToHash("Base Layer." + current.name),
                 length = current.length,
                 normalizedTime = current.length > 0 ? stateTime / current.length : 1f

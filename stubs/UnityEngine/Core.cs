@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class AddComponentMenu : Attribute
@@ -19,13 +18,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-        }
     }
 
     public static class Time
@@ -37,7 +31,6 @@ namespace UnityEngine
         public static float time { get { return (float)mTime; } }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float fixedDeltaTime { get { return Engine.FrameTime * mTimeScale; } set { } }
         public static float realtimeSinceStartup { get { return (float)mRealtime; } }
         public static int frameCount { get; private set; }
         public static float timeScale
@@ -64,7 +57,7 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -72,16 +65,9 @@ namespace UnityEngine
         public static readonly List<string> Errors = new List<string>();
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception e) { Write(LogType.Exception, e); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 
         static void Write(LogType type, object message)
         {
@@ -98,15 +84,13 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
+        OSXEditor = 0, LinuxPlayer = 13
     }
 
     public static class Application
     {
         public static int targetFrameRate { get; set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isPlaying { get { return true; } }
-        public static string loadedLevelName { get { return Engine.SceneName; } }
 
         /// <summary>The folder named by GAME_DATA_DIR, else one under the user's home.</summary>
         public static string persistentDataPath
@@ -122,19 +106,12 @@ namespace UnityEngine
         }
 
         public static void LoadLevel(string name) { Engine.LoadScene(name); }
-        public static AsyncOperation LoadLevelAsync(string name)
-        {
-            Engine.LoadScene(name);
-            return new AsyncOperation();
-        }
-        public static void Quit() { }
     }
 
     public static class Screen
     {
         public static int width { get { return 960; } }
         public static int height { get { return 640; } }
-        public static int sleepTimeout { get; set; }
     }
 
     public class TextAsset : Object
@@ -142,7 +119,6 @@ namespace UnityEngine
         readonly string mText;
         public TextAsset(string text) { mText = text; }
         public string text { get { return mText; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(mText); } }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -210,12 +186,9 @@ namespace UnityEngine
         }
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             return new ResourceRequest { mAsset = Load(path, type) };
         }
-
-        public static void UnloadUnusedAssets() { }
     }
 }

@@ -163,7 +163,7 @@ namespace UnityEngine
         internal static Component CreateComponent(GameObject go, Type t)
         {
             foreach (RequireComponent rc in t.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (Type req in new[] { rc.m_Type0 })
                     if (req != null && go.GetComponent(req) == null) go.AddComponent(req);
             if (t == typeof(Transform)) return go.transform;
             Component c = (Component)Activator.CreateInstance(t, true);
@@ -379,7 +379,7 @@ namespace UnityEngine
                 return;
             }
             foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parentT == null && !go.keepOnLoad) DestroyNow(go);
+                if (!go.destroyed && go.transform.parentT == null) DestroyNow(go);
             objects.RemoveAll(o => o.destroyed);
             SceneName = scene;
             List<GameObject> roots = ViewLoader.Load(file);
@@ -397,7 +397,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, methodName = methodName, root = routine };
+            Coroutine c = new Coroutine { owner = owner, methodName = methodName };
             c.stack.Push(routine);
             owner.coroutines.Add(c);
             routines.Add(c);
@@ -480,11 +480,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => i.owner == owner && (method == null || i.method == method));
         }
 
         static void RunInvokes()

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's MonoBehaviour: coroutines, Invoke and the yield instructions.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -16,19 +15,13 @@ namespace UnityEngine
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal string methodName;
-        internal IEnumerator root;
         internal bool done;
         internal object wait;       // what the routine waits on
         internal double resumeTime; // for WaitForSeconds, in Time.time
@@ -39,10 +32,6 @@ namespace UnityEngine
     {
         internal bool awoken, enabledState, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message) { Debug.Log(message); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -65,12 +54,6 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToArray())
                 if (c.methodName == methodName) Engine.StopCoroutine(c);
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-                if (c.root == routine) Engine.StopCoroutine(c);
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutine(routine); }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray()) Engine.StopCoroutine(c);
@@ -80,7 +63,5 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
     }
 }

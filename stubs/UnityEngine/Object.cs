@@ -45,16 +45,6 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0f); }
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-        }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
         /// <summary>The active objects (or components on active objects) of the type.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -76,31 +66,16 @@ namespace UnityEngine
         public GameObject gameObject { get { return mGameObject; } }
         public Transform transform { get { return mGameObject.transform; } }
         public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-        public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
         public bool CompareTag(string t) { return mGameObject.CompareTag(t); }
 
         public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return mGameObject.GetComponent(t); }
-        public Component GetComponent(string t) { return mGameObject.GetComponent(t); }
         public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 
-        public void SendMessage(string method) { mGameObject.SendMessage(method); }
-        public void SendMessage(string method, object value) { mGameObject.SendMessage(method, value); }
-        public void SendMessage(string method, object value, SendMessageOptions o) { mGameObject.SendMessage(method, value, o); }
-        public void SendMessage(string method, SendMessageOptions o) { mGameObject.SendMessage(method, o); }
-        public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { mGameObject.BroadcastMessage(method, value, o); }
-
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         /// <summary>Copies what Unity serializes (public and [SerializeField] fields) from a component of the same type.</summary>
         internal virtual void CopyFrom(Component src, Func<object, object> map)
@@ -132,16 +107,11 @@ namespace UnityEngine
         internal bool asset;          // a template loaded by Resources: never runs
         internal bool inScene;        // registered with the engine
         internal bool activeState;    // last activeInHierarchy the engine acted on
-        internal bool keepOnLoad;
         Transform mTransform;
         string mTag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] types) : this(name, true)
-        {
-            foreach (Type t in types) AddComponent(t);
-        }
 
         internal GameObject(string name, bool register)
         {
@@ -168,7 +138,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
@@ -195,12 +164,6 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type && !c.destroyed) return c;
             return null;
         }
         public T[] GetComponents<T>()
@@ -241,7 +204,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string method, SendMessageOptions o) { SendMessage(method, null, o); }
         public void SendMessage(string method, object value, SendMessageOptions o)
@@ -285,27 +247,8 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.LiveObjects())
-                if (go.activeInHierarchy && go.mTag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.LiveObjects())
-                if (go.activeInHierarchy && go.mTag == tag) list.Add(go);
-            return list.ToArray();
-        }
 
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
     }
 
     /// <summary>Finds and calls message methods (Awake, Update, OnClick, ...) by reflection, private ones too.</summary>

@@ -25,7 +25,6 @@ namespace UnityEngine
             int i = Array.IndexOf(names, name);
             return name.Length == 0 ? -1 : i;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
         public static int GetMask(params string[] layers)
         {
             int m = 0;
@@ -41,11 +40,9 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public class Collider : Component
@@ -53,8 +50,6 @@ namespace UnityEngine
         [SerializeField] bool mEnabled = true;
         public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
         public bool isTrigger;
-
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         /// <summary>The collider's box in local space.</summary>
         internal virtual Bounds LocalBox { get { return new Bounds(Vector3.zero, Vector3.one); } }
@@ -91,21 +86,7 @@ namespace UnityEngine
         internal override Bounds LocalBox { get { return new Bounds(center, size); } }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        internal override Bounds LocalBox { get { return new Bounds(center, Vector3.one * radius * 2f); } }
-    }
-
-    public class Rigidbody : Component
-    {
-        public Vector3 velocity;
-        public bool isKinematic;
-        public bool useGravity = true;
-    }
-
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+    public enum CollisionFlags { None = 0, Below = 4 }
 
     public class CharacterController : Collider
     {
@@ -229,7 +210,6 @@ namespace UnityEngine
                     found = true;
                     hitInfo.distance = d;
                     hitInfo.point = ray.GetPoint(d);
-                    hitInfo.normal = -ray.direction;
                     hitInfo.collider = c;
                 }
             }
@@ -260,7 +240,7 @@ namespace UnityEngine
                     if (b.IntersectRay(new Ray(o, direction), out float d) && d <= maxDistance) best = Math.Min(best, d);
                 }
                 if (best < float.PositiveInfinity)
-                    hits.Add(new RaycastHit { collider = c, distance = best, point = point1 + direction.normalized * best, normal = -direction.normalized });
+                    hits.Add(new RaycastHit { collider = c, distance = best, point = point1 + direction.normalized * best });
             }
             return hits.ToArray();
         }

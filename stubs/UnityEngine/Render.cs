@@ -14,48 +14,24 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool mute;
-        public bool loop;
-        public bool playOnAwake;
         bool playing;
 
         public bool isPlaying { get { return playing && clip != null; } }
         public void Play() { playing = clip != null; }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
-        public void UnPause() { playing = clip != null; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
-    public class Texture : Object
-    {
-        public int width { get { return 2; } }
-        public int height { get { return 2; } }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture { }
 
-    public class Sprite : Object { }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
-
     public class Material : Object
     {
-        public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
-        public void SetColor(string property, Color c) { if (property == "_Color") color = c; }
     }
-
-    public class Mesh : Object { }
 
     public class Renderer : Component
     {
@@ -68,29 +44,15 @@ namespace UnityEngine
             get { return mMaterial ?? (mMaterial = new Material { name = "Default-Material" }); }
             set { mMaterial = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) mMaterial = value[0]; } }
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.one); } }
     }
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-    }
-
-    public class MeshFilter : Component
-    {
-        public Mesh sharedMesh;
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class ParticleSystem : Component
     {
-        bool playing;
-        public bool isPlaying { get { return playing; } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
     }
 
     public class Camera : Behaviour
@@ -98,7 +60,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 1f;
-        public int cullingMask = -1;
         public float depth;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
