@@ -39,8 +39,16 @@ static class Program
                     Commands.Type(rest);
                     break;
                 case "key":
-                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest));
-                    Engine.Step();
+                    KeyCode code;
+                    if (Enum.TryParse(rest, out code))
+                    {
+                        Input.PressKey(code);
+                        Engine.Step();
+                    }
+                    else
+                    {
+                        Console.WriteLine("unknown key: " + rest);
+                    }
                     break;
                 case "swipe":
                     Commands.Swipe(rest);

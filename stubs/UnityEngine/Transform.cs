@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentT;
@@ -115,19 +113,11 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 d, Space space)
-        {
-            position += space == Space.Self ? rotation * d : d;
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+        /// <summary>Moves in the transform's own axes.</summary>
+        public void Translate(float x, float y, float z) { position += rotation * new Vector3(x, y, z); }
 
-        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-        public void Rotate(Vector3 euler, Space space)
-        {
-            Quaternion q = Quaternion.Euler(euler);
-            if (space == Space.Self) mLocalRotation = mLocalRotation * q;
-            else rotation = q * rotation;
-        }
+        /// <summary>Turns about the transform's own axes.</summary>
+        public void Rotate(Vector3 euler) { mLocalRotation = mLocalRotation * Quaternion.Euler(euler); }
 
         public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
         public void LookAt(Vector3 target, Vector3 worldUp)

@@ -143,7 +143,8 @@ public class iTween : MonoBehaviour
         }
         else
         {
-            transform.Translate(v - vector3s[3], Space.Self);
+            Vector3 step = v - vector3s[3];
+            transform.Translate(step.x, step.y, step.z);
             vector3s[3] = v;
         }
     }
