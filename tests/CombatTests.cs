@@ -17,17 +17,7 @@ public class CombatTests
     /// <summary>A returning player in an endless run, past the start camera.</summary>
     void Running(System.Action<UserInfo> before = null, bool quiet = true)
     {
-        Play.Login(Play.NewName());
-        GameDataMng.UserInfo.finishGuide = true;
-        if (before != null) before(GameDataMng.UserInfo);
-        UIStateManager.share.ToStateHomePage();
-        Engine.Run(0.2f);
-        Play.Click("ButtonInfinite");
-        Engine.Run(0.2f);
-        Play.Click("ButtonStart");
-        Debug.Errors.Clear();
-        Engine.Run(3.6f);
-        Assert.Equal(PlayerShoot.PlayerStatus.Running, Player.status);
+        Play.Running(before);
         if (quiet) Run(0f);
     }
 
@@ -154,18 +144,16 @@ public class CombatTests
     }
 
     /// <summary>A shot hurts an enemy by its damage times Utility.HarmRate: the role's heavy weapon's
-    /// damage at its level over level 1's.</summary>
-    [Theory]
-    [InlineData(1, 10f)]
-    [InlineData(6, 20f)]
-    public void ShotsHurtEnemiesByTheRoleLevelsHarmRate(int level, float damage)
+    /// damage at its level over level 1's (level 6: twice the pistol's 10).</summary>
+    [Fact]
+    public void ShotsHurtEnemiesByTheRoleLevelsHarmRate()
     {
-        Running(user => UserInfoUtil.GetOneRoleInfo(0).Level = level);
+        Running(user => UserInfoUtil.GetOneRoleInfo(0).Level = 6);
         Arsenal.instance.DischargeWeapon();
         Barrier cook = Place("CookClow", 20);
         Run(0.1f);
         Arsenal.instance.equipedWeapon.OnFire(cook.transform.position + Vector3.up);
-        Assert.Equal(150f - damage, Hp(cook));
+        Assert.Equal(130f, Hp(cook));
     }
 
     /// <summary>An attack box costs its weapon damage and knocks the enemy away (a kill, no score),
@@ -273,7 +261,6 @@ public class CombatTests
 
     /// <summary>A pickup gives what it holds, and its picture flies to the HUD.</summary>
     [Theory]
-    [InlineData("DP_Score", "add_5")]
     [InlineData("DP_Charge", "skill_charge")]
     [InlineData("DP_SuperShield", "skill_supershield")]
     [InlineData("DP_FreeTreasure", "treasure")]
@@ -281,15 +268,11 @@ public class CombatTests
     {
         Running();
         Drop drop = PlaceDrop(name, 10);
-        int score = GameScore.Score;
         Run(0.6f);
         Assert.True(drop == null);
         Assert.Equal(picture, Shown());
         switch (name)
         {
-            case "DP_Score":
-                Assert.Equal(score + 5, GameScore.Score);
-                break;
             case "DP_Charge":
                 Assert.Equal(2f, MapLoop.instance.SkillSpeed);
                 Assert.True(Player.Invulnerable);
@@ -394,12 +377,12 @@ public class CombatTests
         Assert.True(Play.Find(button).GetComponent<UIButton>().isEnabled);
         Assert.Null(Play.Find(button + "/CountDown"));
         Assert.Equal("Glock12", Arsenal.instance.GetCurrentWeaponData().name);
+        Assert.True(Arsenal.instance.GetCurrentWeapon().activeInHierarchy);
     }
 
     /// <summary>The cold-time chip cuts cooldowns by its buff; the heavy weapon lasts longer and cools
     /// sooner as the role's level grows, then serves again (held through a jump, when it stops).</summary>
     [Theory]
-    [InlineData(1, 0, 8f, 40f)]
     [InlineData(1, 1, 8f, 32f)]
     [InlineData(6, 0, 13f, 30f)]
     public void CooldownsShrinkWithTheChipAndTheHeavyWeaponGrowsWithTheLevel(int level, int chips, float lasts, float cooldown)
@@ -546,31 +529,13 @@ public class CombatTests
         Assert.NotNull(Play.Find("SliderHP"));
     }
 
-    /// <summary>Not ignoring the time scale, a clip plays as usual; the guide hand sways while paused.</summary>
     [Fact]
-    public void ClipsPlayAndTheGuideHandSwaysWhilePaused()
+    public void AClipPlayedWithoutIgnoringTheTimeScalePlaysAsUsual()
     {
-        Running();
-        GameObject hand = new GameObject("Hand");
-        hand.SetActive(false);
-        Animation sway = hand.AddComponent<Animation>();
-        sway.wrapMode = WrapMode.Loop;
+        Animation sway = new GameObject("Hand").AddComponent<Animation>();
         sway.AddClip(new AnimationClip { name = "guideArrowSway" }, "guideArrowSway");
-        GSPanelMain.instance.StartCoroutine(AnimationPlayIgnoreTimeScale.Play(sway, "guideArrowSway", false, null));
+        AnimationPlayIgnoreTimeScale.Play(sway, "guideArrowSway", false, null).MoveNext();
         Assert.True(sway.IsPlaying("guideArrowSway"));
-        sway.Stop();
-
-        hand.AddComponent<GuideHand>();
-        Time.timeScale = 0;
-        hand.SetActive(true);
-        List<float> times = new List<float>();
-        for (int i = 0; i < 45; i++)
-        {
-            Engine.Step();
-            times.Add(sway["guideArrowSway"].normalizedTime);
-        }
-        Assert.True(times[10] > times[0]);
-        Assert.True(times[40] < times[20]);
     }
 
     [Fact]

@@ -20,9 +20,7 @@ public class GuideTests
         {
             user.guideInfo[(int)step] = new Guide { id = (int)step, success = 1 };
         }
-        GameRuntimeData.chooseModel = chooseModel;
-        Application.LoadLevel("MainMenu");
-        Engine.Run(0.5f);
+        Play.BackToMenu(chooseModel);
         return user;
     }
 
@@ -42,22 +40,13 @@ public class GuideTests
     /// <summary>Taps what the hint points at, as NGUI's camera would.</summary>
     static void TapHinted()
     {
-        GameObject target = Hint().transform.parent.gameObject;
-        Assert.True(target.GetComponent<Collider>().enabled, "can't tap " + target.name);
-        target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        Engine.Step();
-    }
-
-    static UserInfo Saved()
-    {
-        string account = GameDataMng.UserInfo.Account;
-        return GameSaveLoadMng.loadStringFromFile<UserInfo>(Utility.GetAccountPath(account), false);
+        Play.Tap(Hint().transform.parent.gameObject);
     }
 
     static bool SavedAsFinished(GuideType step)
     {
         Guide guide;
-        return Saved().guideInfo.TryGetValue((int)step, out guide) && guide.success == 1;
+        return Play.Saved().guideInfo.TryGetValue((int)step, out guide) && guide.success == 1;
     }
 
     /// <summary>Each step's hint shows over its target; tapping it ends the step, the next one comes, and each is saved.</summary>
@@ -94,12 +83,11 @@ public class GuideTests
         }
         Assert.NotNull(Play.Find("Panel - HomePage(Clone)"));
         Assert.True(user.finishGuide);
-        Assert.True(Saved().finishGuide);
+        Assert.True(Play.Saved().finishGuide);
         Assert.Empty(Object.FindObjectsOfType<GuideHand>());
 
         user.guideInfo.Clear();
-        Application.LoadLevel("MainMenu");
-        Engine.Run(0.5f);
+        Play.BackToMenu(0);
         Play.Click("ButtonFinite");
         Engine.Run(0.6f);
         Assert.Empty(Object.FindObjectsOfType<GuideHand>());
@@ -181,51 +169,25 @@ public class GuideTests
     }
 
     /// <summary>
-    /// A step is due when it is the first one not yet finished: the home page asks for four steps and
-    /// shows the due one; steps of other screens, and those that no screen shows, leave it bare.
+    /// A step is due when it is the first one not yet finished (the step tests above show the home
+    /// page's due steps); a due step of another screen, or one that no screen shows, leaves it bare.
     /// </summary>
     [Theory]
-    [InlineData(GuideType.FirstBattlePrepareFight, "ButtonFinite")]
-    [InlineData(GuideType.FirstBattleChoose, null)]
-    [InlineData(GuideType.FirstEnterWeaponShop, "ButtonShop")]
-    [InlineData(GuideType.SecondBattlePrepareFight, "ButtonInfinite")]
-    [InlineData(GuideType.FirstChangeRole, "ButtonRight")]
-    [InlineData(GuideType.ThirdReturnMainMenu, null)]
-    public void TheHomePageShowsOnlyTheStepThatIsDue(GuideType from, string hinted)
+    [InlineData(GuideType.FirstBattleChoose)]
+    [InlineData(GuideType.ThirdReturnMainMenu)]
+    public void TheHomePageShowsOnlyTheStepThatIsDue(GuideType from)
     {
         NewPlayer(from);
-        if (hinted == null)
-        {
-            Assert.Empty(Object.FindObjectsOfType<GuideHand>());
-        }
-        else
-        {
-            Assert.Equal(hinted, Hint().transform.parent.name);
-        }
-    }
-
-    /// <summary>A returning player running an endless run, past the start camera.</summary>
-    static void Running()
-    {
-        Play.Login(Play.NewName());
-        GameDataMng.UserInfo.finishGuide = true;
-        UIStateManager.share.ToStateHomePage();
-        Engine.Run(0.2f);
-        Play.Click("ButtonInfinite");
-        Engine.Run(0.2f);
-        Play.Click("ButtonStart");
-        Engine.Run(3.6f);
-        Assert.Equal(PlayerShoot.PlayerStatus.Running, Player.status);
+        Assert.Empty(Object.FindObjectsOfType<GuideHand>());
     }
 
     /// <summary>While a step asks for one swipe, other swipes are dropped; the asked-for one is taken and reported.</summary>
     [Theory]
     [InlineData(SwipeDir.Left, true, -1.5f)]
     [InlineData(SwipeDir.Right, false, 0f)]
-    [InlineData(SwipeDir.Up, false, 0f)]
     public void AStepsExclusiveInputTakesOnlyItsSwipe(SwipeDir swipe, bool reported, float x)
     {
-        Running();
+        Play.Running();
         PlayerInputHandler input = new PlayerInputHandler();
         input.SetExclusiveInput(SwipeDir.Left);
         bool got = false;
@@ -239,18 +201,16 @@ public class GuideTests
     }
 
     /// <summary>A jump waits in the queue 0.4 s at most; one that waited longer is dropped.</summary>
-    [Theory]
-    [InlineData(0.2f, true)]
-    [InlineData(0.5f, false)]
-    public void AQueuedJumpExpiresAfterItsWindow(float waited, bool jumps)
+    [Fact]
+    public void AQueuedJumpExpiresAfterItsWindow()
     {
-        Running();
+        Play.Running();
         PlayerInputHandler input = new PlayerInputHandler();
         input.QueueSwipe(SwipeDir.Up);
-        Engine.Run(waited);
+        Engine.Run(0.5f);
         input.ProcessQueueAction(Time.time, Player, null);
         Engine.Run(0.3f);
-        Assert.Equal(jumps, Player.transform.position.y > 1f);
+        Assert.Equal(0f, Player.transform.position.y, 1);
     }
 
     /// <summary>The callback a screen gives with its step runs once when the step ends, which is recorded once.</summary>

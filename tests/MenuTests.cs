@@ -58,44 +58,24 @@ public class MenuTests
     public void SkateScreenListsEverySkateAndReturnsToTheMainMenu()
     {
         Enter();
-        GameRuntimeData.chooseModel = 4;
-        try
-        {
-            Application.LoadLevel("MainMenu");
-            Engine.Run(0.5f);
-            Transform grid = Play.Find("Panel - Skate(Clone)").FindChildByName("Grid").transform;
-            Assert.Equal(GameDataMng.UserInfo.SkateInfos.Count + 1, grid.childCount);
-            SkateInfo first = GameDataMng.UserInfo.SkateInfos.Values.First();
-            Assert.Equal(!first.isUnlock, grid.GetChild(1).gameObject.FindChildByName("locked").activeSelf);
+        Play.BackToMenu(4);
+        Transform grid = Play.Find("Panel - Skate(Clone)").FindChildByName("Grid").transform;
+        Assert.Equal(GameDataMng.UserInfo.SkateInfos.Count + 1, grid.childCount);
+        SkateInfo first = GameDataMng.UserInfo.SkateInfos.Values.First();
+        Assert.Equal(!first.isUnlock, grid.GetChild(1).gameObject.FindChildByName("locked").activeSelf);
 
-            Play.Click("Button - Return");
-            Engine.Run(0.2f);
-            Assert.NotNull(Play.Find("Panel - HomePage(Clone)"));
-        }
-        finally
-        {
-            GameRuntimeData.chooseModel = 0;
-        }
+        Play.Click("Button - Return");
+        Engine.Run(0.2f);
+        Assert.NotNull(Play.Find("Panel - HomePage(Clone)"));
     }
 
-    [Theory]
-    [InlineData(0)]
-    [InlineData(99)]
-    public void LoadingOpensTheMainMenuForItsIdAndForAnyUnknownOne(int model)
+    /// <summary>An id loading doesn't know opens the main menu (the known ones: the runs' ends in ResultTests).</summary>
+    [Fact]
+    public void LoadingOpensTheMainMenuForAnUnknownOrStaleChosenModel()
     {
         Enter();
-        // As a run's end does before coming back to the menu.
-        GameRuntimeData.chooseModel = model;
-        try
-        {
-            Application.LoadLevel("MainMenu");
-            Engine.Run(0.5f);
-            Assert.NotNull(Play.Find("Panel - HomePage(Clone)"));
-        }
-        finally
-        {
-            GameRuntimeData.chooseModel = 0;
-        }
+        Play.BackToMenu(99);
+        Assert.NotNull(Play.Find("Panel - HomePage(Clone)"));
     }
 
     [Fact]

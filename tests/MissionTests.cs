@@ -50,8 +50,7 @@ public class MissionTests
     [Fact]
     public void FinishedMissionIsClaimedOnceAndTheBadgeCountsIt()
     {
-        string name = Play.NewName();
-        UserInfo user = Enter(name);
+        UserInfo user = Enter(Play.NewName());
         Assert.Empty(user.missionList);     // the sign-in cleared the day's missions
         user.missionList.Add(1, 0);
         user.missionList.Add(99, 0);        // an id the table no longer has
@@ -81,7 +80,7 @@ public class MissionTests
         Assert.Equal(before + reward.Value, after);
         Assert.Equal("x" + reward.Value, Play.Label("mRoot/LabelNum"));
         Assert.Equal(user.Gold.ToString(), Play.Label("LabelGold"));
-        Assert.True(UserInfo.Load(name).checkMissionList[mission.ID]);
+        Assert.True(Play.Saved().checkMissionList[mission.ID]);
         Assert.Null(Play.Find("ButtonReward"));
 
         Play.Click("buttonAll");
@@ -122,7 +121,7 @@ public class MissionTests
         Play.Click("ButtonConfirm");
         Engine.Run(0.2f);
         Assert.True(Active("ButtonSignin"));
-        Assert.NotNull(UserInfo.Load(name));
+        Assert.NotNull(Play.Saved());
 
         // Back in the menu later the same day, after the sign-in: the notice leads home.
         Play.Click("ButtonSignin");
@@ -142,8 +141,7 @@ public class MissionTests
     [Fact]
     public void TodaysCardIsClaimedOnceThroughThePopupAndResetsTheDay()
     {
-        string name = Play.NewName();
-        UserInfo user = ToSignIn(name);
+        UserInfo user = ToSignIn(Play.NewName());
         user.normalTreasureTimes = 0;
         Assert.True(Active("Day1/Select"));
         Assert.False(Active("Day1/flag"));
@@ -156,7 +154,7 @@ public class MissionTests
         Engine.Run(0.2f);
         Assert.Equal(gold + 1000, user.Gold);
         Assert.Equal("x1000", Play.Label("Panel - RewardShow(Clone)/Grid/Item(Clone)/Label"));
-        UserInfo saved = UserInfo.Load(name);
+        UserInfo saved = Play.Saved();
         Assert.Equal(1, saved.SignInDays);
         Assert.Empty(saved.missionList);
         Assert.Equal(5, saved.normalTreasureTimes);
@@ -169,36 +167,33 @@ public class MissionTests
         Assert.Equal(gold + 1000, user.Gold);
     }
 
-    [Theory]
-    [InlineData(0, 1, 1)]
-    [InlineData(3, 4, 4)]
-    [InlineData(6, 7, 0)]
-    public void SignInDaysWrapAfterTheSeventh(int daysBefore, int todayCard, int daysAfter)
+    /// <summary>Six days taken: the seventh card is today's, and after it the next day's is the first.</summary>
+    [Fact]
+    public void SignInDaysWrapAfterTheSeventh()
     {
         string name = Play.NewName();
         Play.Login(name, true);
-        GameDataMng.UserInfo.SignInDays = daysBefore;
+        GameDataMng.UserInfo.SignInDays = 6;
         Play.Click("ButtonConfirm");
         Engine.Run(0.2f);
-        Assert.True(Active("Day" + todayCard + "/Select"));
+        Assert.True(Active("Day7/Select"));
         for (int day = 1; day <= 7; day++)
         {
-            Assert.Equal(day < todayCard, Active("Day" + day + "/mask"));
+            Assert.Equal(day < 7, Active("Day" + day + "/mask"));
         }
         Play.Click("ButtonSignin");
         Engine.Run(0.2f);
-        Assert.Equal(daysAfter, GameDataMng.UserInfo.SignInDays);
+        Assert.Equal(0, GameDataMng.UserInfo.SignInDays);
 
         DayPasses();
         ToSignIn(name);
-        Assert.True(Active("Day" + (daysAfter + 1) + "/Select"));
+        Assert.True(Active("Day1/Select"));
     }
 
     [Fact]
     public void ActivityPagesListTheirStepsAndFirstRechargeIsClaimedOnceCharged()
     {
-        string name = Play.NewName();
-        UserInfo user = Enter(name);
+        UserInfo user = Enter(Play.NewName());
         OpenActivities();
         Assert.Equal("累计奔跑5000米", Play.Label("ScrollRun/Grid/Item(Clone)/LabelDescription"));
         Assert.Equal(3, Play.Find("ScrollRun/Grid").transform.childCount - 1);
@@ -223,7 +218,7 @@ public class MissionTests
         Assert.Equal(gold + 5000, user.Gold);
         Assert.Equal(5, user.userItems[(int)SkillDB.SkillEnum.Skill_HandGrenade]);
         Assert.Equal(4, Play.Find("Panel - GetShowContent(Clone)/Grid").transform.childCount - 1);
-        Assert.True(UserInfo.Load(name).activityMissionList[301].isReward);
+        Assert.True(Play.Saved().activityMissionList[301].isReward);
         Assert.Equal("已领取", Play.Label("ReChargeButton/Label"));
         Assert.False(Commands.Click("ReChargeButton"));
     }
@@ -282,8 +277,7 @@ public class MissionTests
     [Fact]
     public void MilestonesLightUpToTheDistanceAndAreClaimedInOrder()
     {
-        string name = Play.NewName();
-        UserInfo user = ToSignIn(name);
+        UserInfo user = ToSignIn(Play.NewName());
         user.Mileages = 6000;       // reaches milestones 0 (1000 m) and 1 (5000 m)
         Play.Click("ButtonSignin");
         Engine.Run(0.2f);
@@ -309,7 +303,7 @@ public class MissionTests
         Assert.Equal("累计奔跑1000米", Play.Label("Condition/Content"));
         Play.Click("ButtonAcquire");
         Assert.Equal(gold + 1000, user.Gold);
-        Assert.Contains(0, UserInfo.Load(name).MileageList.Keys);
+        Assert.Contains(0, Play.Saved().MileageList.Keys);
         Assert.Equal("rewardEnable", Sprite("Reward1"));
         Assert.True(Active("Reward1/Effect"));
 

@@ -49,6 +49,67 @@ static class Play
         }
     }
 
+    /// <summary>A new player past the guide on the home page; ready sets the profile up first.</summary>
+    public static UserInfo Home(Action<UserInfo> ready = null)
+    {
+        Login(NewName());
+        UserInfo user = GameDataMng.UserInfo;
+        user.finishGuide = true;
+        if (ready != null) ready(user);
+        UIStateManager.share.ToStateHomePage();
+        Engine.Run(0.2f);
+        return user;
+    }
+
+    /// <summary>From the home page into an endless run (stage 0) or that campaign stage, opened first,
+    /// until the run's scene is built.</summary>
+    public static UserInfo StartRun(Action<UserInfo> ready = null, int stage = 0)
+    {
+        UserInfo user = Home(ready);
+        if (stage == 0)
+        {
+            Click("ButtonInfinite");
+            Engine.Run(0.2f);
+            Click("ButtonStart");
+        }
+        else
+        {
+            user.StageMission[stage].locked = 1;
+            Click("ButtonFinite");
+            Engine.Step();
+            Click("Reward" + (stage - 1));
+            Engine.Step();
+            Click("ButtonAcquire");
+        }
+        Debug.Errors.Clear();
+        Engine.Run(0.6f);
+        Assert.Equal("ShootLevel_2_1", Engine.SceneName);
+        return user;
+    }
+
+    /// <summary>StartRun, then past the start camera with the player at full speed.</summary>
+    public static UserInfo Running(Action<UserInfo> ready = null, int stage = 0)
+    {
+        UserInfo user = StartRun(ready, stage);
+        Engine.Run(3f);
+        Assert.Equal(PlayerShoot.PlayerStatus.Running, PlayerShoot.instance.status);
+        return user;
+    }
+
+    /// <summary>The menu scene built again with chooseModel set, as a run's end does.</summary>
+    public static void BackToMenu(int chooseModel)
+    {
+        GameRuntimeData.chooseModel = chooseModel;
+        Application.LoadLevel("MainMenu");
+        Engine.Run(0.5f);
+    }
+
+    /// <summary>The profile as saved.</summary>
+    public static UserInfo Saved()
+    {
+        return GameSaveLoadMng.loadStringFromFile<UserInfo>(Utility.GetAccountPath(GameDataMng.UserInfo.Account), false);
+    }
+
     public static GameObject Find(string path)
     {
         return Commands.FindActive(path);
@@ -63,6 +124,14 @@ static class Play
     public static void Click(string path)
     {
         Assert.True(Commands.Click(path), "can't click " + path);
+    }
+
+    /// <summary>Taps one object (of several with one name), as NGUI's camera would.</summary>
+    public static void Tap(GameObject go)
+    {
+        Assert.True(go.activeInHierarchy && go.GetComponent<Collider>().enabled, "can't tap " + go.name);
+        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        Engine.Step();
     }
 
     /// <summary>Runs frames of a run, first clearing the enemies and pickups its map rolls; those in

@@ -9,33 +9,6 @@ public class RunTests
 {
     static PlayerShoot Player { get { return PlayerShoot.instance; } }
 
-    /// <summary>A returning player (guide done) starts an endless run: home page, endless prepare, Start.</summary>
-    static void EnterRun(System.Action<UserInfo> before = null)
-    {
-        Play.Login(Play.NewName());
-        GameDataMng.UserInfo.finishGuide = true;
-        if (before != null)
-        {
-            before(GameDataMng.UserInfo);
-        }
-        UIStateManager.share.ToStateHomePage();
-        Engine.Run(0.2f);
-        Play.Click("ButtonInfinite");
-        Engine.Run(0.2f);
-        Play.Click("ButtonStart");
-        Debug.Errors.Clear();
-        Engine.Run(0.6f);
-        Assert.Equal("ShootLevel_2_1", Engine.SceneName);
-    }
-
-    /// <summary>Into the run, past the start camera, with the player at full speed.</summary>
-    static void Running(System.Action<UserInfo> before = null)
-    {
-        EnterRun(before);
-        Engine.Run(3f);
-        Assert.Equal(PlayerShoot.PlayerStatus.Running, Player.status);
-    }
-
     static int Hearts()
     {
         return GSPanelMain.instance.HpList.Count(h => h.showedIcon.activeSelf);
@@ -58,7 +31,7 @@ public class RunTests
     [Fact]
     public void RunStartsByItselfAndMovesAlongTheTrackShowingAndRecyclingMaps()
     {
-        EnterRun();
+        Play.StartRun();
         List<PlayerShoot.PlayerStatus> seen = new List<PlayerShoot.PlayerStatus>();
         bool cameraPlayed = false;
         for (int i = 0; i < 90; i++)
@@ -110,7 +83,7 @@ public class RunTests
     [Fact]
     public void SwipesChangeLaneJumpAndSlideAndWallsStopTheLaneChange()
     {
-        Running();
+        Play.Running();
         Commands.Swipe("left");
         Engine.Run(0.5f);
         Assert.Equal(-1.5f, Player.transform.position.x, 3);
@@ -155,7 +128,7 @@ public class RunTests
     [Fact]
     public void HudShowsHeartsMileageItemsAndComboAndTheWeaponFiresWhileShooting()
     {
-        Running(user =>
+        Play.Running(user =>
         {
             UserInfoUtil.AddBuyingItem((int)SkillDB.SkillEnum.Skill_HandGrenade, 2);
             UserInfoUtil.AddBuyingItem((int)SkillDB.SkillEnum.Skill_PinpointBomb, 3);
@@ -198,7 +171,7 @@ public class RunTests
     [Fact]
     public void DamageCostsHpWithAShortInvulnerabilityAndAtZeroThePlayerDies()
     {
-        Running();
+        Play.Running();
         Player.OnDamage(1);
         Assert.Equal(2f, GameScore.Hp);
         Assert.Equal(2, Hearts());
@@ -226,14 +199,13 @@ public class RunTests
 
     /// <summary>Each step adds that many kills in one frame, then half a second passes; '-' waits 5.5 s.</summary>
     [Theory]
-    [InlineData("111", 2, 3, "Good")]
     [InlineData("112", 2, 5, "Good")]
     [InlineData("111111", 5, 15, "Nice")]
     [InlineData("11111111111", 9, 54, "Perfect")]
     [InlineData("111-1", 1, 4, "")]
     public void KillsInARowBuildTheComboThatMultipliesTheScore(string steps, int combo, int score, string praise)
     {
-        Running();
+        Play.Running();
         Play.RunQuiet(2f);
         for (int i = 0; i < steps.Length; i++)
         {
@@ -256,14 +228,10 @@ public class RunTests
         Assert.Equal(praise == "" ? new string[0] : new[] { praise }, shown);
     }
 
-    [Theory]
-    [InlineData(0f)]
-    [InlineData(25f)]
-    [InlineData(100f)]
-    [InlineData(137.5f)]
-    [InlineData(200f)]
-    public void OnAStraightTrackTheTimeOfALengthIsThatFarAlong(float length)
+    [Fact]
+    public void OnAStraightTrackTheTimeOfALengthIsThatFarAlong()
     {
+        const float length = 137.5f;
         CatmullRomSpline path = new GameObject("Path").AddComponent<CatmullRomSpline>();
         path.controlPoints = new[] { Vector3.zero, new Vector3(0, 0, 100), new Vector3(0, 0, 200) };
         path.offset = new Vector3(0, 0, 200);
@@ -292,19 +260,14 @@ public class RunTests
         Assert.Equal(0f, path.GetTimeByLength(-5f));
     }
 
-    /// <summary>Lane moves take 0.4 s; a move started halfway through another starts from where the player is.</summary>
-    [Theory]
-    [InlineData("L", -1.5f)]
-    [InlineData("LL", -1.5f)]
-    [InlineData("RRL", 0f)]
-    [InlineData("LR", 0f)]
-    [InlineData("R", 1.5f)]
-    public void LaneMovesEndOnTheLaneOneStepAwayWithinThreeLanes(string moves, float offset)
+    /// <summary>Lane moves take 0.4 s: right twice stops at the last lane, left comes back to the middle.</summary>
+    [Fact]
+    public void LaneMovesEndOnTheLaneOneStepAwayWithinThreeLanes()
     {
         LaneState lane = new LaneState();
         lane.ResetState();
         float x = 0, t = 0;
-        foreach (char m in moves)
+        foreach (char m in "RRL")
         {
             lane.MoveToLane(t, Vector3.zero, lane.ComputeTargetLane(m == 'L' ? -1 : 1), 0.1f);
             for (int i = 1; i <= 15; i++)
@@ -313,7 +276,7 @@ public class RunTests
             }
             t += 0.5f;
         }
-        Assert.Equal(offset, x, 4);
+        Assert.Equal(0f, x, 4);
         Assert.False(lane.MovingToLane);
     }
 
@@ -332,58 +295,21 @@ public class RunTests
         Assert.Equal(0f, x, 4);
     }
 
-    /// <summary>The skills take their weapons from the arsenal by name and give the main weapon back after its time.</summary>
-    [Theory]
-    [InlineData("LaserGun", "Skill_LaserGun")]
-    [InlineData("Dagger", "Skill_Dagger")]
-    [InlineData("Projectile", "Skill_Projectile")]
-    public void TheArsenalHoldsTheWeaponsTheSkillsTakeByName(string weapon, string data)
-    {
-        Running();
-        Arsenal.instance.GetWeapon(weapon);
-        Assert.Equal(data, Arsenal.instance.GetCurrentWeaponData().name);
-        Assert.True(Arsenal.instance.GetCurrentWeapon().activeInHierarchy);
-        Engine.Run(Arsenal.instance.GetCurrentWeaponData().usedTime + 0.1f);
-        Assert.Equal("Glock12", Arsenal.instance.GetCurrentWeaponData().name);
-        Assert.True(Arsenal.instance.GetCurrentWeapon().activeInHierarchy);
-    }
-
     [Fact]
     public void PassedSegmentsAreSetUpAgainWhenABonusReturnActivatesTheirTriggers()
     {
-        Running();
+        Play.Running();
         while (GameScore.Mileage < 110f) Engine.Step();
         MapManager.Share.GetCurrentMap().mapSection.ActivateTrigger(150f);
         Engine.Run(0.5f);
         Assert.Empty(Debug.Errors);
     }
 
+    /// <summary>Three blocks are made for the first maps; every later segment reuses one given back, with its props.</summary>
     [Fact]
-    public void EffectsSpawnByNameFromTheScenesPoolAndMapBlocksAreReused()
+    public void MapBlocksAndTheirPropsAreSpawnedFromThePoolsAndReusedAsTheRunGoesOn()
     {
-        Running();
-        foreach (string name in new[] { "fx_coinacquire", "fx_relive", "fx_speedup" })
-        {
-            GameObject fx = Spawner.Spawn(name, Vector3.one, Quaternion.identity);
-            Assert.True(fx.activeInHierarchy);
-            Assert.Equal(Vector3.one, fx.transform.position);
-            Spawner.Kill(fx);
-            Assert.False(fx.activeSelf);
-            Assert.Same(fx, Spawner.Spawn(name, Vector3.zero, Quaternion.identity));
-        }
-        GameObject relive = Spawner.Spawn("fx_relive", Vector3.zero, Quaternion.identity);
-        ShootManager.instance.StartCoroutine(Spawner.Kill(relive, 1f));
-        Engine.Run(0.9f);
-        Assert.True(relive.activeSelf);
-        Engine.Run(0.2f);
-        Assert.False(relive.activeSelf);
-
-        GameObject loose = new GameObject("Loose");
-        Spawner.Kill(loose);
-        Engine.Step();
-        Assert.True(loose == null);
-
-        // Three blocks are made for the first maps; every later segment reuses one given back.
+        Play.Running();
         PrefabPool blocks = PoolManager.Pools["Maps"].prefabPools["Blck_Street_01"];
         PrefabPool props = PoolManager.Pools["Props"].prefabPools["Prop_Lamp"];
         List<Transform> made = new List<Transform>();

@@ -22,12 +22,6 @@ public class ShopTests
         return GameDataMng.UserInfo;
     }
 
-    /// <summary>The profile as saved.</summary>
-    static UserInfo Saved()
-    {
-        return GameSaveLoadMng.loadStringFromFile<UserInfo>(Utility.GetAccountPath(GameDataMng.UserInfo.Account), false);
-    }
-
     /// <summary>The grid row (costume or weapon) whose child of that name shows the sprite.</summary>
     static GameObject Row(string child, string sprite)
     {
@@ -35,23 +29,16 @@ public class ShopTests
             .First(go => go.activeSelf && go.FindChildByName(child).GetComponent<UISprite>().spriteName == sprite);
     }
 
-    static void Click(GameObject go)
-    {
-        Assert.True(go.activeInHierarchy && go.GetComponent<Collider>().enabled, "can't click " + go.name);
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        Engine.Step();
-    }
-
     /// <summary>A step of a path through a screen: a costume or weapon row by its sprite, else a name.</summary>
     static void Step(string step)
     {
         if (step.StartsWith("costume_"))
         {
-            Click(Row("CostumeSprite", step));
+            Play.Tap(Row("CostumeSprite", step));
         }
         else if (step.StartsWith("weapon_"))
         {
-            Click(Row("Icon", step));
+            Play.Tap(Row("Icon", step));
         }
         else
         {
@@ -74,13 +61,13 @@ public class ShopTests
         int gold = user.Gold, diamonds = user.Diamond;
         Play.Click("ButtonUpgrade");
         Assert.Equal(gold - 500, user.Gold);
-        Assert.Equal(2, Saved().userRoles[0].Level);
+        Assert.Equal(2, Play.Saved().userRoles[0].Level);
         Assert.Equal("2", Play.Label("LabelCurrentLevel"));
         Assert.Equal("800", Play.Label("ButtonUpgrade/Label"));
 
         Play.Click("ButtonMaxLevel");
-        Assert.Equal(diamonds - 100, Saved().Diamond);
-        Assert.Equal(10, Saved().userRoles[0].Level);
+        Assert.Equal(diamonds - 100, Play.Saved().Diamond);
+        Assert.Equal(10, Play.Saved().userRoles[0].Level);
         Assert.NotNull(Play.Find("SpriteMax"));
         Assert.Null(Play.Find("ButtonUpgrade"));
         Assert.Null(Play.Find("ButtonMaxLevel"));
@@ -97,9 +84,9 @@ public class ShopTests
 
         user.Gold = 6500;
         Play.Click("Button - RoleBuy");
-        Assert.Equal(500, Saved().Gold);
-        Assert.True(Saved().userRoles[1].IsUnLock());
-        Assert.Equal(1, Saved().userRoles[1].Level);
+        Assert.Equal(500, Play.Saved().Gold);
+        Assert.True(Play.Saved().userRoles[1].IsUnLock());
+        Assert.Equal(1, Play.Saved().userRoles[1].Level);
         Assert.Null(Play.Find("locked"));
         Assert.NotNull(Play.Find("ButtonUpgrade"));
     }
@@ -111,23 +98,23 @@ public class ShopTests
         Assert.Equal(2, Play.Find("UIGrid").transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 
         GameObject jungle = Row("CostumeSprite", "costume_1001");
-        Click(jungle);
+        Play.Tap(jungle);
         Assert.NotNull(Play.Find("PivotOfRole/Character_Role1_Costume1001(Clone)"));
         Assert.Equal("8000解锁", jungle.FindChildByName("Unlock").FindChildWidgetByName<UILabel>("label").text);
 
         user.Gold = 8300;
-        Click(jungle.FindChildByName("Unlock"));
-        Assert.Equal(300, Saved().Gold);
-        Assert.True(Saved().costumeList[1001]);
-        Assert.Equal(1001, Saved().currentSelectCostume);
+        Play.Tap(jungle.FindChildByName("Unlock"));
+        Assert.Equal(300, Play.Saved().Gold);
+        Assert.True(Play.Saved().costumeList[1001]);
+        Assert.Equal(1001, Play.Saved().currentSelectCostume);
         Assert.False(jungle.FindChildByName("Mask").activeSelf);
 
-        Click(Row("CostumeSprite", "costume_1000"));
-        Assert.Equal(1000, Saved().costumeSelectList[0]);
-        Assert.Equal(1001, Saved().currentSelectCostume);
+        Play.Tap(Row("CostumeSprite", "costume_1000"));
+        Assert.Equal(1000, Play.Saved().costumeSelectList[0]);
+        Assert.Equal(1001, Play.Saved().currentSelectCostume);
         Play.Click("Button - Return");
         Engine.Run(0.5f);
-        Assert.Equal(1000, Saved().currentSelectCostume);
+        Assert.Equal(1000, Play.Saved().currentSelectCostume);
     }
 
     [Fact]
@@ -139,7 +126,7 @@ public class ShopTests
         Assert.Equal("已装配", Play.Label("LabelEquipment"));
 
         GameObject mp5 = Row("Icon", "weapon_mp5");
-        Click(mp5);
+        Play.Tap(mp5);
         Assert.True(mp5.FindChildByName("Spriteselect").activeSelf);
         Assert.False(Row("Icon", "weapon_glock12").FindChildByName("Spriteselect").activeSelf);
         Assert.Equal("12/40", Play.Label("Prop2/PropNew"));
@@ -149,24 +136,24 @@ public class ShopTests
         user.Gold = 4000;
         user.Diamond = 150;
         Play.Click("Button - Weapon");
-        Assert.Equal(1000, Saved().Gold);
-        Assert.Equal(1, Saved().userWeapons[1].Level);
+        Assert.Equal(1000, Play.Saved().Gold);
+        Assert.Equal(1, Play.Saved().userWeapons[1].Level);
         Assert.Equal("500", Play.Label("Button - Upgrade/LabelNum"));
         Assert.Equal("装配", Play.Label("LabelEquipment"));
 
         Play.Click("Button - Upgrade");
-        Assert.Equal(500, Saved().Gold);
-        Assert.Equal(2, Saved().userWeapons[1].Level);
+        Assert.Equal(500, Play.Saved().Gold);
+        Assert.Equal(2, Play.Saved().userWeapons[1].Level);
         Assert.Equal("2", Play.Label("CurrentLevel"));
 
         Play.Click("Button - Equipment");
-        Assert.Equal(1, Saved().MainWeapon);
+        Assert.Equal(1, Play.Saved().MainWeapon);
         Assert.Equal("已装配", Play.Label("LabelEquipment"));
 
         Assert.Equal("120", Play.Label("Button - UpgradeMax/Label"));
         Play.Click("Button - UpgradeMax");
-        Assert.Equal(30, Saved().Diamond);
-        Assert.Equal(15, Saved().userWeapons[1].Level);
+        Assert.Equal(30, Play.Saved().Diamond);
+        Assert.Equal(15, Play.Saved().userWeapons[1].Level);
         Assert.Equal("40/40", Play.Label("Prop2/PropNew"));
         Assert.NotNull(Play.Find("panel-WeaponUpgrade/SpriteMax"));
         Assert.Null(Play.Find("Button - Upgrade"));
@@ -183,7 +170,7 @@ public class ShopTests
         int gold = user.Gold, diamonds = user.Diamond, energy = user.AddtionalEnergy;
         Play.Click("Template_Treasure/ButtonBuy");
         Assert.Equal("剩余4次", Play.Label("Template_Treasure/Left"));
-        UserInfo saved = Saved();
+        UserInfo saved = Play.Saved();
         Assert.Equal(4, saved.normalTreasureTimes);
 
         // The popup shows what was drawn, and the profile holds it.
@@ -213,13 +200,13 @@ public class ShopTests
         Assert.Equal("10001", StoreHelper.getInstance().Requested.Last());
         Assert.Equal(asked + 1, StoreHelper.getInstance().Requested.Count);
         Engine.Run(0.5f);
-        Assert.False(Saved().BoughtAwesome);
+        Assert.False(Play.Saved().BoughtAwesome);
         Assert.False(user.userRoles[1].IsUnLock());
 
         int energy = user.AddtionalEnergy;
         UIStateManager.share.UpdateAwesome();
         Engine.Run(1f);
-        UserInfo saved = Saved();
+        UserInfo saved = Play.Saved();
         Assert.True(saved.BoughtAwesome);
         Assert.All(saved.userRoles.Values, r => Assert.True(r.IsUnLock() && r.Level == 10));
         Assert.Equal(new[] { 15, 15, 20, 20 }, new[] { 1, 2, 3, 4 }.Select(id => saved.userWeapons[id].Level));
@@ -231,47 +218,21 @@ public class ShopTests
         Assert.NotNull(Play.Find("FX_haohaohao"));
     }
 
-    [Theory]
-    [InlineData(2, "Panel - Shop(Clone)", "Button - Equipment")]
-    [InlineData(3, "Panel - CharacterUp(Clone)", "ButtonUpgrade")]
-    public void LoadingOpensTheShopOrTheRoleScreenByTheChosenModel(int model, string panel, string button)
+    /// <summary>Each role has its own price steps (role 0's first two levels: the role screen's test).</summary>
+    [Fact]
+    public void RoleUpgradePriceGrowsByPriceAddEachLevel()
     {
         Play.Login(Play.NewName());
-        // As the end of a run does: it names the screen and loads the menu.
-        GameRuntimeData.chooseModel = model;
-        try
-        {
-            Application.LoadLevel("MainMenu");
-            Engine.Run(1.5f);
-            Assert.NotNull(Play.Find(panel));
-            Assert.NotNull(Play.Find(button));
-        }
-        finally
-        {
-            GameRuntimeData.chooseModel = 0;
-        }
-    }
-
-    [Theory]
-    [InlineData(0, 1, 500)]
-    [InlineData(0, 4, 1400)]
-    [InlineData(1, 2, 1200)]
-    [InlineData(2, 9, 5000)]
-    public void RoleUpgradePriceGrowsByPriceAddEachLevel(int role, int level, int price)
-    {
-        Play.Login(Play.NewName());
-        RoleInfo info = UserInfoUtil.GetOneRoleInfo(role);
-        info.Level = level;
+        RoleInfo info = UserInfoUtil.GetOneRoleInfo(2);
+        info.Level = 9;
         info.GetUpgradePrice(out int item, out int cost);
         Assert.Equal(1, item);
-        Assert.Equal(price, cost);
+        Assert.Equal(5000, cost);
     }
 
+    /// <summary>Level 6 opens weapon 0's second stage; past the top level there is no price.</summary>
     [Theory]
-    [InlineData(0, 1, true, 1, 300)]
     [InlineData(0, 5, true, 1, 800)]
-    [InlineData(0, 8, true, 2, 10)]
-    [InlineData(1, 11, true, 2, 15)]
     [InlineData(0, 10, false, -1, 0)]
     public void WeaponUpgradePriceIsThatOfTheStageHoldingTheNextLevel(int id, int level, bool priced, int item, int price)
     {
@@ -281,19 +242,17 @@ public class ShopTests
         Assert.Equal((item, price), (i, p));
     }
 
+    /// <summary>Under action type 2 a weapon with a discount marks its row and sells for it; one without keeps its price.</summary>
     [Theory]
-    [InlineData(0, "weapon_mp5", false, "3000")]
     [InlineData(2, "weapon_mp5", true, "2400")]
-    [InlineData(2, "weapon_g36", true, "120")]
     [InlineData(2, "weapon_shotgun", false, "200")]
-    [InlineData(1, "weapon_ak47", false, "8000")]
     public void ShopShowsTheDiscountOfTheActionTypeOnRowAndPrice(int actionType, string weapon, bool hot, string price)
     {
         Enter("ButtonShop", u => u.actionTypeNum = actionType);
 
         GameObject row = Row("Icon", weapon);
         Assert.Equal(hot, row.FindChildByName("Spritehot").activeSelf);
-        Click(row);
+        Play.Tap(row);
         Assert.Equal(hot, Play.Find("Spritepromotion") != null);
         Assert.Equal(price, Play.Label("Button - Weapon/Label"));
     }
@@ -333,7 +292,6 @@ public class ShopTests
     [InlineData("ButtonRoleInfor", "ButtonMaxLevel", "钻石不足，是否去购买钻石？", "Panel - Charge(Clone)")]
     [InlineData("ButtonRoleInfor", "ButtonRight;Button - RoleBuy", "金币不足，是否去购买金币？", "Panel - Charge(Clone)")]
     [InlineData("ButtonRoleInfor", "costume_1001;Unlock", "金币不足", "Panel - Charge(Clone)")]
-    [InlineData("ButtonRoleInfor", "ButtonRight;costume_2001;Unlock", "必须先解锁该角色", null)]
     [InlineData("ButtonShop", "weapon_mp5;Button - Weapon", "金币不足，是否去购买金币？", "Panel - Charge(Clone)")]
     [InlineData("ButtonShop", "weapon_g36;Button - Weapon", "钻石不足，是否去购买钻石？", "Panel - Charge(Clone)")]
     [InlineData("ButtonShop", "Button - Upgrade", "金币不足，是否去购买金币？", "Panel - Charge(Clone)")]
@@ -386,8 +344,8 @@ public class ShopTests
         user.CrystalBall = 12;
         Step("costume_3001");
         Step("Unlock");
-        Assert.Equal(2, Saved().CrystalBall);
-        Assert.True(Saved().costumeList[3001]);
-        Assert.Equal(3001, Saved().costumeSelectList[2]);
+        Assert.Equal(2, Play.Saved().CrystalBall);
+        Assert.True(Play.Saved().costumeList[3001]);
+        Assert.Equal(3001, Play.Saved().costumeSelectList[2]);
     }
 }

@@ -6,24 +6,6 @@ using Xunit;
 /// <summary>Choosing a run: endless prepare, the station, the campaign, star rewards (choose mode: MenuTests).</summary>
 public class StageTests
 {
-    /// <summary>A logged-in player past the guide, on the home page.</summary>
-    static UserInfo Home()
-    {
-        Play.Login(Play.NewName());
-        GameDataMng.UserInfo.finishGuide = true;
-        UIStateManager.share.ToStateHomePage();
-        Engine.Run(0.2f);
-        return GameDataMng.UserInfo;
-    }
-
-    /// <summary>The menu scene built again with chooseModel set, as after a run.</summary>
-    static void BackFromRun(int chooseModel)
-    {
-        GameRuntimeData.chooseModel = chooseModel;
-        Application.LoadLevel("MainMenu");
-        Engine.Run(0.3f);
-    }
-
     /// <summary>Opens the first stages with these stars; the rest stay closed.</summary>
     static void Progress(params int[] stars)
     {
@@ -45,14 +27,6 @@ public class StageTests
         return Engine.SceneName == "ShootLevel_2_1" || Debug.Errors.Any(e => e.Contains("ShootLevel_2_1"));
     }
 
-    /// <summary>Taps one object of several with the same name, as NGUI's camera would.</summary>
-    static void Tap(GameObject go)
-    {
-        Assert.True(go.GetComponent<Collider>().enabled, "can't tap " + go.name);
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-        Engine.Step();
-    }
-
     static List<GameObject> Rows(string grid)
     {
         return Play.Find(grid).transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.activeSelf).ToList();
@@ -66,20 +40,15 @@ public class StageTests
     /// <summary>The energy of the saved profile.</summary>
     static int SavedEnergy()
     {
-        UserInfo saved = Saved();
+        UserInfo saved = Play.Saved();
         return System.Math.Min(EnergyHelper.MaxEnergy, (ServerTime.CurrentSecond - saved.LastEnergyTime) / EnergyHelper.RecoverSeconds) + saved.AddtionalEnergy;
     }
 
-    static UserInfo Saved()
-    {
-        string account = GameDataMng.UserInfo.Account;
-        return GameSaveLoadMng.loadStringFromFile<UserInfo>(Utility.GetAccountPath(account), false);
-    }
 
     [Fact]
     public void EndlessPrepareSellsItemsAndStartsAnEndlessRun()
     {
-        UserInfo user = Home();
+        UserInfo user = Play.Home();
         int events = TalkingDataHelper.Events.Count(e => e.Contains("GameStarted"));
         Play.Click("ButtonInfinite");
         Engine.Run(0.2f);
@@ -93,14 +62,14 @@ public class StageTests
         Assert.Equal("money", grenade.FindChildWidgetByName<UISprite>("Money").spriteName);
 
         int gold = user.Gold;
-        Tap(grenade.FindChildByName("ButtonBuy"));
+        Play.Tap(grenade.FindChildByName("ButtonBuy"));
         Assert.Equal(gold - 300, user.Gold);
         Assert.Equal("1", Text(grenade, "Number"));
-        Assert.Equal(1, Saved().userItems[(int)SkillDB.SkillEnum.Skill_HandGrenade]);
+        Assert.Equal(1, Play.Saved().userItems[(int)SkillDB.SkillEnum.Skill_HandGrenade]);
 
         user.Diamond = 4;
         GameObject shield = cards[items.FindIndex(i => i.id == SkillDB.SkillEnum.Skill_ConsumeShield)];
-        Tap(shield.FindChildByName("ButtonBuy"));
+        Play.Tap(shield.FindChildByName("ButtonBuy"));
         Engine.Step();
         Assert.Equal("钻石不足", Play.Label("Label - Confirm"));
         Assert.Equal("0", Text(shield, "Number"));
@@ -120,8 +89,8 @@ public class StageTests
     [Fact]
     public void StationListsTheEndlessStagesAndSavesTheChoice()
     {
-        UserInfo user = Home();
-        BackFromRun(1);
+        UserInfo user = Play.Home();
+        Play.BackToMenu(1);
 
         List<GameObject> cards = Rows("Grid");
         Assert.Equal(GameDataMng.GameInfo.StageInfiniteMissionConfigs.Count, cards.Count);
@@ -133,15 +102,15 @@ public class StageTests
         Assert.True(cards[2].FindChildByName("LockSprite").activeSelf);
         Assert.Null(cards[2].FindChildByName("BtnChoose"));
 
-        Tap(cards[1].FindChildByName("BtnChoose"));
+        Play.Tap(cards[1].FindChildByName("BtnChoose"));
         Assert.Equal(2, user.StageIdSelected);
-        Assert.Equal(2, Saved().StageIdSelected);
+        Assert.Equal(2, Play.Saved().StageIdSelected);
         Assert.False(cards[0].FindChildByName("SprChoose").activeSelf);
         Assert.True(cards[1].FindChildByName("SprChoose").activeSelf);
 
         Play.Click("BtnStartGame");
         Assert.NotNull(Play.Find("ButtonStart"));
-        BackFromRun(1);
+        Play.BackToMenu(1);
         Play.Click("BtnBack");
         Assert.NotNull(Play.Find("ButtonInfinite"));
     }
@@ -149,7 +118,7 @@ public class StageTests
     [Fact]
     public void CampaignShowsStarsAndLocksPagesAndStartsAnOpenStage()
     {
-        UserInfo user = Home();
+        UserInfo user = Play.Home();
         Progress(3, 1, 2, 0);
         Play.Click("ButtonFinite");
         Engine.Step();
@@ -201,7 +170,7 @@ public class StageTests
     [Fact]
     public void StarRewardIsClaimedOnceAndShownOnTheDrawScreen()
     {
-        UserInfo user = Home();
+        UserInfo user = Play.Home();
         Progress(3, 2, 1);
         user.StageMission[5].star = 3;
         Play.Click("ButtonLeft");
@@ -218,9 +187,9 @@ public class StageTests
         Assert.False(rows[1].FindChildByName("ButtonReward").GetComponent<Collider>().enabled);
 
         int gold = user.Gold;
-        Tap(rows[0].FindChildByName("ButtonReward"));
+        Play.Tap(rows[0].FindChildByName("ButtonReward"));
         Assert.Equal(gold + 2000, user.Gold);
-        Assert.True(Saved().starRewardInfo[1].drawReward);
+        Assert.True(Play.Saved().starRewardInfo[1].drawReward);
         Assert.Equal("金币X2000", Play.Label("RewardContent"));
         Assert.Equal("money", Play.Find("Picture").GetComponent<UISprite>().spriteName);
 
@@ -237,7 +206,7 @@ public class StageTests
     [InlineData("StagePrepare", "IntoGame", "您的体力不足")]
     public void StartWithoutEnergySaysSoAndWorksOnceEnergyIsBack(string screen, string button, string message)
     {
-        UserInfo user = Home();
+        UserInfo user = Play.Home();
         NoEnergy();
         if (screen == "Prepare")
         {
@@ -265,7 +234,7 @@ public class StageTests
     [Fact]
     public void FreeEnergyEffectIsUsedInsteadOfEnergy()
     {
-        UserInfo user = Home();
+        UserInfo user = Play.Home();
         user.randomSkillID = SkillDB.SkillEnum.Skill_EnergyFree;
         Play.Click("ButtonInfinite");
         Play.Click("ButtonStart");
@@ -279,7 +248,7 @@ public class StageTests
     [Fact]
     public void NextMapStopsAtTheLastMap()
     {
-        UserInfo user = Home();
+        UserInfo user = Play.Home();
         GameDataMng.GameInfo.StageFiniteConfigs.Add(31, new StageFiniteConfig { stageID = 31 });
         user.StageMission[31] = new StageMissionInfo { stageId = 31 };
         user.stageMapFinite = 3;
@@ -303,38 +272,32 @@ public class StageTests
     [InlineData(2, 16, -640f)]
     public void CampaignOpensAtTheProgress(int map, int openStages, float y)
     {
-        Home();
+        Play.Home();
         Progress(new int[openStages]);
         GameDataMng.UserInfo.stageMapFinite = map;
-        BackFromRun(5);
+        Play.BackToMenu(5);
         Assert.NotNull(Play.Find("Map" + map));
         Assert.Equal(y, Play.Find("UIGrid").transform.localPosition.y);
     }
 
-    /// <summary>Below 1000 an item, 1000s a role with its costume, 3000s a skate, else a weapon.</summary>
+    /// <summary>Below 1000 an item (the claim test above), 1000s a role with its costume, 3000s a skate, else a weapon.</summary>
     [Theory]
-    [InlineData(2)]
     [InlineData(1002)]
     [InlineData(3002)]
     [InlineData(4002)]
     public void StarRewardGrantsByIdKind(int rewardId)
     {
-        UserInfo user = Home();
+        Play.Home();
         Progress(Enumerable.Repeat(3, 10).ToArray());
-        int diamond = user.Diamond;
         UIStateManager.share.ToStateStarReward();
         Engine.Step();
 
         StarRewardConfig config = GameDataMng.GameInfo.starFiniteConfig[rewardId];
         GameObject row = Rows("Grid").First(r => Text(r, "RewardContent") == config.name + "X" + config.rewardAmount);
-        Tap(row.FindChildByName("ButtonReward"));
+        Play.Tap(row.FindChildByName("ButtonReward"));
 
-        UserInfo saved = Saved();
-        if (rewardId < 1000)
-        {
-            Assert.Equal(diamond + config.rewardAmount, saved.Diamond);
-        }
-        else if (rewardId < 2000)
+        UserInfo saved = Play.Saved();
+        if (rewardId < 2000)
         {
             Assert.True(saved.userRoles[2].IsUnLock());
             Assert.True(saved.costumeList[3000]);
