@@ -8,25 +8,33 @@ using UnityEngine;
 
 public static class Commands
 {
-    /// <summary>The first active object with that name (or path A/B), depth first over the scene.</summary>
+    /// <summary>The first active object with that name (or path A/B), depth first over the scene, as show
+    /// prints them; NAME#N is the N-th of them (from 1).</summary>
     public static GameObject FindActive(string path)
     {
+        int n = 1;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out int nth))
+        {
+            n = nth;
+            path = path.Substring(0, hash);
+        }
         string[] parts = path.Split('/');
         foreach (GameObject root in Roots())
         {
-            GameObject found = FindIn(root.transform, parts);
+            GameObject found = FindIn(root.transform, parts, ref n);
             if (found != null) return found;
         }
         return null;
     }
 
-    static GameObject FindIn(Transform t, string[] parts)
+    static GameObject FindIn(Transform t, string[] parts, ref int n)
     {
         if (!t.gameObject.activeInHierarchy) return null;
-        if (t.name == parts[parts.Length - 1] && Matches(t, parts)) return t.gameObject;
+        if (t.name == parts[parts.Length - 1] && Matches(t, parts) && --n == 0) return t.gameObject;
         foreach (Transform c in t)
         {
-            GameObject found = FindIn(c, parts);
+            GameObject found = FindIn(c, parts, ref n);
             if (found != null) return found;
         }
         return null;
@@ -82,6 +90,30 @@ public static class Commands
         }
         Console.WriteLine("no active input in: " + rest);
         return false;
+    }
+
+    /// <summary>Holds the key down for a frame; with a NAME after the code, also sends OnKey to that object,
+    /// as NGUI's camera does to the selected one.</summary>
+    public static bool Key(string rest)
+    {
+        int sp = rest.IndexOf(' ');
+        string name = sp < 0 ? null : rest.Substring(sp + 1).Trim();
+        KeyCode code;
+        if (!Enum.TryParse(sp < 0 ? rest : rest.Substring(0, sp), out code))
+        {
+            Console.WriteLine("unknown key: " + rest);
+            return false;
+        }
+        GameObject go = name == null ? null : FindActive(name);
+        if (name != null && go == null)
+        {
+            Console.WriteLine("no active object named " + name);
+            return false;
+        }
+        Input.PressKey(code);
+        if (go != null) go.SendMessage("OnKey", code, SendMessageOptions.DontRequireReceiver);
+        Engine.Step();
+        return true;
     }
 
     /// <summary>Drags the mouse 200 pixels from the middle of the screen over a few frames.</summary>

@@ -1,6 +1,6 @@
 // The start: does the engine player's part. Loads the first scene, then reads commands (from standard
 // input, or from the file named as the argument), one a line: wait S, click NAME, type NAME TEXT,
-// key CODE, swipe up|down|left|right, show, quit.
+// key CODE [NAME], swipe up|down|left|right, show, quit.
 using System;
 using System.Globalization;
 using System.IO;
@@ -39,16 +39,7 @@ static class Program
                     Commands.Type(rest);
                     break;
                 case "key":
-                    KeyCode code;
-                    if (Enum.TryParse(rest, out code))
-                    {
-                        Input.PressKey(code);
-                        Engine.Step();
-                    }
-                    else
-                    {
-                        Console.WriteLine("unknown key: " + rest);
-                    }
+                    Commands.Key(rest);
                     break;
                 case "swipe":
                     Commands.Swipe(rest);

@@ -37,7 +37,8 @@ public class SceneState : BaseState
             mStateCurrent.OnLeave();
         }
 
-        mStateLast = mStateCurrent;
+        // Changing to the current state itself keeps the earlier last state, so a return still leaves it.
+        if (state != mStateCurrent) mStateLast = mStateCurrent;
         mStateCurrent = state;
 
         if (state != null)

@@ -1,8 +1,8 @@
 /// <summary>
 /// Game mode stored in GameRuntimeData.chooseModel when leaving a run; SINGLEPLAYER has the value
-/// of UIStateId.MainMenu, so the menu opens on the main menu.
+/// of UIStateId.Stage, so the menu opens on the stage station.
 /// </summary>
 public enum SelectModel
 {
-    SINGLEPLAYER = 0
+    SINGLEPLAYER = (int)UIStateId.Stage
 }

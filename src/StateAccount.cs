@@ -334,6 +334,11 @@ public class StateAccount : SceneState
         //如果不是新的一天，则不需要重新生成任务
         else
         {
+            // Today's sign-in not yet taken: the notice leads to it again.
+            if (!GameDataMng.UserInfo.activityRecordInfo.isRewardToday)
+            {
+                GameRuntimeData.chooseModel = (int)UIStateId.Notice;
+            }
             SceneManager.Share.GotoNextScene("MainMenu");     ///载入主面板界面
         }
     }

@@ -67,6 +67,16 @@ public class AccountTests
     }
 
     [Fact]
+    public void ALongNameIsCutToTheInputsLimitAndEnters()
+    {
+        string name = Play.NewName() + new string('x', 30);
+        Play.Login(name, true);
+        Assert.Equal(name.Substring(0, 16), GameDataMng.UserInfo.Account);
+        Assert.Equal("MainMenu", Engine.SceneName);
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
     public void GoodNameBuildsSavesAndEntersTheMenu()
     {
         string name = Play.NewName();

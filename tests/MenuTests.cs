@@ -345,7 +345,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void ChargeShowsTheChosenRowsSellsForDiamondsAndSendsPacksToTheStore()
+    public void ChargeShowsTheChosenRowsSellsForDiamondsTurnsToDiamondsWhenShortAndSendsPacksToTheStore()
     {
         Enter();
         int gold = GameDataMng.UserInfo.Gold, diamond = GameDataMng.UserInfo.Diamond;
@@ -367,7 +367,13 @@ public class MenuTests
         ReEnter();
         Assert.Equal(gold + 2000, GameDataMng.UserInfo.Gold);
 
-        UIStateManager.share.ToStateCharge(2);
+        // Short of diamonds on the gold page: the diamond page opens, and its return still leaves charge.
+        UIStateManager.share.ToStateCharge(1);
+        Engine.Run(0.1f);
+        GameDataMng.UserInfo.Diamond = 10;
+        Play.Click("Button - Sell");
+        Engine.Run(0.1f);
+        Play.Click("Button - Confirm");
         Engine.Run(0.1f);
         Play.Find("pName").GetComponent<UILabel>().text = "";
         UIStateManager.share.RefreshCharge();
@@ -377,7 +383,7 @@ public class MenuTests
         Play.Click("Button - Confirm");
         Engine.Run(1f);
         Assert.Equal("600", StoreHelper.getInstance().Requested.Last());
-        Assert.Equal(diamond - 20, GameDataMng.UserInfo.Diamond);
+        Assert.Equal(10, GameDataMng.UserInfo.Diamond);
 
         Play.Click("Panel - Charge(Clone)/Button - Return");
         Assert.NotNull(Play.Find("Panel - HomePage(Clone)"));

@@ -112,12 +112,16 @@ public class MissionTests
     }
 
     [Fact]
-    public void NoticeShowsTheNextVersionThenOpensSignInOnlyWhileItIsOpen()
+    public void NoticeShowsTheNextVersionAtEachLoginThenOpensSignInOnlyWhileItIsOpen()
     {
         string name = Play.NewName();
         Play.Login(name, true);
         TimeSpan left = Utility.GetTimeToNextVersion();
         Assert.StartsWith(string.Format("距离下个版本\n\n {0:D2}天！！", left.Days), Play.Label("NextVersionTime"));
+
+        // Left at the notice: a login later that day opens it again, as today's sign-in is still open.
+        Play.Login(name, true);
+        Assert.True(Active("NextVersionTime"));
         Play.Click("ButtonConfirm");
         Engine.Run(0.2f);
         Assert.True(Active("ButtonSignin"));

@@ -26,6 +26,7 @@ static class Play
     public static void Start()
     {
         Debug.Errors.Clear();
+        UnityEngine.Random.InitState(1);
         Engine.Start("GameStart");
         Engine.Run(0.1f);
     }

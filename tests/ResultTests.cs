@@ -61,7 +61,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void PauseFreezesTheRunAndResumeCountsDownThenRunsOnAndASecondPauseLeavesForTheMenu()
+    public void PauseFreezesTheRunAndResumeCountsDownThenRunsOnAndASecondPauseLeavesForTheStation()
     {
         Running();
         AudioSource gun = Arsenal.instance.GetCurrentWeapon().GetComponent<AudioSource>();
@@ -98,6 +98,8 @@ public class ResultTests
         Assert.Equal("MainMenu", Engine.SceneName);
         Assert.Equal(1f, Time.timeScale);
         Engine.Run(0.5f);
+        Assert.NotNull(Play.Find("BtnStartGame"));
+        Play.Click("BtnBack");
         Assert.NotNull(Play.Find("ButtonInfinite"));
         Assert.Empty(Debug.Errors);
     }

@@ -118,6 +118,18 @@ public class ShopTests
     }
 
     [Fact]
+    public void TyphoonCostumeOnTheRoleScreenLoopsItsEffect()
+    {
+        Enter("ButtonRoleInfor", u => u.userRoles[1].UnLock());
+        Play.Click("ButtonRight");
+        Engine.Run(0.5f);
+        Play.Tap(Row("CostumeSprite", "costume_2001"));
+        Engine.Run(5f);
+        Assert.NotNull(Play.Find("PivotOfRole").FindChildByPartName("fx_typhoon_UI"));
+        Assert.Empty(Debug.Errors);
+    }
+
+    [Fact]
     public void ShopBuysUpgradesEquipsAndMaxesAWeaponAndSavesEach()
     {
         UserInfo user = Enter("ButtonShop");

@@ -1,5 +1,5 @@
-// Stand-in for NGUI 3's text input and drop-down: UIInput (value, onChange, the label showing the
-// value) and UIPopupList (items, value, onChange, Show/Close with a clickable list of items).
+// Stand-in for NGUI 3's text input and drop-down: UIInput (value, characterLimit, onChange, the label
+// showing the value) and UIPopupList (items, value, onChange, Show/Close with a clickable list of items).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,12 +12,15 @@ public class UIInput : MonoBehaviour
 
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
+    /// <summary>The most characters the value holds; 0 is no limit.</summary>
+    public int characterLimit;
+
     [SerializeField] protected string mValue = "";
 
     string mDefaultText;
     bool mDoInit = true;
 
-    /// <summary>Setting a different value updates the label and runs onChange. Null is kept as "".</summary>
+    /// <summary>Setting a different value, cut to characterLimit, updates the label and runs onChange. Null is kept as "".</summary>
     public string value
     {
         get { return mValue; }
@@ -25,6 +28,7 @@ public class UIInput : MonoBehaviour
         {
             if (mDoInit) Init();
             if (value == null) value = "";
+            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
             if (mValue == value) return;
             mValue = value;
             UpdateLabel();

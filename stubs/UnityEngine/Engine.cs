@@ -41,7 +41,8 @@ namespace UnityEngine
             void Tick();
         }
 
-        /// <summary>Throws away every object and resets time, input and the random seed.</summary>
+        /// <summary>Throws away every object and resets time and input; the random sequence goes on, seeded
+        /// anew at each launch as in Unity.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects.ToArray())
@@ -59,7 +60,6 @@ namespace UnityEngine
             SceneName = null;
             Time.Reset();
             Input.Reset();
-            Random.InitState(1);
             Resources.ClearCache();
             Physics.Reset();
         }

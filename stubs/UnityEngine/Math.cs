@@ -309,10 +309,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Deterministic: reseeded by the engine when it starts.</summary>
+    /// <summary>Seeded anew at each launch, as in Unity; InitState fixes the sequence.</summary>
     public static class Random
     {
-        static System.Random rng = new System.Random(1);
+        static System.Random rng = new System.Random();
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
