@@ -24,6 +24,12 @@ public class BowlingBall : SpawnerPhysicalBullet
         starPos = transform.position;
 	}
 
+    // A ball the pool hands out again starts over where it is spawned; Start ran only for its first throw.
+    void OnSpawned()
+    {
+        if (ballObj != null) Start();
+    }
+
     protected override void UpdateBullet()
     {
         WorldTypeChange(ballObj);

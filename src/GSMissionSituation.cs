@@ -63,6 +63,9 @@ public class GSMissionSituation : SceneState
         StageMissionInfo stageMissionInfoOne = GameDataMng.UserInfo.StageMission[GameRuntimeData.stageIDFinite];
 
         var star  = GSStageMission.Share.GetMissionNumber();
+        // The stage keeps the most star thresholds any of its runs reached; OnDisable saves it.
+        int starsReached = (star >= stageMissionConfig.starOne ? 1 : 0) + (star >= stageMissionConfig.starTwo ? 1 : 0) + (star >= stageMissionConfig.starThree ? 1 : 0);
+        stageMissionInfoOne.star = Mathf.Max(stageMissionInfoOne.star, starsReached);
         bool  realfalg = false;
         GameObject StarOne = GenericHelper.FindChildByName(gameObject, "StarOne", true);
         // Treasure collected during the run is added on every result, success or failure.

@@ -21,8 +21,7 @@ public class GuideManager
         FirstBattleControlJump,
         FirstUseHeavyWeapon,
         FirstUseItem,
-        FirstReturnMainMenu,
-        // The weapon shop.
+        // The weapon shop, on the home page after either end of the first run.
         FirstEnterWeaponShop,
         FirstSelectMP5,
         FirstBuyMP5,
@@ -39,7 +38,9 @@ public class GuideManager
         FirstEnterRoleShop,
         FirstUpgradeRole,
         FourthReturnMainMenu,
-        // Steps that no screen shows come last, so they never hold the others up.
+        // Steps that no screen shows come last, so they never hold the others up; so does the campaign
+        // screen's return, which a first run lost on the endless results never passes.
+        FirstReturnMainMenu,
         ThirdReturnMainMenu,
         FirstSelectRole,
         FirstBattleShortSkill,

@@ -768,8 +768,10 @@ public class PlayerShoot : MonoBehaviour
 
         GameObject prefab = Resources.Load<GameObject>("Prefabs/Players/Tank");
         GameObject teffect = Resources.Load<GameObject>("Prefabs/Effects/FX_Tank_change");
+        // One tank at a time: a pickup while the tank is on only restarts its timer below.
+        bool onTank = shapeShiftGameObject != null && shapeShiftGameObject.activeSelf;
 
-        if (prefab)
+        if (prefab && !onTank)
         {
             shapeShiftGameObject = Spawner.Spawn(prefab, _transform, _transform.position, Quaternion.identity);
             // Parent and offset are set only when the spawner did not already parent the object;
@@ -786,7 +788,7 @@ public class PlayerShoot : MonoBehaviour
             playerTank.StartFire();
         }
 
-        if (teffect)
+        if (teffect && !onTank)
         {
             tankEffect = Spawner.Spawn(teffect, _transform, _transform.position, Quaternion.identity);
             if (tankEffect.transform.parent == null)
@@ -824,7 +826,8 @@ public class PlayerShoot : MonoBehaviour
     void ClearShapeShift()
     {
         hasVehicle = false;
-        d_invulnerable = false;
+        // A finished run stays unharmed.
+        d_invulnerable = IsEndOrFinish();
         playerSkin.SetActive(true);
         playerTank.StopFire();
         EquipWeapon();

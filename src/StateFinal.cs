@@ -389,6 +389,7 @@ public class StateFinal : SceneState
         }
 
         UserInfoUtil.AddReward(reward);
+        UserInfoUtil.Save(null);
         ChangeLabelState();
     }
 

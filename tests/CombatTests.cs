@@ -437,6 +437,24 @@ public class CombatTests
         Assert.True(cook == null || Hp(cook) < 150f);
     }
 
+    /// <summary>The grenade's ball comes from the pool: each one thrown rolls its way, not only the first.</summary>
+    [Fact]
+    public void EveryGrenadeRollsNotOnlyTheFirst()
+    {
+        Running(user => user.userItems = new Dictionary<int, int> { { 13, 3 } });
+        for (int i = 0; i < 2; i++)
+        {
+            Play.Click("ButtonSkillMiddle");
+            Run(0.5f);
+            BowlingBall ball = Object.FindObjectsOfType<BowlingBall>().Single();
+            float z = ball.transform.position.z;
+            Run(0.2f);
+            Assert.True(ball.gameObject.activeInHierarchy);
+            Assert.True(ball.transform.position.z > z);
+            Run(8f);
+        }
+    }
+
     Launcher Hold(string launcher, string projectile)
     {
         GameObject go = new GameObject(launcher);
@@ -482,6 +500,40 @@ public class CombatTests
         Assert.False(tank.gameObject.activeSelf);
         Assert.True(Arsenal.instance.GetCurrentWeapon().activeSelf);
         Assert.True(GenericHelper.FindChildByName(Player.gameObject, "P_M_Body").activeSelf);
+    }
+
+    /// <summary>A second tank drop taken as a tank keeps the one tank and restarts its 15 s; none stays after.</summary>
+    [Fact]
+    public void ASecondTankPickupKeepsOneTankAndRestartsItsTime()
+    {
+        Running();
+        PlaceDrop("DP_Tank", 8);
+        Run(5f);
+        PlaceDrop("DP_Tank", 8);
+        Run(0.5f);
+        Assert.Single(Player.GetComponentsInChildren<PlayerTank>());
+        Run(11f);
+        Assert.True(Player.HasVehicle);
+        Run(5f);
+        Assert.False(Player.HasVehicle);
+        Assert.Empty(Player.GetComponentsInChildren<PlayerTank>());
+    }
+
+    /// <summary>A tank whose time ends after a won campaign run leaves the finished player unharmed.</summary>
+    [Fact]
+    public void ATankEndingAfterTheRunIsWonLeavesThePlayerUnharmed()
+    {
+        Play.Running(null, 1);
+        PlaceDrop("DP_Tank", 8);
+        Run(0.5f);
+        GSStageMission.Share.MissionCount("Enemy", 15);
+        Run(16f);
+        Assert.False(Player.HasVehicle);
+        float hp = GameScore.Hp;
+        Player.OnDamage(hp);
+        Run(2f);
+        Assert.Equal(hp, GameScore.Hp);
+        Assert.Equal("通关成功", Play.Label("Success"));
     }
 
     /// <summary>The vehicle offer counts down 5 s and sells for diamonds, or is given once free; the

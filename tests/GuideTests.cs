@@ -52,7 +52,7 @@ public class GuideTests
     /// <summary>Each step's hint shows over its target; tapping it ends the step, the next one comes, and each is saved.</summary>
     [Theory]
     [InlineData(GuideType.FirstBattlePrepareFight, 0, "点击这里\n开始闯关|点击这里\n选择关卡|这里可以\n查看任务|点击这里\n购买道具|点击这里\n开始战斗", "ShootLevel_2_1")]
-    [InlineData(GuideType.FirstReturnMainMenu, 5, "点击这里\n返回主界面|点击这里\n武器商城|点击这里\n选择MP5|点击这里\n购买MP5|点击这里\n升级MP5|点击这里\n装备MP5|点击这里\n返回主界面", "MainMenu")]
+    [InlineData(GuideType.FirstEnterWeaponShop, 0, "点击这里\n武器商城|点击这里\n选择MP5|点击这里\n购买MP5|点击这里\n升级MP5|点击这里\n装备MP5|点击这里\n返回主界面", "MainMenu")]
     [InlineData(GuideType.SecondBattlePrepareFight, 0, "点击这里\n准备战斗|点击这里\n购买道具|点击这里\n开始战斗", "ShootLevel_2_1")]
     public void MenuStepsShowOneAfterAnotherAndAreSaved(GuideType from, int chooseModel, string texts, string sceneAfter)
     {
@@ -109,7 +109,7 @@ public class GuideTests
     /// the step asks for, and runs on once it is done.
     /// </summary>
     [Fact]
-    public void FirstRunStopsForEachBattleStepUntilItsSwipeOrButton()
+    public void FirstRunStopsForEachBattleStepUntilItsSwipeOrButtonAndALossLeadsToTheWeaponShopStep()
     {
         NewPlayer(GuideType.FirstBattleMovingLeft);
         Play.Click("ButtonFinite");
@@ -166,6 +166,15 @@ public class GuideTests
         Assert.True(ShooterInput.Instance.AcceptInput);
         Assert.True(SavedAsFinished(GuideType.FirstUseItem));
         Assert.Empty(Debug.Errors);
+
+        // Lost, the first run ends on the endless results, whose Main Menu leads home to the weapon shop's step.
+        Player.Invulnerable = false;
+        Player.OnDamage(GameScore.Hp);
+        Engine.Run(1.8f);
+        Play.Click("GiftGroup1/Button");
+        Play.Click("Button - MainMenu");
+        Engine.Run(0.6f);
+        Assert.Equal("点击这里\n武器商城", HintText());
     }
 
     /// <summary>

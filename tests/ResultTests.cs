@@ -168,7 +168,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void EndlessResultsShowTheRunAddItToTheProfileGiveOneCardAndRestart()
+    public void EndlessResultsShowTheRunAddItToTheProfileGiveOneSavedCardAndRestart()
     {
         UserInfo user = Running(0);
         user.SingleStageMileage = 5;
@@ -199,6 +199,7 @@ public class ResultTests
         int[] after = Items(user);
         before[card.Key - 1] += card.Value;
         Assert.Equal(before, after);
+        Assert.Equal(after, Items(Play.Saved()));
         Assert.Equal(Color.gray, Play.Find("GiftGroup1/card1").GetComponent<UITexture>().color);
         Play.Click("GiftGroup3/Button");
         Assert.Equal(after, Items(user));
@@ -317,7 +318,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void ADistanceStageEndsAtItsTargetAndTheResultsPayTheFirstClearAndOpenTheNextStage()
+    public void ADistanceStageEndsAtItsTargetAndTheResultsPayTheFirstClearKeepTheStarsAndOpenTheNextStage()
     {
         UserInfo user = Running(0, 3);
         StageFiniteMissionConfig mission = GameDataMng.GameInfo.StageFiniteMissionConfigs[3];
@@ -345,12 +346,14 @@ public class ResultTests
         Assert.Equal(gold + 400 + (card.Key == 1 ? card.Value : 0), user.Gold);
         Assert.True(Play.Saved().StageMission[3].firstRewarded);
         Assert.Equal(user.Gold, Play.Saved().Gold);
+        Assert.Equal(3, Play.Saved().StageMission[3].star);
         Assert.NotNull(Play.Find("LabelRestart"));
 
         Play.Click("ButtonConfirm");
         Engine.Run(0.5f);
         Assert.Equal("MainMenu", Engine.SceneName);
         Assert.Equal("StateStage", UIStateManager.share.mStateCurrent.GetType().Name);
+        Assert.Equal("StageFiniteStar", Play.Find("Reward2/ThreeStar/star3").GetComponent<UISprite>().spriteName);
         Assert.Empty(Debug.Errors);
     }
 
