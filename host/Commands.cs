@@ -55,7 +55,8 @@ public static class Commands
         return roots;
     }
 
-    /// <summary>As NGUI's camera does: the object must have an enabled collider to be hit. Runs a frame.</summary>
+    /// <summary>As NGUI's camera does: the object must have an enabled collider to be hit, and an active
+    /// child's collider over it takes the touch instead. Runs a frame.</summary>
     public static bool Click(string name)
     {
         GameObject go = FindActive(name);
@@ -69,6 +70,18 @@ public static class Commands
         {
             Console.WriteLine(name + " can't be clicked");
             return false;
+        }
+        foreach (Transform child in go.transform)
+        {
+            Collider cover = child.GetComponent<Collider>();
+            if (child.gameObject.activeInHierarchy && cover != null && cover.enabled && cover.bounds.Intersects(c.bounds))
+            {
+                // NGUI's camera hands the touch to the topmost collider: the cover takes it.
+                Console.WriteLine(name + " is covered by " + child.name);
+                child.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                Engine.Step();
+                return false;
+            }
         }
         go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         Engine.Step();

@@ -144,6 +144,20 @@ public class ResultTests
         Assert.Empty(Debug.Errors);
     }
 
+    /// <summary>While the player dies the skill buttons are covered: a grenade pressed then lands on
+    /// the cover, and the relive offer still comes.</summary>
+    [Fact]
+    public void ACoveredGrenadeButtonTakesNoPressWhileThePlayerDies()
+    {
+        Play.Running(user => user.userItems = new Dictionary<int, int> { { 13, 3 } });
+        Player.OnDamage(GameScore.Hp);
+        Engine.Step();
+        Assert.False(Commands.Click("ButtonSkillMiddle"));
+        Engine.Run(1.8f);
+        Assert.Equal(PlayerShoot.PlayerStatus.Finish, Player.status);
+        Assert.NotNull(Play.Find("Panel - Relive(Clone)"));
+    }
+
     /// <summary>Quitting or letting the countdown run out leads to the results, which pay the run once.</summary>
     [Theory]
     [InlineData(true)]
