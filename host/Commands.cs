@@ -71,21 +71,21 @@ public static class Commands
             Console.WriteLine(name + " can't be clicked");
             return false;
         }
+        // NGUI's camera hands the touch to the topmost collider: a cover over the object takes it.
+        GameObject hit = go;
         foreach (Transform child in go.transform)
         {
             Collider cover = child.GetComponent<Collider>();
             if (child.gameObject.activeInHierarchy && cover != null && cover.enabled && cover.bounds.Intersects(c.bounds))
             {
-                // NGUI's camera hands the touch to the topmost collider: the cover takes it.
                 Console.WriteLine(name + " is covered by " + child.name);
-                child.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-                Engine.Step();
-                return false;
+                hit = child.gameObject;
+                break;
             }
         }
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        hit.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         Engine.Step();
-        return true;
+        return hit == go;
     }
 
     /// <summary>NAME may hold spaces: the longest prefix that names an active object with a UIInput wins. Runs a frame.</summary>
