@@ -159,7 +159,7 @@ public class Arsenal : MonoBehaviour
 			return;
 		}
 		//当残弹为0 不能切换
-		if (ExtraWeapon.weaponData.GetVolume() < ExtraWeapon.weaponData.GetMaxVolume() && d_curWeapon == 0)
+		if (ExtraWeapon.weaponData.GetVolume() <= 0 && d_curWeapon == 0)
 		{
 			return;
 		}
@@ -193,10 +193,10 @@ public class Arsenal : MonoBehaviour
             }
 
 		}
-        // Activate before deactivating: when the match is the slot already in use, d_preWeapon
-        // equals d_curWeapon and this pair turns it off again.
-        d_weapons[d_curWeapon].gameObject.SetActive(true);
+        // Deactivate before activating: when the match is the slot already in use, d_preWeapon
+        // equals d_curWeapon and it stays on.
         d_weapons[d_preWeapon].gameObject.SetActive(false);
+        d_weapons[d_curWeapon].gameObject.SetActive(true);
 
 
 		if(switchDelegate != null)

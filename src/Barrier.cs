@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 [System.Serializable]
@@ -198,6 +199,7 @@ public class Barrier : MonoBehaviour
     public string GetOneDrop(BarrierData dat)
     {
         int weightSum = 0;
+        List<int> dropWeights = new List<int>(dat.dropWeights);
         if (GSPanelMain.instance.hasDropTreasureIncreased)
         {
             int dropWeightCount = dat.dropNames.Count;
@@ -206,32 +208,28 @@ public class Barrier : MonoBehaviour
             {
                 if (dat.dropNames[i].Contains("DP_FreeTreasure"))
                 {
-                    // Divides by (1 + buff) then multiplies back, so the boost is applied once to
-                    // a base weight. With buff 0.5 and weight 10: 10/1.5 = 6, then 6*1.5 = 9. Only
-                    // the first free-treasure entry is changed, and the change is stored in dat.
-                    dat.dropWeights[i] = (int)(dat.dropWeights[i] / (1f + buffRate));
-                    if (dat.dropWeights[i] == 0)
-                        dat.dropWeights[i] = 1;
-                    dat.dropWeights[i] = (int)(dat.dropWeights[i] * (1f + buffRate));
+                    // The boost is applied to a copy, so the table's weight stays as it is. With buff
+                    // 0.5 and weight 10 the draw uses 15. Only the first free-treasure entry is changed.
+                    dropWeights[i] = (int)(dropWeights[i] * (1f + buffRate));
                     break;
                 }
             }
         }
 
-        foreach (int weight in dat.dropWeights)
+        foreach (int weight in dropWeights)
         {
             weightSum += weight;
         }
         // Unity's integer Range excludes the upper bound, so random lies in 0 to weightSum minus
         // 1.
         int random = UnityEngine.Random.Range(0, weightSum);
-        for (int i = 0; i < dat.dropWeights.Count; i++)
+        for (int i = 0; i < dropWeights.Count; i++)
         {
-            if (dat.dropWeights[i] > random)
+            if (dropWeights[i] > random)
             {
                 return dat.dropNames[i];
             }
-            random -= dat.dropWeights[i];
+            random -= dropWeights[i];
         }
         return null;
     }
@@ -502,7 +500,7 @@ public class Barrier : MonoBehaviour
         {
             // Touching the player hurts the player, unless the player is charging, in which case
             // the enemy takes the charge damage itself.
-            if (!PlayerShoot.instance.isChargeStatus)
+            if (!PlayerShoot.instance.d_isCharging)
             {
                 other.SendMessage("OnDamage", barrierData.weaponDamage, SendMessageOptions.DontRequireReceiver);
             }
@@ -511,8 +509,8 @@ public class Barrier : MonoBehaviour
                 _health.GetKilledType = BarrierKilledType.ByCharge;
                 _health.OnDamage(PlayerSkill.Share.chargeDamage, false);
             }
-            // Non-boss enemies are knocked away on contact; bosses stay.
-            if (!isBoss)
+            // Non-boss enemies are knocked away on contact; bosses stay, and so does one the charge killed.
+            if (!isBoss && d_state != BarrierState.Dead)
             {
                 OnBump();
             }

@@ -162,6 +162,11 @@ public class BarrierAnimation : MonoBehaviour
                 _animation[m_animIdle.name].weight = 1;
                 _animation[m_animIdle.name].enabled = true;
             }
+            // Run sits on a higher layer and would hide idle.
+            if (null != m_aniRun)
+            {
+                _animation[m_aniRun.name].enabled = false;
+            }
         }
         else if (null != m_animIdle)
         {

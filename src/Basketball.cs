@@ -48,11 +48,10 @@ public class Basketball : SpawnerPhysicalBullet  {
                 float curDamage = d_damage;
                 if (barrier != null)
                 {
-                    // Damage is scaled only when a Barrier is found. IsBoss is still called on it
-                    // below, so hit targets are expected to carry one.
+                    // Damage is scaled only when a Barrier is found; without one the target is no boss.
                     curDamage = curDamage * Utility.HarmRate();
                 }
-                bool isBoss = barrier.IsBoss();
+                bool isBoss = barrier != null && barrier.IsBoss();
                 if (!isKindled) //正常伤害
                 {
                     if (!isBoss)

@@ -68,7 +68,7 @@ public class BowlingBall : SpawnerPhysicalBullet
                 }
                 // Boss hits consume the ball with Destroy instead of Spawner.Kill, unlike the
                 // range limit above.
-                bool isBoss = barrier.IsBoss();
+                bool isBoss = barrier != null && barrier.IsBoss();
                 if (!isKindled) //正常伤害
                 {
                     if (!isBoss)

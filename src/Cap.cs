@@ -72,9 +72,7 @@ public class Cap : SpawnerPhysicalBullet {
                 {
                     curDamage = curDamage * Utility.HarmRate();
                 }
-                // As in the other skills, a Barrier is needed on the hit target to check for a
-                // boss.
-                bool isBoss = barrier.IsBoss();
+                bool isBoss = barrier != null && barrier.IsBoss();
                 if (!isKindled) //正常伤害
                 {
                     if (!isBoss)

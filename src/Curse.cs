@@ -64,7 +64,7 @@ public class Curse : SpawnerPhysicalBullet
                 {
                     curDamage = curDamage * Utility.HarmRate();
                 }
-                bool isBoss = barrier.IsBoss();
+                bool isBoss = barrier != null && barrier.IsBoss();
                 if (!isBoss)
                 {
                     health.OnDamage(curDamage,true);

@@ -65,8 +65,7 @@ public class FileObjScr : SpawnerPhysicalBullet {
                 {
                     curDamage = curDamage * Utility.HarmRate();
                 }
-                // A Barrier is needed on the hit target for the boss check.
-                bool isBoss = barrier.IsBoss();
+                bool isBoss = barrier != null && barrier.IsBoss();
                 if (!isKindled) //正常伤害
                 {
                     if (!isBoss)

@@ -1038,7 +1038,7 @@ public class PlayerShoot : MonoBehaviour
     IEnumerator DelayEquipWeapon(float t)
     {
         yield return new WaitForSeconds(t);
-        if (!isChargeStatus)
+        if (!d_isCharging)
         {
             PlayerSkill.Share.ShowSkill();
         }

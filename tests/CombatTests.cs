@@ -259,6 +259,39 @@ public class CombatTests
         }
     }
 
+    /// <summary>The treasure compass, spent at an endless run's start, raises the free treasure's weight
+    /// by its buff (50:50 becomes 50:75) at every draw, and leaves the table as it was.</summary>
+    [Fact]
+    public void TheTreasureCompassRaisesTheTreasuresShareOfTheLoot()
+    {
+        Running(user => UserInfoUtil.AddBuyingItem((int)SkillDB.SkillEnum.Skill_TreasureDrop, 1));
+        GameObject holder = new GameObject("Holder");
+        holder.SetActive(false);
+        Barrier barrier = holder.AddComponent<Barrier>();
+        BarrierData cook = Database.instance.barrierDB.getBarrierData("CookClow");
+        const int n = 20000;
+        int treasures = 0;
+        for (int i = 0; i < n; i++)
+            if (barrier.GetOneDrop(cook) == "DP_FreeTreasure") treasures++;
+        Assert.InRange(treasures / (float)n, 0.58f, 0.62f);
+        Assert.Equal(new List<int> { 50, 50 }, cook.dropWeights);
+    }
+
+    /// <summary>A dash runs over a small enemy: the charge kills it, counted once with one drop.</summary>
+    [Fact]
+    public void ADashKillsTheEnemyItRunsIntoOnce()
+    {
+        Running();
+        PlaceDrop("DP_Charge", 8);
+        Run(0.4f);
+        Health clow = Place("Clow_Small", 20, 0, WithDrop("Clow_Small", "DP_Score")).GetComponent<Health>();
+        int kills = GameScore.Kills;
+        for (int i = 0; i < 60 && GameScore.Kills == kills; i++) Step();
+        Assert.Equal(kills + 1, GameScore.Kills);
+        Assert.True(clow.HealthValue <= 0);
+        Assert.Single(clow.transform.parent.GetComponentsInChildren<Drop>());
+    }
+
     /// <summary>A pickup gives what it holds, and its picture flies to the HUD.</summary>
     [Theory]
     [InlineData("DP_Charge", "skill_charge")]
@@ -590,6 +623,7 @@ public class CombatTests
         Assert.True(sway.IsPlaying("guideArrowSway"));
     }
 
+    /// <summary>A weapon the arsenal lacks leaves the one in hand; asked twice for one, it keeps it shown.</summary>
     [Fact]
     public void AskingTheArsenalForAWeaponItLacksKeepsTheOneInHand()
     {
@@ -601,6 +635,11 @@ public class CombatTests
         Arsenal.instance.GetWeapon("Projectile");
         Assert.Equal("Glock12", Arsenal.instance.GetCurrentWeaponData().name);
         Step();
+        Assert.True(Arsenal.instance.GetCurrentWeapon().activeSelf);
+
+        Arsenal.instance.GetWeapon("LaserGun");
+        Arsenal.instance.GetWeapon("LaserGun");
+        Assert.Equal("Skill_LaserGun", Arsenal.instance.GetCurrentWeaponData().name);
         Assert.True(Arsenal.instance.GetCurrentWeapon().activeSelf);
     }
 }
