@@ -160,8 +160,8 @@ public class GSPanelRelive : SceneState
 
         if (GameDataMng.UserInfo.StageMode == StageModeType.FINITE)
         {
-            // completeMission is read here before Start has set it on the first enable, so the
-            // first showing gets the value from the previous run, which is false by default.
+            // OnEnable runs before Start, so the flag Start sets is worked out here as well.
+            completeMission = GSStageMission.Share.GetMissionNumber() >= GameDataMng.GameInfo.StageFiniteMissionConfigs[GameRuntimeData.stageIDFinite].starThree;
             if (completeMission)
             {
                 UIEventListener.Get(buttonQuit).onClick = delegate (GameObject go)

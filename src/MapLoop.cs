@@ -399,13 +399,13 @@ public class MapLoop : MonoBehaviour
 
 		for(; retreatLength < 10 ; retreatLength ++)
 		{
-			if(!Physics.Raycast(vpPosition + reverseBack*retreatLength + Vector3.up * lastDeadPosition.y, vpRotation * Vector3.forward, out hit, 2f, 1 << LayerMask.NameToLayer("HitPlayer")))
+			if(!Physics.Raycast(vpPosition + Vector3.up * lastDeadPosition.y, vpRotation * Vector3.forward, out hit, 2f, 1 << LayerMask.NameToLayer("HitPlayer")))
 			{
 				return true;
 			}
 		
 			d_runnedLength -- ; 
-			vpPosition += Vector3.back;
+			vpPosition += reverseBack;
 
 			relivePosition = vpPosition;
 		}

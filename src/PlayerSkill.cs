@@ -255,10 +255,10 @@ public class PlayerSkill : MonoBehaviour {
 		SpeedLine.instance.showLine = false;
 
 		ChargeEnd ();
-		// A vehicle keeps the player invulnerable after a dash; otherwise invulnerability ends
-		// with the dash.
+		// A vehicle or the super shield keeps the player invulnerable after a dash; otherwise
+		// invulnerability ends with the dash.
 		PlayerShoot.instance.DecelerateRate ();
-		if (PlayerShoot.instance.HasVehicle) {
+		if (PlayerShoot.instance.HasVehicle || d_hasShield) {
     		PlayerShoot.instance.Invulnerable = true;
 		} else {
 		PlayerShoot.instance.Invulnerable = false;

@@ -17,6 +17,7 @@ public class SkateAnimator : MonoBehaviour
         /// exactly.
         /// </summary>
         private readonly int JUMP_STATE = Animator.StringToHash("IsJump");
+        private readonly int RUN_STATE = Animator.StringToHash("IsRun");
         private readonly int LAND_STATE = Animator.StringToHash("IsLand");
         private readonly int LEFT_STATE = Animator.StringToHash("IsRunLeft");
         private readonly int RIGHT_STATE = Animator.StringToHash("IsRunRight");
@@ -55,7 +56,7 @@ public class SkateAnimator : MonoBehaviour
         {
                 if (gameObject.activeSelf)
                 {
-                        mAnimator.SetBool(JUMP_STATE, value);
+                        mAnimator.SetBool(RUN_STATE, value);
                 }
         }
 

@@ -324,6 +324,20 @@ public class CombatTests
         Assert.Empty(Debug.Errors);
     }
 
+    /// <summary>A dash that ends while the super shield lasts leaves the player shielded.</summary>
+    [Fact]
+    public void ADashEndingUnderTheSuperShieldLeavesThePlayerUnharmed()
+    {
+        Running();
+        PlaceDrop("DP_SuperShield", 8);
+        Run(0.5f);
+        PlaceDrop("DP_Charge", 8);
+        Run(5.5f);
+        Assert.False(Player.d_isCharging);
+        Player.OnDamage(1);
+        Assert.Equal(3f, GameScore.Hp);
+    }
+
     /// <summary>The magnet pulls in pickups within its reach (the skill's buff) for its time.</summary>
     [Fact]
     public void TheMagnetPullsInNearPickupsForItsTime()

@@ -331,6 +331,23 @@ public class ResultTests
         Assert.Equal(PlayerShoot.PlayerStatus.Running, Player.status);
     }
 
+    /// <summary>A revive steps back 10 m, then a metre at a time until nothing that hits the player
+    /// stands within 2 m ahead: the player comes back that far before an obstacle.</summary>
+    [Fact]
+    public void ARevivedPlayerComesBackClearOfTheObstacleAhead()
+    {
+        Running();
+        Die();
+        BarrierData data = Database.instance.barrierDB.getBarrierData("Barrel_Oil");
+        Vector3 at = MapLoop.instance.vpPosition + Vector3.back * 9;
+        GameObject barrel = (GameObject)Object.Instantiate(Resources.Load<GameObject>(data.prefab), at, Quaternion.identity);
+        barrel.GetComponent<Barrier>().barrierData = data;
+        Play.RunQuiet(0f, new[] { barrel });
+        Play.Click("Button - Relive");
+        float ahead = barrel.GetComponent<Barrier>().m_attackBoxes[0].GetComponent<Collider>().bounds.min.z - Player.transform.position.z;
+        Assert.InRange(ahead, 2f, 3f);
+    }
+
     [Fact]
     public void ADistanceStageEndsAtItsTargetAndTheResultsPayTheFirstClearKeepTheStarsAndOpenTheNextStage()
     {
@@ -417,6 +434,20 @@ public class ResultTests
         }
         Assert.Equal("MainMenu", Engine.SceneName);
         Assert.Equal(screen, UIStateManager.share.mStateCurrent.GetType().Name);
+    }
+
+    /// <summary>A campaign run whose player falls after the third star: quitting the revive
+    /// completes the mission instead of failing it.</summary>
+    [Fact]
+    public void QuittingTheReviveAfterTheThirdStarCompletesTheMission()
+    {
+        Running(120, 1);
+        GSStageMission.Share.MissionCount("Enemy", 15);
+        Die();
+        Play.Click("Button - Quit");
+        Engine.Step();
+        Assert.Null(Play.Find("Panel - MissionFailure(Clone)"));
+        Assert.NotNull(Play.Find("Panel - MissionSituation(Clone)"));
     }
 
     /// <summary>Each new map brings a side mission when none is shown; kills count on it until it finishes.</summary>
