@@ -33,7 +33,7 @@ public class GSModuleScore : MonoBehaviour {
 	private int d_lastKill = 0;
 	private int d_killCombo = 0;
 	/// <summary>
-	/// Praise counter, separate from d_killCombo. It runs 0..16 and drops back to 6 after 16, so
+	/// Praise counter, separate from d_killCombo. It runs 0..20 and drops back to 10 after 20, so
 	/// Perfect repeats every 10 kills after the first.
 	/// </summary>
 	private int d_compliementCombo = 0;
@@ -102,9 +102,9 @@ public class GSModuleScore : MonoBehaviour {
 					m_tweenPerfect.ResetToBeginning();
 					m_tweenPerfect.PlayForward();
 				}
-                else if (d_compliementCombo == 16 && m_texturePerfect != null && m_tweenPerfect != null)
+                else if (d_compliementCombo == 20 && m_texturePerfect != null && m_tweenPerfect != null)
                 {
-                    //16-6每增加10次显示一次
+                    //20-10每增加10次显示一次
                     d_compliementCombo -= 10;
 					m_texturePerfect.enabled = true;
 					m_tweenPerfect.enabled = true;

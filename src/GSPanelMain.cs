@@ -769,13 +769,13 @@ public class GSPanelMain : SceneState
                 {
                     foreach (var item in DestroyHintRemoveList)
                     {
-                        if(null != item.Key)
+                        if(null == item.Value)
                         {
                             DestroyHintList.Remove(item.Key);
                         }
                         if (null != item.Value)
                         {
-                            DestroyHintList.Remove(item.Value);
+                            DestroyHintList.Remove(item.Key);
                         }
                     }
                 }

@@ -68,10 +68,11 @@ public class MapSegment : MonoBehaviour {
 				neutralGroup  = mapRootScript.m_neutralGroup;
 			}
 		}
-		// The dictionaries are cleared because a segment can be initialised more than once as the
-		// player passes.
+		// The dictionaries and the block list are cleared because a segment can be initialised more
+		// than once as the player passes.
 		dropDic.Clear();
 		barrierDic.Clear();
+		blockScript.Clear();
 		InitBlock();
 		SetPreOrUnusedSegments(gameObject, null);
 

@@ -106,6 +106,8 @@ public class PlayerAnimation : MonoBehaviour
 			_animation[m_animFire.name].enabled = false;
 			if (null != m_animFireOff)
 				_animation[m_animFireOff.name].enabled = false;
+			if (null != m_animFireBoth)
+				_animation[m_animFireBoth.name].enabled = false;
 			_animation[m_animHit.name].enabled = false;
 			_animation[m_animBump.name].enabled = false;
 			_animation[m_animDie.name].enabled = false;			
