@@ -769,13 +769,14 @@ public class GSPanelMain : SceneState
                 {
                     foreach (var item in DestroyHintRemoveList)
                     {
-                        if(null == item.Value)
+                        // The C# null test: a destroyed target is still the key to remove.
+                        if(null != (object)item.Key)
                         {
                             DestroyHintList.Remove(item.Key);
                         }
                         if (null != item.Value)
                         {
-                            DestroyHintList.Remove(item.Key);
+                            DestroyHintList.Remove(item.Value);
                         }
                     }
                 }
