@@ -47,8 +47,9 @@ public class DSTree
         if (tree.Count == 0)
             return 0;
 
-        // Sums the lengths of every ancestor, not counting the named node itself.
-        DSTreeNode findNode = tree.Find(s => s.name == nodeName).parent;
+        // Sums the lengths of every ancestor, not counting the named node itself; an unknown name
+        // gives 0.
+        DSTreeNode findNode = tree.Find(s => s.name == nodeName)?.parent;
         int length = 0;
 
         do

@@ -40,7 +40,7 @@ public static class GameRuntimeData
     /// <summary>Daily missions drawn each day.</summary>
     public static int dailyMissionNumber = 3;
 
-    /// <summary>Every mission, keyed by id 1 to Count (SetAllMission fills it).</summary>
+    /// <summary>Every mission, keyed by its id (SetAllMission fills it).</summary>
     public static Dictionary<int, MissionInfo> allMissions = new Dictionary<int, MissionInfo>();
 
     static Dictionary<int, string> mActiveIcons;

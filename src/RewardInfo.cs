@@ -77,10 +77,10 @@ public class RewardInfo : MonoBehaviour
     /// </summary>
     void GetReward()
     {
-        if (starNumberFinite >= info.GetTarget())
+        if (starNumberFinite >= info.GetTarget() && !info.drawReward)
         {
-            // The reward is marked complete before granting, and the star check repeats in case
-            // the handler fires later.
+            // The reward is marked complete before granting, and the star and claimed checks
+            // repeat in case the handler fires again before the screen changes.
             info.Complete(true);
             int type = info.rewardID;
             GameRuntimeData.starReward = info;

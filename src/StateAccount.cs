@@ -299,7 +299,7 @@ public class StateAccount : SceneState
     {
         LoginHistory.Instance().SetInfo(GameDataMng.UserInfo.Account);
         //判断时间，当今日日期大于上一次登陆日期时变更guide状态。
-        if ((GameDataMng.UserInfo.LastLoginTime != 0) && (ServerTime.CurrentSecond > GameDataMng.UserInfo.LastLoginTime))
+        if ((GameDataMng.UserInfo.LastLoginTime != 0) && (ServerTime.CurrentSecond > ServerTime.TodayEndTime(GameDataMng.UserInfo.LastLoginTime)))
         {
             GameDataMng.UserInfo.finishGuide = true;
             UserInfoUtil.Save();
@@ -354,11 +354,11 @@ public class StateAccount : SceneState
         int totleMissionNumber = GameRuntimeData.allMissions.Count;
         int index = 0;
         //取得全部任务
-        while (index < GameRuntimeData.dailyMissionNumber)
+        while (index < GameRuntimeData.dailyMissionNumber && index < totleMissionNumber)
         {
-            // Mission ids are drawn from 1 to the total count inclusive; if dailyMissionNumber is
-            // larger than the number of missions the loop never ends.
-            int getRandom = UnityEngine.Random.Range(1, totleMissionNumber + 1);//从总任务数中随机取得数字
+            // Mission ids are drawn from those allMissions holds, which may have gaps; the loop
+            // stops when every mission is taken.
+            int getRandom = GameRuntimeData.allMissions.Keys.ElementAt(UnityEngine.Random.Range(0, totleMissionNumber));//从总任务数中随机取得数字
 
             if (!GameDataMng.UserInfo.missionList.ContainsKey(getRandom))//保证ID不会重复
             {

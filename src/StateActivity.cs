@@ -25,11 +25,11 @@ public class StateActivity : SceneState
         buttonReture = GenericHelper.FindChildByName(gameObject, "ReturnButton", true);
         content = GenericHelper.FindChildByName(gameObject, "Content", true);
         //刷新title并定位到第一屏
-        gridTitle.GetComponent<UICenterOnChild>().CenterOn(buttons[0].transform);
         gridTitle.GetComponent<UICenterOnChild>().onCenter = delegate(GameObject go)
         {
             ContentInit(); 
         };
+        gridTitle.GetComponent<UICenterOnChild>().CenterOn(buttons[0].transform);
         UIScrollView stcsv = gridTitle.transform.parent.GetComponent<UIScrollView>();
         stcsv.onDragStarted = SetDragStarted;
 

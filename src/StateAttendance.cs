@@ -168,9 +168,9 @@ public class StateAttendance : SceneState
         //清空今天需要胜利的数量
         GameDataMng.UserInfo.missionList.Clear();
         //将当日所有的任务进度设置为0
-        for (int i = GameRuntimeData.allMissions.Count, j=1; j <= i; j++)
+        foreach (MissionInfo mission in GameRuntimeData.allMissions.Values)
         {
-            GameRuntimeData.allMissions[j].Completion  = 0;
+            mission.Completion  = 0;
         }
         GameDataMng.UserInfo.missionFinishNumber = 0;
         // The normal treasure buy count is reset from config entry 1001, which must exist.

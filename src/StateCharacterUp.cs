@@ -733,7 +733,7 @@ public class StateCharacterUp : SceneState
 			UserInfoUtil.UseDiamond (oneRoleInfo.GetMaxCost ());
 			fx_upgrade.SetActive(false);
 			fx_upgrade.SetActive(true);
-			GameRuntimeData.diamondChange = false;
+			GameRuntimeData.diamondChange = true;
 			UIStateManager.share.ShowCommon (true);
 			SetDialyMission ();
 			SetRoleInfo (selectRole);

@@ -674,9 +674,10 @@ public class StateHomePage : SceneState
             GameRuntimeData.currentCostume = GameDataMng.UserInfo.costumeSelectList[SelectRole];
         }
 
-        // Stops every coroutine on this object, including a waiting EnterStage, which would then
-        // leave the enter button's collider off.
+        // Stops every coroutine on this object, including a waiting EnterStage, so the enter
+        // button's collider is turned back on for the next tap.
         StopAllCoroutines();
+        m_enterFinite.GetComponent<BoxCollider>().enabled = true;
         StartCoroutine(Background.share.OnChangeBackGround());
 
         GameRuntimeData.currentSelectPeople = SelectRole;

@@ -62,15 +62,13 @@ public class StateMission : SceneState
 
     void SetDialyMissionList(int dialyMissionNumber, Dictionary<int, int> missionList, Dictionary<int, bool> cheackMissions)
     {
-        // Mission ids are assumed to run from 1 to the count of allMissions; picks are drawn from
-        // that range.
+        // Picks are drawn from the ids allMissions holds, which may have gaps.
         int number = GameRuntimeData.allMissions.Count;
         int i = 0;
-        // Loops until enough distinct ids are found; if dialyMissionNumber exceeds the number of
-        // missions this never ends.
-        while(i < dialyMissionNumber)
+        // Loops until enough distinct ids are found, or every mission is taken.
+        while(i < dialyMissionNumber && i < number)
         {
-            int num = UnityEngine.Random.Range(1,number + 1);
+            int num = GameRuntimeData.allMissions.Keys.ElementAt(UnityEngine.Random.Range(0, number));
             if (!missionList.ContainsKey(num))
             {
                 missionList.Add(num,0);
@@ -96,11 +94,12 @@ public class StateMission : SceneState
                 if (!GameRuntimeData.allMissions.ContainsKey(tempMission.Key))
                 {
                     tempRemoveMissionNumberList.Add(tempMission.Key);
-                    // Random ids are redrawn until the new one is in neither the stored list nor
-                    // the ids already added.
-                    while (tempAddMissionNumberList.Count < tempRemoveMissionNumberList.Count)
+                    // Random ids of allMissions are redrawn until the new one is in neither the
+                    // stored list nor the ids already added, while such an id is left.
+                    while (tempAddMissionNumberList.Count < tempRemoveMissionNumberList.Count
+                        && GameRuntimeData.allMissions.Keys.Any(k => !GameDataMng.UserInfo.missionList.ContainsKey(k) && !tempAddMissionNumberList.Contains(k)))
                     { 
-                        var randomNumber = UnityEngine.Random.Range(1,GameRuntimeData.allMissions.Count+1);
+                        var randomNumber = GameRuntimeData.allMissions.Keys.ElementAt(UnityEngine.Random.Range(0, GameRuntimeData.allMissions.Count));
                         if (!GameDataMng.UserInfo.missionList.ContainsKey(randomNumber) && !tempAddMissionNumberList.Contains(randomNumber))
                         {
                             tempAddMissionNumberList.Add(randomNumber);

@@ -398,6 +398,7 @@ public class UICostumeItem : MonoBehaviour
 										spriteMax.SetActive (true);						
 								} else {
 										buttonUpgrade.SetActive (true);
+										spriteMax.SetActive (false);
 								}
 						}
 				}		

@@ -70,9 +70,6 @@ public class UIMessageBox : MonoBehaviour
             UILabel yesLabel = buttonConfirm.GetComponentInChildren<UILabel>();
             UILabel noLabel = buttonCancel.GetComponentInChildren<UILabel>();
 
-            // mdata is read here before the null check below, so a null mdata fails at this point.
-            labelContent.GetComponent<UILabel>().text = mdata.body;
-
             buttonFistPosition = buttonConfirm.transform.position;
 
             UIEventListener.Get(buttonConfirm).onClick = OnConfirm;
@@ -95,6 +92,7 @@ public class UIMessageBox : MonoBehaviour
 
                 yesLabel.text = mdata.OKString;
                 noLabel.text = mdata.CancelString;
+                labelContent.GetComponent<UILabel>().text = mdata.body;
             }
         }
 

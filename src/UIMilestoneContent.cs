@@ -71,9 +71,7 @@ public class UIMilestoneContent : MonoBehaviour
                         GameObject rewardIcon = item.FindChildByName("reward", true);
                         ItemConfig tItem = GameDataMng.GameInfo.ItemConfig[tConfig.rewardType[i]];
 
-                        // The sprite name is the item image plus the slot index, for example
-                        // "coin_0" for the first slot.
-                        rewardIcon.GetComponent<UISprite>().spriteName = string.Format("{0}_{1}", tItem.Image, i);
+                        rewardIcon.GetComponent<UISprite>().spriteName = tItem.Image;
 
                         GameObject number = item.FindChildByName("number", true);
                         number.GetComponent<UILabel>().text = string.Format("{0}", tConfig.rewardNumber[i]);

@@ -289,6 +289,18 @@ public class MenuTests
         Assert.Null(Play.Find("Panel - ChooseMode(Clone)"));
     }
 
+    /// <summary>A role switch while the key's EnterStage waits stops it; the button takes taps again.</summary>
+    [Fact]
+    public void RoleSwitchWhileTheCampaignKeyWaitsLeavesTheButtonTappable()
+    {
+        Play.Home();
+        Play.Find("ButtonFinite").SendMessage("OnKey", KeyCode.Space);
+        Play.Click("ButtonLeft");
+        Engine.Run(2f);
+        Play.Tap(Play.Find("ButtonFinite"));
+        Assert.NotNull(Play.Find("Panel - StateChallenge(Clone)"));
+    }
+
     [Fact]
     public void SettingsTurnMusicAndSoundOffAndOnAgain()
     {

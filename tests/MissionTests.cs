@@ -89,6 +89,34 @@ public class MissionTests
         Assert.False(Active("ButtonMission/Message"));
     }
 
+    /// <summary>Missions are drawn and replaced from the ids the table holds, gaps and all, and no
+    /// more than it holds.</summary>
+    [Fact]
+    public void MissionsComeFromTheTablesIdsAndNoMoreThanItHolds()
+    {
+        UserInfo user = Enter(Play.NewName());
+        Func<int[]> open = () =>
+        {
+            Play.Click("ButtonMission");
+            Engine.Run(0.2f);
+            Play.Click("Button - Return");
+            Engine.Run(0.5f);
+            return user.missionList.Keys.OrderBy(k => k).ToArray();
+        };
+        // A table left with missions 2, 3 and 5.
+        foreach (int id in GameRuntimeData.allMissions.Keys.Where(k => k != 2 && k != 3 && k != 5).ToList())
+            GameRuntimeData.allMissions.Remove(id);
+        Assert.Equal(new[] { 2, 3, 5 }, open());
+        user.missionList.Remove(5);
+        user.missionList.Add(99, 0);        // removed from the table: 5 replaces it
+        Assert.Equal(new[] { 2, 3, 5 }, open());
+        user.missionList.Add(98, 0);        // none left to replace it
+        Assert.Equal(new[] { 2, 3, 5 }, open());
+        GameRuntimeData.allMissions.Remove(5);
+        user.missionList.Clear();           // fewer missions than a day's three
+        Assert.Equal(new[] { 2, 3 }, open());
+    }
+
     [Fact]
     public void MissionProgressCountsOnlyItsConditionAndFinishesOnce()
     {
@@ -305,6 +333,7 @@ public class MissionTests
         Play.Click("Reward0");
         Engine.Run(0.1f);
         Assert.Equal("累计奔跑1000米", Play.Label("Condition/Content"));
+        Assert.Equal("money", Sprite("Item1/reward"));
         Play.Click("ButtonAcquire");
         Assert.Equal(gold + 1000, user.Gold);
         Assert.Contains(0, Play.Saved().MileageList.Keys);
