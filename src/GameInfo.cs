@@ -169,7 +169,7 @@ public class GameInfo
         List<int> stages = new List<int>();
         foreach (KeyValuePair<int, StageMissionConfig> pair in StageInfiniteMissionConfigs)
         {
-            if (pair.Key >= stage && pair.Value.isLocked)
+            if (pair.Key >= stage && !pair.Value.isLocked)
             {
                 stages.Add(pair.Key);
             }

@@ -69,7 +69,7 @@ public class StageMap : MonoBehaviour
         Texture _texture = Resources.Load(info.stagePicture) as Texture;
         spriteMapbg.GetComponent<UITexture>().mainTexture = _texture;
         //未解锁时的关卡的显示状态
-        if (!info.isLocked)
+        if (info.isLocked)
         {
             coverNode.SetActive(true);
             // Locked stages have their choose sprite and button destroyed, so the later null check

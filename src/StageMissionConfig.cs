@@ -7,6 +7,6 @@ public class StageMissionConfig
     public string description;
     /// <summary>Resources path of the stage's picture.</summary>
     public string stagePicture;
-    /// <summary>True when the stage is open: StageMap covers and locks the stage when false.</summary>
+    /// <summary>True when the stage is locked: StageMap covers it and shows its lock.</summary>
     public bool isLocked;
 }

@@ -82,7 +82,7 @@ public class StageTests
         Assert.Equal(EnergyHelper.MaxEnergy - 1, EnergyHelper.Energy);
         Assert.Equal(EnergyHelper.MaxEnergy - 1, SavedEnergy());
         Assert.Equal(StageModeType.Infinite, user.StageMode);
-        Assert.True(GameDataMng.GameInfo.StageInfiniteMissionConfigs[GameRuntimeData.currentRandomStage].isLocked);
+        Assert.False(GameDataMng.GameInfo.StageInfiniteMissionConfigs[GameRuntimeData.currentRandomStage].isLocked);
         Assert.Equal(events + 1, TalkingDataHelper.Events.Count(e => e.Contains("GameStarted")));
     }
 
