@@ -224,7 +224,7 @@ namespace UnityEngine
 
         void Fire(AnimationEvent e)
         {
-            object arg = e.objectReferenceParameter != null ? (object)e.objectReferenceParameter : null;
+            object arg = e.objectReferenceParameter != null ? e.objectReferenceParameter : null;
             gameObject.SendMessage(e.functionName, arg, SendMessageOptions.DontRequireReceiver);
         }
     }

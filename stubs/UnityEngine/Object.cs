@@ -36,8 +36,7 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object o = Engine.Clone(original, null, true, position, rotation);
-            return o;
+            return Engine.Clone(original, null, true, position, rotation);
         }
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
 
