@@ -28,7 +28,7 @@ public class CombatTests
 
     void Step()
     {
-        Run(1 / 30f);
+        Run(Engine.FrameTime);
     }
 
     /// <summary>An enemy set on the track dz ahead of the player, as MapBlock sets one.</summary>
@@ -393,7 +393,12 @@ public class CombatTests
     public void SkillButtonsSpendTheirItemAndCoolDown(string button, string left, float cooldown)
     {
         // Three each of the grenade, the short dash and the air strike.
-        Running(user => user.userItems = new Dictionary<int, int> { { 13, 3 }, { 7, 3 }, { 5, 3 } });
+        Running(user => user.userItems = new Dictionary<int, int>
+        {
+            { (int)SkillDB.SkillEnum.Skill_HandGrenade, 3 },
+            { (int)SkillDB.SkillEnum.Skill_ChargeShort, 3 },
+            { (int)SkillDB.SkillEnum.Skill_PinpointBomb, 3 }
+        });
         Barrier cook = Place("CookClow", 25);
         Play.Click(button);
         Assert.Equal(left, Play.Label(button + "/Label1"));
@@ -488,7 +493,7 @@ public class CombatTests
     [Fact]
     public void EveryGrenadeRollsNotOnlyTheFirst()
     {
-        Running(user => user.userItems = new Dictionary<int, int> { { 13, 3 } });
+        Running(user => user.userItems = new Dictionary<int, int> { { (int)SkillDB.SkillEnum.Skill_HandGrenade, 3 } });
         for (int i = 0; i < 2; i++)
         {
             Play.Click("ButtonSkillMiddle");

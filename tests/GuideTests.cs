@@ -87,7 +87,7 @@ public class GuideTests
         Assert.Empty(Object.FindObjectsOfType<GuideHand>());
 
         user.guideInfo.Clear();
-        Play.BackToMenu(0);
+        Play.BackToMenu((int)UIStateId.MainMenu);
         Play.Click("ButtonFinite");
         Engine.Run(0.6f);
         Assert.Empty(Object.FindObjectsOfType<GuideHand>());

@@ -58,7 +58,7 @@ public class MenuTests
     public void SkateScreenListsEverySkateAndReturnsToTheMainMenu()
     {
         Enter();
-        Play.BackToMenu(4);
+        Play.BackToMenu((int)UIStateId.Skate);
         Transform grid = Play.Find("Panel - Skate(Clone)").FindChildByName("Grid").transform;
         Assert.Equal(GameDataMng.UserInfo.SkateInfos.Count + 1, grid.childCount);
         SkateInfo first = GameDataMng.UserInfo.SkateInfos.Values.First();

@@ -73,10 +73,10 @@ public class MissionTests
         Play.Click("ButtonMission");
         Engine.Run(0.2f);
         KeyValuePair<int, int> reward = mission.GetRewards().First();
-        int before = reward.Key == 1 ? user.Gold : reward.Key == 2 ? user.Diamond : user.AddtionalEnergy;
+        int before = reward.Key == (int)ItemTypeEnum.ITEMSTYPE_GOLD ? user.Gold : reward.Key == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND ? user.Diamond : user.AddtionalEnergy;
         Play.Click("ButtonReward");
         Engine.Run(0.2f);
-        int after = reward.Key == 1 ? user.Gold : reward.Key == 2 ? user.Diamond : user.AddtionalEnergy;
+        int after = reward.Key == (int)ItemTypeEnum.ITEMSTYPE_GOLD ? user.Gold : reward.Key == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND ? user.Diamond : user.AddtionalEnergy;
         Assert.Equal(before + reward.Value, after);
         Assert.Equal("x" + reward.Value, Play.Label("mRoot/LabelNum"));
         Assert.Equal(user.Gold.ToString(), Play.Label("LabelGold"));

@@ -149,7 +149,7 @@ public class ResultTests
     [Fact]
     public void ACoveredGrenadeButtonTakesNoPressWhileThePlayerDies()
     {
-        Play.Running(user => user.userItems = new Dictionary<int, int> { { 13, 3 } });
+        Play.Running(user => user.userItems = new Dictionary<int, int> { { (int)SkillDB.SkillEnum.Skill_HandGrenade, 3 } });
         Player.OnDamage(GameScore.Hp);
         Engine.Step();
         Assert.False(Commands.Click("ButtonSkillMiddle"));
@@ -374,7 +374,7 @@ public class ResultTests
         Play.Click("GiftGroup1/Button");
         KeyValuePair<int, int> card = Card("GiftGroup1");
         Assert.Contains(card.Value, GameDataMng.GameInfo.DrawConfigs[1001].itemNums);
-        Assert.Equal(gold + 400 + (card.Key == 1 ? card.Value : 0), user.Gold);
+        Assert.Equal(gold + 400 + (card.Key == (int)ItemTypeEnum.ITEMSTYPE_GOLD ? card.Value : 0), user.Gold);
         Assert.True(Play.Saved().StageMission[3].firstRewarded);
         Assert.Equal(user.Gold, Play.Saved().Gold);
         Assert.Equal(3, Play.Saved().StageMission[3].star);

@@ -191,9 +191,9 @@ public class ShopTests
         DrawConfig table = GameDataMng.GameInfo.DrawConfigs[1001];
         int item = GameDataMng.GameInfo.ItemConfig.First(i => i.Value.Image == icon).Key;
         Assert.Contains(Enumerable.Range(0, table.itemIds.Count), i => table.itemIds[i] == item && table.itemNums[i] == num);
-        Assert.Equal(gold - 1000 + (item == 1 ? num : 0), saved.Gold);
-        Assert.Equal(diamonds + (item == 2 ? num : 0), saved.Diamond);
-        Assert.Equal(energy + (item == 3 ? num : 0), saved.AddtionalEnergy);
+        Assert.Equal(gold - 1000 + (item == (int)ItemTypeEnum.ITEMSTYPE_GOLD ? num : 0), saved.Gold);
+        Assert.Equal(diamonds + (item == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND ? num : 0), saved.Diamond);
+        Assert.Equal(energy + (item == (int)ItemTypeEnum.ITEMSTYPE_ENERGY ? num : 0), saved.AddtionalEnergy);
 
         Play.Click("buttonAll");
         Assert.Null(Play.Find("mRoot"));
@@ -224,7 +224,7 @@ public class ShopTests
         Assert.Equal(new[] { 15, 15, 20, 20 }, new[] { 1, 2, 3, 4 }.Select(id => saved.userWeapons[id].Level));
         Assert.False(saved.userWeapons.ContainsKey(7));
         Assert.Equal(energy + 999, saved.AddtionalEnergy);
-        Assert.Equal(99, saved.userItems[13]);
+        Assert.Equal(99, saved.userItems[(int)SkillDB.SkillEnum.Skill_HandGrenade]);
         Assert.Equal("已解锁", Play.Label("ButtonBuyAwesome/Label"));
         Assert.False(Play.Find("ButtonBuyAwesome").GetComponent<BoxCollider>().enabled);
         Assert.NotNull(Play.Find("FX_haohaohao"));
@@ -238,7 +238,7 @@ public class ShopTests
         RoleInfo info = UserInfoUtil.GetOneRoleInfo(2);
         info.Level = 9;
         info.GetUpgradePrice(out int item, out int cost);
-        Assert.Equal(1, item);
+        Assert.Equal((int)ItemTypeEnum.ITEMSTYPE_GOLD, item);
         Assert.Equal(5000, cost);
     }
 

@@ -90,7 +90,7 @@ public class StageTests
     public void StationListsTheEndlessStagesAndSavesTheChoice()
     {
         UserInfo user = Play.Home();
-        Play.BackToMenu(1);
+        Play.BackToMenu((int)UIStateId.Stage);
 
         List<GameObject> cards = Rows("Grid");
         Assert.Equal(GameDataMng.GameInfo.StageInfiniteMissionConfigs.Count, cards.Count);
@@ -110,7 +110,7 @@ public class StageTests
 
         Play.Click("BtnStartGame");
         Assert.NotNull(Play.Find("ButtonStart"));
-        Play.BackToMenu(1);
+        Play.BackToMenu((int)UIStateId.Stage);
         Play.Click("BtnBack");
         Assert.NotNull(Play.Find("ButtonInfinite"));
     }
@@ -275,7 +275,7 @@ public class StageTests
         Play.Home();
         Progress(new int[openStages]);
         GameDataMng.UserInfo.stageMapFinite = map;
-        Play.BackToMenu(5);
+        Play.BackToMenu((int)UIStateId.Challenge);
         Assert.NotNull(Play.Find("Map" + map));
         Assert.Equal(y, Play.Find("UIGrid").transform.localPosition.y);
     }
