@@ -230,7 +230,7 @@ public class MapSegment : MonoBehaviour {
 			// LastIndexOf return -1 and Remove throw.
 			block_name  = block_name.Remove(block_name.LastIndexOf('_'));
 
-			GameObject mGrefab    = Resources.Load<GameObject>(mapBlockPath + block_name) as GameObject;
+			GameObject mGrefab    = Resources.Load<GameObject>(mapBlockPath + block_name);
            	if (mGrefab != null)
             {
                 GameObject b_gameObject = Instantiate(mGrefab) as GameObject;

@@ -109,31 +109,31 @@ public class PlayerGuideMain : MonoBehaviour
         switch (type)
         {
             case GuideManager.GuideType.FirstBattlePrepareFight:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n开始闯关", mParent,
                                    mEventTF, new Vector3(0f, -30, 0), new Vector3(0, 0, 0), new Vector3(0, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstBattleChoose:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n选择关卡", mParent,
                                    mEventTF, new Vector3(56, -23, 0), new Vector3(0, 0, 0), new Vector3(-71, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstCheckMission:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "这里可以\n查看任务", mParent,
                                    mEventTF, new Vector3(-330, -40, 0), new Vector3(0, 0, 0), new Vector3(0, 185, 0), new Vector3(1f, 1f, 0), new Vector3(-360, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstBattleBuyItems:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n购买道具", mParent,
                                    mEventTF, new Vector3(0, -40, 0), new Vector3(0, 0, 0), new Vector3(0, 150, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstBattleStartFight:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n开始战斗", mParent,
                                    mEventTF, new Vector3(0, -40, 0), new Vector3(0, 0, 0), new Vector3(0, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
@@ -141,151 +141,151 @@ public class PlayerGuideMain : MonoBehaviour
             // The in-battle gesture and skill steps pause play, so the player acts on a frozen
             // scene.
             case GuideManager.GuideType.FirstBattleMovingLeft:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "向左滑动", mParent,
                                    mEventTF, new Vector3(-230, -40, 0), new Vector3(0, 0, 0), new Vector3(230, 285, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(5, 2.5f, 0), false, 0);
                 GameIsPause=true;
                 break;
             case GuideManager.GuideType.FirstBattleMovingRight:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "向右滑动", mParent,
                                    mEventTF, new Vector3(320, -40, 0), new Vector3(0, 0, 0), new Vector3(-320, 285, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(5, 2.5f, 0), false, 0);
                 GameIsPause=true;
                 break;
             case GuideManager.GuideType.FirstBattleControlJump:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "向上滑动", mParent,
                                    mEventTF, new Vector3(48, 250, 0), new Vector3(0, 0, 0), new Vector3(-50, -380, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(5, 2.5f, 0), false, 0);
                 GameIsPause=true;
                 break;
             case GuideManager.GuideType.FirstUseHeavyWeapon:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n使用重武器", mParent,
                                    mEventTF, new Vector3(60, -45, 0), new Vector3(0, 0, 0), new Vector3(-62, 203, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(5, 2.5f, 0), false, 0);
                 GameIsPause=true;
                 break;
             case GuideManager.GuideType.FirstUseItem:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n使用道具", mParent,
                                    mEventTF, new Vector3(60, -45, 0), new Vector3(0, 0, 0), new Vector3(-62, 203, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(5, 2.5f, 0), false, 0);
                 GameIsPause=true;
                 break;
             case GuideManager.GuideType.FirstReturnMainMenu:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n返回主界面", mParent,
                                    mEventTF, new Vector3(60, -40, 0), new Vector3(0, 0, 0), new Vector3(-80, -120, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstEnterWeaponShop:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n武器商城", mParent,
                                    mEventTF, new Vector3(60, -40, 0), new Vector3(0, 0, 0), new Vector3(-75, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstSelectMP5:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n选择MP5", mParent,
                                    mEventTF, new Vector3(183, -57, 0), new Vector3(0, 0, 0), new Vector3(-60, 185, 0), new Vector3(1f, 1f, 0), new Vector3(130, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstBuyMP5:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n购买MP5", mParent,
                                    mEventTF, new Vector3(44, -54, 0), new Vector3(0, 0, 0), new Vector3(-50, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstUpgradeWeapon:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n升级MP5", mParent,
                                    mEventTF, new Vector3(44, -54, 0), new Vector3(0, 0, 0), new Vector3(-50, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstEquipWeapon:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n装备MP5", mParent,
                                    mEventTF, new Vector3(56, -50, 0), new Vector3(0, 0, 0), new Vector3(-75, 152, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.SecondReturnMainMenu:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n返回主界面", mParent,
                                    mEventTF, new Vector3(56, -50, 0), new Vector3(0, 0, 0), new Vector3(-80, 200, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.SecondBattlePrepareFight:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n准备战斗", mParent,
                                    mEventTF, new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.SecondBattleBuyItems:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n购买道具", mParent,
                                    mEventTF, new Vector3(42, -60, 0), new Vector3(0, 0, 0), new Vector3(0, -117, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.SecondBattleStartFight:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n开始战斗", mParent,
                                    mEventTF, new Vector3(51, -45, 0), new Vector3(0, 0, 0), new Vector3(-55, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.ThirdReturnMainMenu:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n返回主界面", mParent,
                                    mEventTF, new Vector3(50, -42, 0), new Vector3(0, 0, 0), new Vector3(-66, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstChangeRole:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n切换角色", mParent,
                                    mEventTF, new Vector3(-74, 49, 0), new Vector3(0, 0, 0), new Vector3(-90, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstBuyRole:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n购买角色", mParent,
                                    mEventTF, new Vector3(41, -47, 0), new Vector3(0, 0, 0), new Vector3(-52, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstSelectRole:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n选择该角色", mParent,
                                    mEventTF, new Vector3(41, -47, 0), new Vector3(0, 0, 0), new Vector3(-52, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstEnterRoleShop:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n进入角色页面", mParent,
                                    mEventTF, new Vector3(59, -37, 0), new Vector3(0, 0, 0), new Vector3(-27, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstUpgradeRole:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n升级角色", mParent,
                                    mEventTF, new Vector3(26, -52, 0), new Vector3(0, 0, 0), new Vector3(-41, 170, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FourthReturnMainMenu:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "点击这里\n结束教学", mParent,
                                    mEventTF, new Vector3(60, -50, 0), new Vector3(0, 0, 0), new Vector3(-31, 200, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause=false;
                 break;
             case GuideManager.GuideType.FirstBattleShortSkill:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                   "遇到近身敌人点击\n斩杀技能解决他", mParent,
                                   mEventTF, new Vector3(0, -40, 0), new Vector3(0, 0, 0), new Vector3(0, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause = true;
                 break;
             case GuideManager.GuideType.FirstBattleMiddleSkill:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                    "遇到成群敌人时投放\n手榴弹轰的一声炸飞他们", mParent,
                                    mEventTF, new Vector3(0, -40, 0), new Vector3(0, 0, 0), new Vector3(0, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause = true;
                 break;
             case GuideManager.GuideType.FirstBattleLongSkill:
-                guide.GuidePlayerStep((GuideManager.GuideType)type, newPlayerGuideObj,
+                guide.GuidePlayerStep(type, newPlayerGuideObj,
                                   "当狂暴技能亮起时就\n使用它吧，横扫一切敌人", mParent,
                                   mEventTF, new Vector3(0, -40, 0), new Vector3(0, 0, 0), new Vector3(0, 185, 0), new Vector3(1f, 1f, 0), new Vector3(0, 0, 0), new Vector3(2.5f, 2.5f, 0), false, 0);
                 GameIsPause = true;

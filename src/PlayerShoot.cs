@@ -148,10 +148,10 @@ public class PlayerShoot : MonoBehaviour
         //受服装特效影响属性设置跳跃高度
         m_jumpHeight = data.jump;
 
-        playerAnimator = GenericHelper.GetComponent<PlayerAnimator>(mGameObject) as PlayerAnimator;
-        playerSkill = GenericHelper.GetComponent<PlayerSkill>(mGameObject) as PlayerSkill;
+        playerAnimator = GenericHelper.GetComponent<PlayerAnimator>(mGameObject);
+        playerSkill = GenericHelper.GetComponent<PlayerSkill>(mGameObject);
 
-        adornmentAnimator = GenericHelper.GetComponent<AdornmentAnimator>(mGameObject) as AdornmentAnimator;
+        adornmentAnimator = GenericHelper.GetComponent<AdornmentAnimator>(mGameObject);
         playerAnimator.playerModel = m_model;
 
         playerSkin = GenericHelper.FindChildByPartName(this.gameObject, "P_M_", "weapon");

@@ -214,7 +214,7 @@ public class PlayerSkill : MonoBehaviour {
 	{
 		GameObject prefab = Resources.Load<GameObject> (string.Format ("{0}{1}", kEffectPath, effectName));;
 		if (prefab) {
-			return Spawner.Spawn (prefab, _transform, (Vector3)_transform.position, (Quaternion)_transform.rotation);
+			return Spawner.Spawn (prefab, _transform, _transform.position, _transform.rotation);
 		}
 		return null;
 	}
