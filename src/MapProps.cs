@@ -42,11 +42,11 @@ public class MapProps : MonoBehaviour
             
             if (propsPool.prefabs.ContainsKey(propName) == false)
             {
-                Transform mapBlock = Resources.Load<Transform>(mapPropsPath + propName);
+                Transform propPrefab = Resources.Load<Transform>(mapPropsPath + propName);
 
-                if (mapBlock != null)
+                if (propPrefab != null)
                 {
-                    PrefabPool pool = new PrefabPool(mapBlock);
+                    PrefabPool pool = new PrefabPool(propPrefab);
                     pool.preloadAmount = 3;
                     pool.limitAmount = 50;
                     pool.cullDespawned = true;
@@ -84,7 +84,7 @@ public class MapProps : MonoBehaviour
 
     void InitRuntimeMeshBatcher()
     {
-        int combl_mask = LayerMasks.LRMB.Value;
+        int combineMask = LayerMasks.LRMB.Value;
         // The batcher keeps global state, so this object's references are saved after combining.
         RuntimeMeshBatcher.rmbGameObjectOfLayerOrTag = this.gameObject;
 
@@ -92,7 +92,7 @@ public class MapProps : MonoBehaviour
             this.gameObject,
             null,
             true,
-            combl_mask,
+            combineMask,
             false,
             true,
             false,

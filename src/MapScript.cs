@@ -57,7 +57,7 @@ public class MapScript : MonoBehaviour {
 		
 	}
 
-	void SpawnEntriesInEditor(Transform entry_xxx, MapEvent map_event)
+	void SpawnEntriesInEditor(Transform entry, MapEvent map_event)
 	{
 	}
 

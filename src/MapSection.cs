@@ -105,7 +105,7 @@ public class MapSection : MonoBehaviour {
 	{
 		// The segment list is rebuilt on each call, so segments added since Init are included.
 		InitMapSegment();
-		int spaw_index = -1;
+		int passedIndex = -1;
 
 		for(int i = 0; i < segments.Length; i++)
 		{
@@ -116,9 +116,9 @@ public class MapSection : MonoBehaviour {
 			// segment loads its successors, in list order.
 			if(bonusLastZ > p.z - trigger_box_sizeZ)
 			{
-				if(i > spaw_index)
+				if(i > passedIndex)
 				{
-					spaw_index = i;
+					passedIndex = i;
 				}
 				segments[i].GetComponent<MapSegment>().PassiveMapLoad();
 			}
@@ -147,15 +147,15 @@ public class MapSection : MonoBehaviour {
 
 		// Every world type currently resolves to the same drop entry; if the type matches none of
 		// them dropData stays null and this line throws.
-		GameObject dropPrebab = Resources.Load<GameObject>(dropData.prefab);
-		GameObject obj_clone  = Instantiate(dropPrebab)  as  GameObject;
+		GameObject dropPrefab = Resources.Load<GameObject>(dropData.prefab);
+		GameObject obj_clone  = Instantiate(dropPrefab)  as  GameObject;
 		obj_clone.transform.position = relivePosition;
 		// SelfDestroy is added so the spawned drop cleans itself up rather than building up over
 		// time.
 		obj_clone.AddComponent<SelfDestroy>();
 		Drop dropScript  = obj_clone.GetComponent<Drop>();
 		dropScript.dropData = dropData;
-		dropPrebab = null;
+		dropPrefab = null;
 	}
 	
 }

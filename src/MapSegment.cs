@@ -230,10 +230,10 @@ public class MapSegment : MonoBehaviour {
 			// LastIndexOf return -1 and Remove throw.
 			block_name  = block_name.Remove(block_name.LastIndexOf('_'));
 
-			GameObject mGrefab    = Resources.Load<GameObject>(mapBlockPath + block_name);
-           	if (mGrefab != null)
+			GameObject blockPrefab    = Resources.Load<GameObject>(mapBlockPath + block_name);
+           	if (blockPrefab != null)
             {
-                GameObject b_gameObject = Instantiate(mGrefab) as GameObject;
+                GameObject b_gameObject = Instantiate(blockPrefab) as GameObject;
 
                 b_gameObject.transform.parent = block;
                 b_gameObject.transform.localPosition = Vector3.zero;
