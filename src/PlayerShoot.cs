@@ -566,14 +566,14 @@ public class PlayerShoot : MonoBehaviour
             bezier_move = MapLoop.instance.vpPosition - d_lastVP;
 
             //对当前坐标更新
-            Vector3 oldTransform = _transform.position;
+            Vector3 oldPosition = _transform.position;
             // Applies only this frame's change in the track's virtual-point position, so the
             // player follows the path without being snapped onto it.
             _controller.Move(bezier_move);
             // Advances the stored z only by the distance the controller actually moved, so when a
             // collision blocks forward motion the shortfall stays in the delta and is retried on
             // the next frame.
-            d_lastVP.z += (_transform.position.z - oldTransform.z);
+            d_lastVP.z += (_transform.position.z - oldPosition.z);
             // x and y are copied straight from the virtual point, so any sideways or vertical move
             // the controller could not complete is dropped rather than carried over.
             d_lastVP.x = MapLoop.instance.vpPosition.x;

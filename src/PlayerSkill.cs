@@ -97,7 +97,7 @@ public class PlayerSkill : MonoBehaviour {
 
 	public List<GameObject> block1List = new List<GameObject>();
 	public List<GameObject> effectList = new List<GameObject>();
-	GameObject testBlock;
+	GameObject chargeLongBlock;
 	float[] cdRecords = new float[4];
 	float cdRate;
 	#endregion
@@ -143,8 +143,8 @@ public class PlayerSkill : MonoBehaviour {
 		// In Infinite mode one consume-shield item is used up at start and gives the plasma shield
 		// a number of hits equal to the skill's duration.
 		if (GameDataMng.UserInfo.StageMode == StageModeType.Infinite) {
-			int shiledLimit = UserInfoUtil.GetItemNum(SkillDB.SkillEnum.Skill_ConsumeShield);
-			if (shiledLimit > 0) {
+			int shieldNum = UserInfoUtil.GetItemNum(SkillDB.SkillEnum.Skill_ConsumeShield);
+			if (shieldNum > 0) {
 				SkillDB.SkillData skill;
 				if (Database.instance.skillDB.skillData.TryGetValue (SkillDB.SkillEnum.Skill_ConsumeShield, out skill)) {
 					UserInfoUtil.UseItem (SkillDB.SkillEnum.Skill_ConsumeShield);
@@ -746,9 +746,9 @@ public class PlayerSkill : MonoBehaviour {
 		// The long-charge button's Block1 covers that button while the short charge runs.
 		// WaitForShortChargeEnd hides it again.
 		GameObject block = GenericHelper.FindChildByName(((GSModuleInput.instance.buttonSkillAirAttack.transform.parent).transform.parent).gameObject,"charge - long");
-		testBlock = GenericHelper.FindChildByName(block, "Block1");
-		if (testBlock) {
-			testBlock.SetActive(true);
+		chargeLongBlock = GenericHelper.FindChildByName(block, "Block1");
+		if (chargeLongBlock) {
+			chargeLongBlock.SetActive(true);
 		}
 		StartCoroutine ("WaitForShortChargeEnd", chargeShortSkill);
 		GSPanelMain.instance.OnShowCharge(chargeShortSkill.duration);
@@ -762,8 +762,8 @@ public class PlayerSkill : MonoBehaviour {
 		if (!PlayerShoot.instance.HasVehicle) {
     		ShowSkill ();
 		}
-		if (testBlock) {
-			testBlock.SetActive(false);
+		if (chargeLongBlock) {
+			chargeLongBlock.SetActive(false);
 		}
 	}
 	
@@ -950,9 +950,9 @@ public class PlayerSkill : MonoBehaviour {
 	public void ResetSkill ()
 	{
 		isLongButton = true;
-		UISprite uilabel = GenericHelper.FindChildWidgetByName<UISprite> (GSModuleInput.instance.buttonSkillLong, "Block");
-		if (uilabel) {
-			uilabel.fillAmount = 0f;
+		UISprite blockSprite = GenericHelper.FindChildWidgetByName<UISprite> (GSModuleInput.instance.buttonSkillLong, "Block");
+		if (blockSprite) {
+			blockSprite.fillAmount = 0f;
 		}
 	}
 }

@@ -54,8 +54,8 @@ public class ShootManager : MonoBehaviour
             GameDataMng.UserSetting = Setting.Load();
         }
         PlayerData playerData = UserInfoUtil.GetRoleSelected();
-        int num = GameDataMng.UserInfo.currentSelectCostume;
-        string gamePrefab = GameDataMng.GameInfo.CostumeConfigs[num].gamePrefab;
+        int costumeId = GameDataMng.UserInfo.currentSelectCostume;
+        string gamePrefab = GameDataMng.GameInfo.CostumeConfigs[costumeId].gamePrefab;
         GameObject original = Resources.Load<GameObject>(gamePrefab);
         this.playerGameObject = (Object.Instantiate(original) as GameObject);
         if (this.playerGameObject != null)
