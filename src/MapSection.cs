@@ -128,7 +128,7 @@ public class MapSection : MonoBehaviour {
 	public void GenerateMode(Vector3 relivePosition)
 	{
 		DropData	dropData = null;
-		if(worldType == default(WorldType))
+		if(worldType == WorldType.ShooterMode)
 		{
 			dropData  = Database.instance.dropDB.getDropData("DP_3d");
 		}
