@@ -65,8 +65,7 @@ public class PlayerGuideMain : MonoBehaviour
         mEventTF = eventTF;
         if (!GameDataMng.UserInfo.finishGuide)
         {
-            bool has = GuideManager.Share.CheckGuide(type);
-            if (has)
+            if (GuideManager.Share.CheckGuide(type))
             {  
                 // The holder and its PlayerGuide are made once and reused for later steps until
                 // DestroyNewPlayerGuide destroys them.

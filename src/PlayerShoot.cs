@@ -188,8 +188,7 @@ public class PlayerShoot : MonoBehaviour
         //更换为最重武器时，使用当前背包中的最重武器
         int weaponID = GameDataMng.GameInfo.CostumeConfigs[GameDataMng.UserInfo.currentSelectCostume].additionalSkillID;
         RoleInfo oneroleinfo = UserInfoUtil.GetOneRoleInfo(GameDataMng.UserInfo.RoleSelected);
-        WeaponData d = GameRuntimeData.GetWeapon(weaponID);
-        oneroleinfo.SetHeavyWeaponDamage(d.damageMax);
+        oneroleinfo.SetHeavyWeaponDamage(GameRuntimeData.GetWeapon(weaponID).damageMax);
     }
 
     void Initialize()
