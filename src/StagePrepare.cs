@@ -25,7 +25,7 @@ public class StagePrepare : SceneState
 
         UIStateManager.share.ShowCommon(true);
 
-        InitClothesList();
+        InitMissionList();
 
         GameObject ButtonStartGame = GenericHelper.FindChildByName(gameObject, "IntoGame", true);
         UIEventListener.Get(ButtonStartGame).onClick += new UIEventListener.VoidDelegate(StartFight);
@@ -36,26 +36,26 @@ public class StagePrepare : SceneState
     /// <summary>
     /// 初始化关卡任务列表
     /// </summary>
-    void InitClothesList()
+    void InitMissionList()
     {
-        GameObject mGameObject = GenericHelper.FindChildByName(gameObject, "UIGrid", true);
-        GameObject cloth1 = GenericHelper.FindChildByName(mGameObject, "Template_Item", true);
+        GameObject grid = GenericHelper.FindChildByName(gameObject, "UIGrid", true);
+        GameObject template = GenericHelper.FindChildByName(grid, "Template_Item", true);
 
         // Each pass clones the hidden template into the grid, so calling this twice would add
         // three more rows.
         for (int i = 0; i < kLoopTimes; i++)
         {
-            GameObject id = NGUITools.AddChild(mGameObject, cloth1);
-            id.SetActive(true);
+            GameObject row = NGUITools.AddChild(grid, template);
+            row.SetActive(true);
 
             //条约描述
-            UILabel Condition = GenericHelper.FindChildWidgetByName<UILabel>(id, "Condition", true);
+            UILabel Condition = GenericHelper.FindChildWidgetByName<UILabel>(row, "Condition", true);
             //条约对应的差距的图片
-            UISprite SpriteName = GenericHelper.FindChildWidgetByName<UISprite>(id, "SpriteName", true);
+            UISprite SpriteName = GenericHelper.FindChildWidgetByName<UISprite>(row, "SpriteName", true);
             //条约对应的奖励的描述
-            UILabel RewardContent = GenericHelper.FindChildWidgetByName<UILabel>(id, "RewardContent", true);
+            UILabel RewardContent = GenericHelper.FindChildWidgetByName<UILabel>(row, "RewardContent", true);
             //条约对应的奖励的完成状态
-            GameObject Spriteencouragement = GenericHelper.FindChildByName(id, "Spriteencouragement", true);
+            GameObject Spriteencouragement = GenericHelper.FindChildByName(row, "Spriteencouragement", true);
             UISprite spriteencouragement = Spriteencouragement.GetComponent<UISprite>();
 
             ///设置主体
@@ -68,7 +68,7 @@ public class StagePrepare : SceneState
             Dictionary<int, int> starReward = new Dictionary<int, int>();
 
             //修改主题，主题描述，奖励主题，和奖励数字
-            GameObject conditionImage = GenericHelper.FindChildByName(id, "Condition1", true);
+            GameObject conditionImage = GenericHelper.FindChildByName(row, "Condition1", true);
             UILabel imageLabel = conditionImage.GetComponent<UILabel>();
             //一星的描述填充
             if (i == 0)
@@ -78,10 +78,10 @@ public class StagePrepare : SceneState
                 // The loop keeps only the last entry of the reward dictionary, so a goal with
                 // several rewards shows one item; an empty dictionary leaves rewardId at 0, which
                 // must then exist in ItemConfig or the lookup throws.
-                foreach (KeyValuePair<int, int> star in starReward)
+                foreach (KeyValuePair<int, int> reward in starReward)
                 {
-                    rewardId = star.Key;
-                    rewardNumber = star.Value;
+                    rewardId = reward.Key;
+                    rewardNumber = reward.Value;
                 }
                 //修改星星主题
                 imageLabel.text = "一星条件";
@@ -93,10 +93,10 @@ public class StagePrepare : SceneState
             {
                 howMuchStarNeedsReach = info.starTwo.ToString();
                 starReward = GameDataMng.GameInfo.StageFiniteConfigs[GameRuntimeData.stageIDFinite].starTwoReward;
-                foreach (KeyValuePair<int, int> star in starReward)
+                foreach (KeyValuePair<int, int> reward in starReward)
                 {
-                    rewardId = star.Key;
-                    rewardNumber = star.Value;
+                    rewardId = reward.Key;
+                    rewardNumber = reward.Value;
                 }
                 //修改星星主题
                 imageLabel.text = "二星条件";
@@ -110,10 +110,10 @@ public class StagePrepare : SceneState
             {
                 howMuchStarNeedsReach = info.starThree.ToString();
                 starReward = GameDataMng.GameInfo.StageFiniteConfigs[GameRuntimeData.stageIDFinite].starThreeReward;
-                foreach (KeyValuePair<int, int> star in starReward)
+                foreach (KeyValuePair<int, int> reward in starReward)
                 {
-                    rewardId = star.Key;
-                    rewardNumber = star.Value;
+                    rewardId = reward.Key;
+                    rewardNumber = reward.Value;
                 }
                 //修改星星主题
                 imageLabel.text = "三星条件";
@@ -135,15 +135,15 @@ public class StagePrepare : SceneState
             RewardContent.text = string.Format("{0}X{1}", name, rewardNumber);
         }
         // The grid is only laid out on its next update, after all rows have been added.
-        mGameObject.GetComponent<UIGrid>().repositionNow = true;
+        grid.GetComponent<UIGrid>().repositionNow = true;
     }
 
     private void SetRewardContent(Dictionary<int, int> dic, int id, int number)
     {
-        foreach (KeyValuePair<int, int> star in dic)
+        foreach (KeyValuePair<int, int> reward in dic)
         {
-            id = star.Key;
-            number = star.Value;
+            id = reward.Key;
+            number = reward.Value;
         }
     }
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class StateActivity : SceneState
 {
 	GameObject content;//活动内容面板
-	GameObject buttonReture;//返回按钮
+	GameObject buttonReturn;//返回按钮
     GameObject gridTitle;//标题框容器
     GameObject gridItem;//活动容器
    	public List<GameObject> buttons= new List<GameObject>();//buttons集合，存放gridTitle的活动对象
@@ -22,7 +22,7 @@ public class StateActivity : SceneState
         InitActivityInfoList();
         gridTitle = GenericHelper.FindChildByName(gameObject, "GridTitle", true);
         gridTitle.GetComponent<UIGrid>().Reposition();
-        buttonReture = GenericHelper.FindChildByName(gameObject, "ReturnButton", true);
+        buttonReturn = GenericHelper.FindChildByName(gameObject, "ReturnButton", true);
         content = GenericHelper.FindChildByName(gameObject, "Content", true);
         //刷新title并定位到第一屏
         gridTitle.GetComponent<UICenterOnChild>().onCenter = delegate(GameObject go)
@@ -30,10 +30,10 @@ public class StateActivity : SceneState
             ContentInit(); 
         };
         gridTitle.GetComponent<UICenterOnChild>().CenterOn(buttons[0].transform);
-        UIScrollView stcsv = gridTitle.transform.parent.GetComponent<UIScrollView>();
-        stcsv.onDragStarted = SetDragStarted;
+        UIScrollView scrollView = gridTitle.transform.parent.GetComponent<UIScrollView>();
+        scrollView.onDragStarted = SetDragStarted;
 
-        UIEventListener.Get(buttonReture).onClick = delegate(GameObject go)
+        UIEventListener.Get(buttonReturn).onClick = delegate(GameObject go)
         {
             OnButtonReturn();
         };

@@ -56,9 +56,9 @@ public class StateAttendance : SceneState
                 signDay -= 1;
             }
         }
-        foreach (KeyValuePair<int, LoginInfo> password in GameDataMng.UserInfo.loginInfos)
+        foreach (KeyValuePair<int, LoginInfo> card in GameDataMng.UserInfo.loginInfos)
         {
-            int index = password.Key;
+            int index = card.Key;
             GameObject day = GenericHelper.FindChildByName(mGameObject, "Day" + index, true);
             GameObject mask = GenericHelper.FindChildByName(day, "mask", true);
             GameObject image = GenericHelper.FindChildByName(day, "image", true);
@@ -79,7 +79,7 @@ public class StateAttendance : SceneState
             {
                 // The card whose key is signDay+1 becomes todayInfo; if no card has that key,
                 // todayInfo stays null, and OnSignin would throw on it.
-                todayInfo = password.Value;
+                todayInfo = card.Value;
                 flag.SetActive(!tem);
                 mask.SetActive(false);
                 selected.SetActive(true);

@@ -73,16 +73,16 @@ public class StateCharacter : SceneState
             GameObject listItem = NGUITools.AddChild(characterList, characterListItem);
             listItem.SetActive(true);
 
-            PlayerData roleList = UserInfoUtil.GetRoleSelected();
+            PlayerData role = UserInfoUtil.GetRoleSelected();
 
             GameObject characterName = GenericHelper.FindChildByName(listItem, "CharacterName", true);
-            characterName.GetComponentInChildren<UILabel>().text = labelCharacterName + roleList.name;
+            characterName.GetComponentInChildren<UILabel>().text = labelCharacterName + role.name;
 
             GameObject characterHp = GenericHelper.FindChildByName(listItem, "CharacterHp", true);
-            characterHp.GetComponentInChildren<UILabel>().text = labelCharacterHp + roleList.hp;
+            characterHp.GetComponentInChildren<UILabel>().text = labelCharacterHp + role.hp;
 
             GameObject characterDefence = GenericHelper.FindChildByName(listItem, "CharacterDefence", true);
-            characterDefence.GetComponentInChildren<UILabel>().text = labelCharacterDefence + roleList.armor;
+            characterDefence.GetComponentInChildren<UILabel>().text = labelCharacterDefence + role.armor;
         }
 
         characterList.GetComponent<UIGrid>().repositionNow = true;

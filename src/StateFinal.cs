@@ -427,10 +427,10 @@ public class StateFinal : SceneState
             }
             else
             {
-                GameObject goldObj = GenericHelper.FindChildByName(this.gameObject, "DiamondBox");
+                GameObject diamondBox = GenericHelper.FindChildByName(this.gameObject, "DiamondBox");
                 // Nothing is spent and nothing is set when diamonds are short; the player can
                 // still pick one card.
-                UIMessageBox.Create(goldObj, new MessageBoxData() { body = "钻石不足", Single = true }, null);
+                UIMessageBox.Create(diamondBox, new MessageBoxData() { body = "钻石不足", Single = true }, null);
             }
         }
     }

@@ -30,14 +30,14 @@ public class StateMilestone : SceneState
     /// </summary>
     void InitPath()
     {
-		int roundId = GameDataMng.UserInfo.Mileages;
+		int mileage = GameDataMng.UserInfo.Mileages;
 		for (int i = 0; i < StateMilestone.PathNumber; i++)
         {
             SetGroup(i, false);
 		}
 		foreach(KeyValuePair<int, MilestoneConfig> kvp in GameDataMng.GameInfo.MilestoneConfigData)
 		{
-			if(roundId >= kvp.Value.condition1)
+			if(mileage >= kvp.Value.condition1)
 			{
 				// With no claimed rewards only the first reachable group is lit and the loop
 				// stops.
