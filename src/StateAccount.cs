@@ -319,7 +319,7 @@ public class StateAccount : SceneState
         //如果是新的一天
         if (isNewDay)
         {
-            SetDaylyMission();
+            SetDailyMission();
             GameDataMng.UserInfo.activityRecordInfo.ResetRecord();
             GameRuntimeData.chooseModel = (int)UIStateId.Notice;
             GameDataMng.UserInfo.LastLoginTime = ServerTime.CurrentSecond;
@@ -348,21 +348,21 @@ public class StateAccount : SceneState
     /// <summary>
     /// 设置每日任务
     /// </summary>
-    private void SetDaylyMission()
+    private void SetDailyMission()
     {
         GameDataMng.UserInfo.missionList.Clear();  ///生成任务目标前先清空
-        int totleMissionNumber = GameRuntimeData.allMissions.Count;
+        int totalMissionNumber = GameRuntimeData.allMissions.Count;
         int index = 0;
         //取得全部任务
-        while (index < GameRuntimeData.dailyMissionNumber && index < totleMissionNumber)
+        while (index < GameRuntimeData.dailyMissionNumber && index < totalMissionNumber)
         {
             // Mission ids are drawn from those allMissions holds, which may have gaps; the loop
             // stops when every mission is taken.
-            int getRandom = GameRuntimeData.allMissions.Keys.ElementAt(UnityEngine.Random.Range(0, totleMissionNumber));//从总任务数中随机取得数字
+            int missionId = GameRuntimeData.allMissions.Keys.ElementAt(UnityEngine.Random.Range(0, totalMissionNumber));//从总任务数中随机取得数字
 
-            if (!GameDataMng.UserInfo.missionList.ContainsKey(getRandom))//保证ID不会重复
+            if (!GameDataMng.UserInfo.missionList.ContainsKey(missionId))//保证ID不会重复
             {
-                GameDataMng.UserInfo.missionList.Add(getRandom, 0);//将数字存入容器中
+                GameDataMng.UserInfo.missionList.Add(missionId, 0);//将数字存入容器中
                 index ++;
 
             }

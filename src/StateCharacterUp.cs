@@ -240,7 +240,7 @@ public class StateCharacterUp : SceneState
 		
 		roleInfo.AddOneLevel ();
 		UIStateManager.share.ShowCommon (true);
-		SetDialyMission ();
+		SetDailyMission ();
 		SetRoleInfo (selectRole);
 		SetMaxLevelTalkingData ();
 	}
@@ -255,7 +255,7 @@ public class StateCharacterUp : SceneState
 		}
 	}
 	
-	void SetDialyMission ()
+	void SetDailyMission ()
 	{
 		GameRuntimeData.SetDailyMission (roleInfo.GetName (), 1);
 	}
@@ -735,7 +735,7 @@ public class StateCharacterUp : SceneState
 			fx_upgrade.SetActive(true);
 			GameRuntimeData.diamondChange = true;
 			UIStateManager.share.ShowCommon (true);
-			SetDialyMission ();
+			SetDailyMission ();
 			SetRoleInfo (selectRole);
 			UserInfoUtil.Save();
 		} else {

@@ -22,14 +22,14 @@ public class StateMission : SceneState
     {
         GameObject buttonReturn = GenericHelper.FindChildByName(transform.gameObject, "Button - Return", true);
         UIEventListener.Get(buttonReturn).onClick = OnButtonReturn;
-        CheakLostMission();
+        CheckLostMission();
         InitMissionList();
         initIcon();
     }
 
     void InitMissionList()
     {
-        int dialyMissionNum = GameRuntimeData.dailyMissionNumber;
+        int dailyMissionNum = GameRuntimeData.dailyMissionNumber;
         // A stored list is reused; daily missions are drawn only when the list is empty.
         if (GameDataMng.UserInfo.missionList.Count > 0)
         {           
@@ -37,7 +37,7 @@ public class StateMission : SceneState
         }
         else
         {
-            SetDialyMissionList(dialyMissionNum, GameDataMng.UserInfo.missionList, GameDataMng.UserInfo.checkMissionList);
+            SetDailyMissionList(dailyMissionNum, GameDataMng.UserInfo.missionList, GameDataMng.UserInfo.checkMissionList);
             SetMissionItem(GameDataMng.UserInfo.missionList);
             // The check list is cleared after drawing so no earlier marks carry over to the new
             // missions.
@@ -45,11 +45,11 @@ public class StateMission : SceneState
         }
     }
 
-    void SetMissionItem(Dictionary<int, int> tem)
+    void SetMissionItem(Dictionary<int, int> missions)
     {
         GameObject grid = GenericHelper.FindChildByName(transform.gameObject, "Grid", true);
         GameObject template_item = GenericHelper.FindChildByName(grid, "Template_Item", true);
-        foreach (var obj in tem)
+        foreach (var obj in missions)
         {
             GameObject item = NGUITools.AddChild(grid, template_item);
             item.SetActive(true);
@@ -60,22 +60,22 @@ public class StateMission : SceneState
         grid.GetComponent<UIGrid>().repositionNow = true;
     }
 
-    void SetDialyMissionList(int dialyMissionNumber, Dictionary<int, int> missionList, Dictionary<int, bool> cheackMissions)
+    void SetDailyMissionList(int dailyMissionNumber, Dictionary<int, int> missionList, Dictionary<int, bool> checkMissions)
     {
         // Picks are drawn from the ids allMissions holds, which may have gaps.
         int number = GameRuntimeData.allMissions.Count;
         int i = 0;
         // Loops until enough distinct ids are found, or every mission is taken.
-        while(i < dialyMissionNumber && i < number)
+        while(i < dailyMissionNumber && i < number)
         {
-            int num = GameRuntimeData.allMissions.Keys.ElementAt(UnityEngine.Random.Range(0, number));
-            if (!missionList.ContainsKey(num))
+            int missionId = GameRuntimeData.allMissions.Keys.ElementAt(UnityEngine.Random.Range(0, number));
+            if (!missionList.ContainsKey(missionId))
             {
-                missionList.Add(num,0);
+                missionList.Add(missionId,0);
                 i++;
             }
         }
-        cheackMissions.Clear();
+        checkMissions.Clear();
         UserInfoUtil.Save();
     }
 
@@ -83,7 +83,7 @@ public class StateMission : SceneState
     /// Replaces stored missions whose ids no longer exist in allMissions with fresh random ids, one
     /// for each removed id.
     /// </summary>
-    void CheakLostMission()
+    void CheckLostMission()
     {
         List<int> tempRemoveMissionNumberList = new List<int>();
         List<int> tempAddMissionNumberList = new List<int>();
