@@ -176,8 +176,8 @@ public class StateCharacterUp : SceneState
 		int price;
 
 		roleInfo.GetUpgradePrice (out itemID, out price);
-		ItemConfig temp;
-		if (GameDataMng.GameInfo.ItemConfig.TryGetValue (itemID, out temp) && temp != null) {		
+		ItemConfig itemConfig;
+		if (GameDataMng.GameInfo.ItemConfig.TryGetValue (itemID, out itemConfig) && itemConfig != null) {		
 			
 			bool bEnough = false;		
 			// Item 1 is paid in Gold and item 2 in Diamond. Any other configured item id leaves
@@ -295,30 +295,30 @@ public class StateCharacterUp : SceneState
 		}
 		
 		characterPiot.transform.rotation = Quaternion.identity;
-		uiCharater = NGUITools.AddChild (characterPiot, costume);
+		uiCharacter = NGUITools.AddChild (characterPiot, costume);
 		
 		Vector3 tempV3 = new Vector3 ();
 		if (firstChange) {
-			tempV3 = uiCharater.transform.localPosition;
+			tempV3 = uiCharacter.transform.localPosition;
 			// On first show, the model starts 2 units to the left and slides back to its prefab
 			// position.
-			uiCharater.transform.localPosition -= new Vector3 (2f, 0, 0);
+			uiCharacter.transform.localPosition -= new Vector3 (2f, 0, 0);
 			// iTween calls SetRoleInfo by name on this object with selectRole when the move
 			// finishes. Renaming that method silently breaks this callback.
-			iTween.MoveTo (uiCharater, iTween.Hash ("position", tempV3, "time", 1f, "islocal", true
+			iTween.MoveTo (uiCharacter, iTween.Hash ("position", tempV3, "time", 1f, "islocal", true
 			                                        , "oncompletetarget", gameObject, "oncomplete", "SetRoleInfo", "oncompleteparams", selectRole));
 		} else if (!firstChange) {
 			// judgeDirection 0 comes from the left button, so the new model enters from the right.
 			// A value of 1 makes it enter from the left. Either way it ends 2 units from where it
 			// started.
 			if (judgeDirection == 0) {
-				uiCharater.transform.localPosition += new Vector3 (2f, 0, 0);
-				tempV3 = new Vector3 (uiCharater.transform.localPosition.x - 2, 0, 0);
+				uiCharacter.transform.localPosition += new Vector3 (2f, 0, 0);
+				tempV3 = new Vector3 (uiCharacter.transform.localPosition.x - 2, 0, 0);
 			} else if (judgeDirection == 1) {
-				uiCharater.transform.localPosition -= new Vector3 (2f, 0, 0);
-				tempV3 = new Vector3 (uiCharater.transform.localPosition.x + 2, 0, 0);
+				uiCharacter.transform.localPosition -= new Vector3 (2f, 0, 0);
+				tempV3 = new Vector3 (uiCharacter.transform.localPosition.x + 2, 0, 0);
 			}
-			iTween.MoveTo (uiCharater, iTween.Hash ("position", tempV3, "time", 1f, "islocal", true
+			iTween.MoveTo (uiCharacter, iTween.Hash ("position", tempV3, "time", 1f, "islocal", true
 			                                        , "oncompletetarget", gameObject, "oncomplete", "SetRoleInfo", "oncompleteparams", selectRole));
 		}
 
@@ -329,11 +329,11 @@ public class StateCharacterUp : SceneState
         {
             GameObject prefab = Resources.Load("Effects/Player/fx_typhoon_UI") as GameObject;
             GameObject fx = Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity);
-            fx.transform.SetParent(uiCharater.transform, false);
+            fx.transform.SetParent(uiCharacter.transform, false);
             StartCoroutine(PlayFx(fx));
         }
 
-		ShowCharater();
+		ShowCharacter();
 		ShowWeapon ();
 	}
 
@@ -360,7 +360,7 @@ public class StateCharacterUp : SceneState
 
 	void ShowOneWeapon (GameObject prefab, ref GameObject weapon, string name)
 	{
-		GameObject con = GenericHelper.FindChildByName(uiCharater, name, true);
+		GameObject con = GenericHelper.FindChildByName(uiCharacter, name, true);
 		GameObject weaponStore = GenericHelper.FindChildByName (con, "weaponScale", true);
 		weapon = NGUITools.AddChild (weaponStore, prefab);
 		// Weapons share the model's layer and grey tint, so the weapons and the model render the
@@ -457,10 +457,10 @@ public class StateCharacterUp : SceneState
 
 			roleInfo.GetUpgradePrice (out itemID, out price);
 			roleInfo.GetUpgradeScore (out upgradeScore);
-			ItemConfig test;
-			if (GameDataMng.GameInfo.ItemConfig.TryGetValue(itemID, out test) && test != null) {				
+			ItemConfig itemConfig;
+			if (GameDataMng.GameInfo.ItemConfig.TryGetValue(itemID, out itemConfig) && itemConfig != null) {				
 				SetUpgradeInfo(true);			
-				spr.GetComponent<UISprite>().spriteName = test.Image;			
+				spr.GetComponent<UISprite>().spriteName = itemConfig.Image;			
 				lab.GetComponent<UILabel>().text = price.ToString();						
 				labelOld2.text = (currentDamage).ToString("0");
 				labelOld3.text = currentActionTime.ToString("0") + "秒";
@@ -542,10 +542,10 @@ public class StateCharacterUp : SceneState
 	
 	Color color = new Color (0.5882353f,0.5882353f,0.5882353f);
 	string layer = "ModelUI";
-	void ShowCharater ()
+	void ShowCharacter ()
 	{
-		GenericHelper.SetLayer (uiCharater, layer);
-		SkinnedMeshRenderer skin = uiCharater.GetComponentInChildren<SkinnedMeshRenderer> ();
+		GenericHelper.SetLayer (uiCharacter, layer);
+		SkinnedMeshRenderer skin = uiCharacter.GetComponentInChildren<SkinnedMeshRenderer> ();
 		 
 		skin.material.color = color;
 	}
@@ -894,7 +894,7 @@ public class StateCharacterUp : SceneState
 	GameObject maskOne;
 	GameObject maskTwo;
 	GameObject characterPiot;
-	GameObject uiCharater;
+	GameObject uiCharacter;
 	GameObject weaponLeft;
 	GameObject weaponRight;
 

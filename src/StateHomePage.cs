@@ -82,7 +82,7 @@ public class StateHomePage : SceneState
     /// </summary>
     private bool judgeInit = false;
 
-    private GameObject uiCharater;
+    private GameObject uiCharacter;
 
     private List<UICharacterItem> characters = new List<UICharacterItem>();
     
@@ -254,8 +254,8 @@ public class StateHomePage : SceneState
             int nowTime = ServerTime.CurrentSecond;
             // 604800 seconds is 7 days, so the happy time button shows only during the first week
             // after registration.
-            long creatTime = GameDataMng.UserInfo.registerTime + 604800;
-            if (nowTime > creatTime)
+            long happyTimeEnd = GameDataMng.UserInfo.registerTime + 604800;
+            if (nowTime > happyTimeEnd)
             {
                 m_enterHappyTime.SetActive(false);
             }
@@ -588,11 +588,11 @@ public class StateHomePage : SceneState
     public void Reset()
     {
         m_start = false;
-        foreach(UICharacterItem icp in characters)
+        foreach(UICharacterItem character in characters)
         {
-            if(icp)
+            if(character)
             {
-                icp.Clear();
+                character.Clear();
             }
         }
         characters.Clear();
@@ -952,17 +952,17 @@ public class StateHomePage : SceneState
         GameObject character = Resources.Load<GameObject>(filename);
 
         pivotOfRole.transform.rotation = Quaternion.identity;
-        uiCharater = NGUITools.AddChild(pivotOfRole, character);
+        uiCharacter = NGUITools.AddChild(pivotOfRole, character);
         
         Vector3 targetPosition= new Vector3();
         
         if(firstChange)
         {
-            targetPosition = uiCharater.transform.localPosition;
+            targetPosition = uiCharacter.transform.localPosition;
             // On first entry the model starts 2 units to the left and slides back to its prefab
             // position in 1 second.
-            uiCharater.transform.localPosition -= new Vector3(2f, 0f, 0f);
-            iTween.MoveTo(uiCharater, iTween.Hash("position", targetPosition, "time", 1f, "islocal", true,
+            uiCharacter.transform.localPosition -= new Vector3(2f, 0f, 0f);
+            iTween.MoveTo(uiCharacter, iTween.Hash("position", targetPosition, "time", 1f, "islocal", true,
                     "oncompletetarget", gameObject, "oncomplete", "SetButtons", "oncompleteparams", roleInfo));
         }
         else
@@ -971,16 +971,16 @@ public class StateHomePage : SceneState
             {
                 // After a left switch the new model starts 2 units right of its prefab position
                 // and slides left into place; a right switch mirrors this.
-                uiCharater.transform.localPosition += new Vector3(2f, 0, 0);
-                targetPosition = new Vector3(uiCharater.transform.localPosition.x - 2f, 0, 0);
+                uiCharacter.transform.localPosition += new Vector3(2f, 0, 0);
+                targetPosition = new Vector3(uiCharacter.transform.localPosition.x - 2f, 0, 0);
             }
             else if(judgeDirection == 1)
             {
-                uiCharater.transform.localPosition -= new Vector3(2f, 0, 0);
-                targetPosition = new Vector3(uiCharater.transform.localPosition.x + 2f, 0, 0);
+                uiCharacter.transform.localPosition -= new Vector3(2f, 0, 0);
+                targetPosition = new Vector3(uiCharacter.transform.localPosition.x + 2f, 0, 0);
             }
             
-            iTween.MoveTo(uiCharater, iTween.Hash("position", targetPosition, "time", 1f, "islocal", true,
+            iTween.MoveTo(uiCharacter, iTween.Hash("position", targetPosition, "time", 1f, "islocal", true,
                  "oncompletetarget", gameObject, "oncomplete", "SetButtons", "oncompleteparams", roleInfo));
         }
 
@@ -995,7 +995,7 @@ public class StateHomePage : SceneState
             CancelInvoke();
         }
 
-        ShowCharater();
+        ShowCharacter();
         ShowWeapon();
         SetHomePageInfo(roleInfo);
     }
@@ -1011,7 +1011,7 @@ public class StateHomePage : SceneState
             GameObject prefab = Resources.Load("Effects/Player/fx_typhoon_UI") as GameObject;
             typhoonFx = Spawner.Spawn(prefab, Vector3.zero, Quaternion.identity);
         }
-        typhoonFx.transform.SetParent(uiCharater.transform, false);
+        typhoonFx.transform.SetParent(uiCharacter.transform, false);
         typhoonFx.SetActive(true);
         StartCoroutine(HideFx(typhoonFx));
     }
@@ -1027,12 +1027,12 @@ public class StateHomePage : SceneState
 
     GameObject typhoonFx;
 
-    private void ShowCharater()
+    private void ShowCharacter()
     {
-        GenericHelper.SetLayer(uiCharater, layer);
+        GenericHelper.SetLayer(uiCharacter, layer);
         // Greys the model with the shared tint; this throws if the prefab has no
         // SkinnedMeshRenderer.
-        uiCharater.GetComponentInChildren<SkinnedMeshRenderer>().material.color = color;
+        uiCharacter.GetComponentInChildren<SkinnedMeshRenderer>().material.color = color;
     }
 
     private void ShowWeapon()
@@ -1073,7 +1073,7 @@ public class StateHomePage : SceneState
     {
         // The model prefab must have a child named after the hand and a "weaponScale" child below
         // it.
-        GameObject arm = GenericHelper.FindChildByName(uiCharater, name, true);
+        GameObject arm = GenericHelper.FindChildByName(uiCharacter, name, true);
         GameObject scale = GenericHelper.FindChildByName(arm, "weaponScale", true);
         weapon = NGUITools.AddChild(scale, prefab);
         GenericHelper.SetLayer(weapon, "ModelUI");
