@@ -66,8 +66,7 @@ public class StageMap : MonoBehaviour
             stageDescription.text = info.description;
         }
 
-        Texture _texture = Resources.Load(info.stagePicture) as Texture;
-        spriteMapbg.GetComponent<UITexture>().mainTexture = _texture;
+        spriteMapbg.GetComponent<UITexture>().mainTexture = Resources.Load(info.stagePicture) as Texture;
         //未解锁时的关卡的显示状态
         if (info.isLocked)
         {

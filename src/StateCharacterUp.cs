@@ -249,8 +249,7 @@ public class StateCharacterUp : SceneState
 	{
 		if (roleInfo.Level == roleInfo.GetMaxLevel()){
 			Dictionary<string, object> eventMap = new Dictionary<string, object>();
-			string roleName = roleInfo.GetName();
-			eventMap.Add(roleName, "MaxLevel");
+			eventMap.Add(roleInfo.GetName(), "MaxLevel");
 			TalkingDataHelper.OnEvent("RoleMaxLevel", eventMap);
 		}
 	}
@@ -449,8 +448,7 @@ public class StateCharacterUp : SceneState
 			GameObject spr = GenericHelper.FindChildByName (buttonUpgrade, "Sprite", true);
 			GameObject lab = GenericHelper.FindChildByName (buttonUpgrade, "Label", true);
             UILabel buttonMax = GenericHelper.FindChildWidgetByName<UILabel>(buttonMaxLevel, "Price", true);
-            int buttonMaxNum = roleInfo.GetMaxCost();
-			buttonMax.text = buttonMaxNum.ToString();
+			buttonMax.text = roleInfo.GetMaxCost().ToString();
 			int itemID;
 			int price;
 			float upgradeScore;

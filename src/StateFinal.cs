@@ -83,8 +83,7 @@ public class StateFinal : SceneState
         int time = 3 - GameDataMng.BattleInfo.ReviveTime;
         aDictionary.Add("GameMileage", mileage.ToString());
         aDictionary.Add("GameScore", score.ToString());
-        string timeStr = string.Concat(time.ToString() , "次");
-        aDictionary.Add("ReviveTimes", timeStr);
+        aDictionary.Add("ReviveTimes", string.Concat(time.ToString() , "次"));
 
         TalkingDataHelper.OnEvent("GameEnded", aDictionary);
     }
@@ -186,8 +185,7 @@ public class StateFinal : SceneState
             GameDataMng.UserInfo.Mileages = (int)GameScore.Mileage;
         }
 
-        int newMileage = (int)GameScore.Mileage;
-        UserInfoUtil.SetMileages(newMileage);
+        UserInfoUtil.SetMileages((int)GameScore.Mileage);
 
         //更新金币总数
         GameObject GoldAccount = GenericHelper.FindChildByName(this.gameObject, "Sprite - Score");
@@ -369,8 +367,7 @@ public class StateFinal : SceneState
         {
             foreach (GameObject item in cards)
             {
-                Animation animation = item.GetComponent<Animation>();
-                animation.Play();
+                item.GetComponent<Animation>().Play();
                 // The effect shows one second after the card animation starts.
                 StartCoroutine(PlayAnimation(item, 1f));
             }
@@ -379,8 +376,7 @@ public class StateFinal : SceneState
         {
             foreach (var item in cards)
             {
-                Animation animation = item.GetComponent<Animation>();
-                animation.Play();
+                item.GetComponent<Animation>().Play();
                 if (item == obj)
                 {
                     StartCoroutine(PlayAnimation(item, 1f));

@@ -487,8 +487,7 @@ public class StateHomePage : SceneState
 
     void ShowMissionFinishNumber()
     {
-        int missionFinishedNum = MissionFinishNumber();
-        SetMissionButton(missionFinishedNum);
+        SetMissionButton(MissionFinishNumber());
     }
     void SetMissionButton(int number)
     {

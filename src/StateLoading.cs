@@ -15,8 +15,7 @@ public class StateLoading : SceneState
 
     private void Init()
     {
-        int iChooseModel = GameRuntimeData.chooseModel;
-        switch((UIStateId)iChooseModel)
+        switch((UIStateId)GameRuntimeData.chooseModel)
         { 
             case UIStateId.MainMenu:
             {
