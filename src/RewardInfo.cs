@@ -87,7 +87,7 @@ public class RewardInfo : MonoBehaviour
 
             if (type < 1000)
             {
-                if (type == 2)
+                if (type == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND)
                 {
                     TalkingDataHelper.OnReward(info.GetRewardAmount(), "闯关星星奖励");
                 }

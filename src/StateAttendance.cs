@@ -158,7 +158,7 @@ public class StateAttendance : SceneState
 				
                 scr.AddItem(lc.ItemID, lc.Num);
                 // Item 2 is also reported to TalkingData as a sign-in reward.
-                if (lc.ItemID == 2)
+                if (lc.ItemID == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND)
                     TalkingDataHelper.OnReward(lc.Num, "签到奖励");
                 scr.ShowReward();
 

@@ -182,16 +182,16 @@ public class StateCharacterUp : SceneState
 			bool bEnough = false;		
 			// Item 1 is paid in Gold and item 2 in Diamond. Any other configured item id leaves
 			// bEnough false and returns without a prompt.
-			if(itemID == 1)			
+			if(itemID == (int)ItemTypeEnum.ITEMSTYPE_GOLD)			
 				bEnough  = GameDataMng.UserInfo.Gold >= price;		
-			else if(itemID == 2)			
+			else if(itemID == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND)			
 				bEnough  = GameDataMng.UserInfo.Diamond >= price;
 			
 			if(!bEnough){				
-				if(itemID == 1){					
+				if(itemID == (int)ItemTypeEnum.ITEMSTYPE_GOLD){					
 					createInforTalkLabel("金币不足，是否去购买金币？", 1);				
 				}				
-				else if(itemID == 2){					
+				else if(itemID == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND){					
 					createInforTalkLabel("钻石不足，是否去购买钻石？", 2);				
 				}				
 				return;			
@@ -200,7 +200,7 @@ public class StateCharacterUp : SceneState
 			// The daily upgrade task is counted only after the funds check passes.
 			GameRuntimeData.SetDailyMission ("UpgradeRole", 1);
 			
-			if (itemID == 1) {
+			if (itemID == (int)ItemTypeEnum.ITEMSTYPE_GOLD) {
 				UserInfoUtil.UseGold (price);
 				UpgradeInfo (itemID);
 				// Deactivating and then reactivating the effect object restarts it, even while it
@@ -209,7 +209,7 @@ public class StateCharacterUp : SceneState
 				fx_upgrade.SetActive(true);
 				UserInfoUtil.Save();
 			}
-			else if (itemID == 2) {
+			else if (itemID == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND) {
 				UserInfoUtil.UseDiamond (price);
 				// Only diamond upgrades are reported to analytics as a purchase.
 				TalkingDataHelper.OnPurchaseItem("升级角色： " + roleInfo.GetNameUI(), 1, price);
@@ -231,10 +231,10 @@ public class StateCharacterUp : SceneState
 	
 	void UpgradeInfo (int itemID)
 	{
-		if (itemID == 1) {
+		if (itemID == (int)ItemTypeEnum.ITEMSTYPE_GOLD) {
 			GameRuntimeData.goldChange = true;
 		}
-		else if (itemID == 2) {
+		else if (itemID == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND) {
 			GameRuntimeData.diamondChange = true;
 		}
 		

@@ -80,7 +80,7 @@ public class StateFinal : SceneState
         int score = GameScore.totalScore;
         // Assumes three revives per run, so this is the count used; with ReviveTime 1 left, it
         // reports "2次".
-        int time = 3 - GameDataMng.BattleInfo.ReviveTime;
+        int time = BattleInfo.MaxReviveTime - GameDataMng.BattleInfo.ReviveTime;
         aDictionary.Add("GameMileage", mileage.ToString());
         aDictionary.Add("GameScore", score.ToString());
         aDictionary.Add("ReviveTimes", string.Concat(time.ToString() , "次"));
@@ -442,24 +442,24 @@ public class StateFinal : SceneState
     void OnButtonWeaponUpgrade()
     {
         // chooseModel tells the main menu which page to open: 0 main, 2 weapon, 3 role, 4 skate.
-        GameRuntimeData.chooseModel = 2;
+        GameRuntimeData.chooseModel = (int)UIStateId.Shop;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
     }
 
     void OnButtonRoleUpgrade()
     {
-        GameRuntimeData.chooseModel = 3;
+        GameRuntimeData.chooseModel = (int)UIStateId.Character;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
     }
 
     void OnButtonSkateUpgrade() {
-        GameRuntimeData.chooseModel = 4;
+        GameRuntimeData.chooseModel = (int)UIStateId.Skate;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
     }
 
     public void ReturnMainmenu()
     {
-        GameRuntimeData.chooseModel = 0;
+        GameRuntimeData.chooseModel = (int)UIStateId.MainMenu;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
     }
 
