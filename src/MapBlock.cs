@@ -65,15 +65,15 @@ public class MapBlock : MonoBehaviour
 
 		if(NpcGroup)
 		{
-            foreach (Transform trsp in NpcGroup.transform)
+            foreach (Transform spawnGroup in NpcGroup.transform)
 			{
-				string trsp_name = trsp.name;
+				string groupName = spawnGroup.name;
 				// Child names must start with a six-character prefix followed by a number; that
 				// number indexes mapEvent, and a non-numeric suffix throws in int.Parse.
-				trsp_name = trsp_name.Remove(0, 6);
-				int index = int.Parse(trsp_name);
+				groupName = groupName.Remove(0, 6);
+				int index = int.Parse(groupName);
 
-                SpawnEntriesInGame(trsp, mapBlockData.mapEvent[index]);
+                SpawnEntriesInGame(spawnGroup, mapBlockData.mapEvent[index]);
 			}
 		}
 
@@ -164,38 +164,38 @@ public class MapBlock : MonoBehaviour
     /// <summary>
     /// Each child of the group is a slot; a slot whose event roll returns -1 stays empty.
     /// </summary>
-    void SpawnEntriesInGame(Transform entry_xxx, MapEvent map_event)
+    void SpawnEntriesInGame(Transform spawnGroup, MapEvent map_event)
     {	
-		foreach(Transform tsf in entry_xxx)
+		foreach(Transform slot in spawnGroup)
 		{   
-			int sprout = map_event.GetOneEvent();
-			if(sprout == -1)
+			int eventIndex = map_event.GetOneEvent();
+			if(eventIndex == -1)
 				continue;
           
             // True means a barrier event; false means a drop event.
-            if (map_event.GetEventType(sprout) == true)
+            if (map_event.GetEventType(eventIndex) == true)
             {
-                BarrierData barrier = Database.instance.barrierDB.getBarrierData(map_event.GetEventName(sprout));
+                BarrierData barrier = Database.instance.barrierDB.getBarrierData(map_event.GetEventName(eventIndex));
 
                 if (barrier != null )
                 {
-                    if (barrierDic.ContainsKey(tsf))
+                    if (barrierDic.ContainsKey(slot))
                     {
-                        Debug.LogError(tsf + " : " + barrier.name + " 又重复了！");
+                        Debug.LogError(slot + " : " + barrier.name + " 又重复了！");
                     }
                     else
                     {
-                        barrierDic.Add(tsf, barrier);
+                        barrierDic.Add(slot, barrier);
                     }
                 }
             }
             else
             {
-                DropData drop = Database.instance.dropDB.getDropData(map_event.GetEventName(sprout));
+                DropData drop = Database.instance.dropDB.getDropData(map_event.GetEventName(eventIndex));
 
                 if (drop != null)
                 {
-                    dropDic.Add(tsf, drop);
+                    dropDic.Add(slot, drop);
                 }
             }
 		}
@@ -288,14 +288,14 @@ public class MapBlock : MonoBehaviour
 
                         Quaternion spline_rotation = mapRootScript.GetDirection(time);
 
-                        Vector3 spline_right_dirction = spline_rotation * Vector3.right;
+                        Vector3 spline_right_direction = spline_rotation * Vector3.right;
 
-                        Vector3 spline_terain_vector = pair.Key.position - spline_position;
+                        Vector3 spline_terrain_vector = pair.Key.position - spline_position;
 
-                        dp.bezierDistance = spline_terain_vector.magnitude;
+                        dp.bezierDistance = spline_terrain_vector.magnitude;
                         // The distance is signed: positive when the point lies on the track's
                         // right side, negative on its left.
-                        dp.bezierDistance *= (Vector3.Dot(spline_right_dirction, spline_terain_vector) > 0 ? 1f :  -1f );
+                        dp.bezierDistance *= (Vector3.Dot(spline_right_direction, spline_terrain_vector) > 0 ? 1f :  -1f );
                     }
                     
                     yield return null;   

@@ -27,19 +27,19 @@ public class MapCache : MonoBehaviour
 
     IEnumerator LoadMapConfig(bool isShow, bool isAsync = false)
     {
-        string mapSoluationName = MapManager.Share.GetMapSolutionName();
-        string mapSoluationPath = MapManager.Share.GetMapSolutionPath();
+        string mapSolutionName = MapManager.Share.GetMapSolutionName();
+        string mapSolutionPath = MapManager.Share.GetMapSolutionPath();
 
         if (!isAsync)
         {
-            barrierRequest = Resources.Load<GameObject>(mapSoluationPath + mapSoluationName);
+            mapPrefab = Resources.Load<GameObject>(mapSolutionPath + mapSolutionName);
 
         }
         else
         {
-            resourceRequest = Resources.LoadAsync<GameObject>(mapSoluationPath + mapSoluationName);
+            resourceRequest = Resources.LoadAsync<GameObject>(mapSolutionPath + mapSolutionName);
             yield return resourceRequest;
-            barrierRequest = resourceRequest.asset as GameObject;
+            mapPrefab = resourceRequest.asset as GameObject;
         }
 
         // The old instance is cleared before it is destroyed, so m_gameObject never refers to an
@@ -51,7 +51,7 @@ public class MapCache : MonoBehaviour
             GameObject.Destroy(mapGameObject);
         }
 
-        LoadMapSolution(barrierRequest, isShow, mapSoluationName);
+        LoadMapSolution(mapPrefab, isShow, mapSolutionName);
 
         if (isAsync)
         {
@@ -59,7 +59,7 @@ public class MapCache : MonoBehaviour
         }
     }
 
-    GameObject barrierRequest = null;
+    GameObject mapPrefab = null;
     ResourceRequest resourceRequest = null;
 
     /// <summary>
@@ -67,14 +67,14 @@ public class MapCache : MonoBehaviour
     /// </summary>
     public IEnumerator LoadMapConfigAsync(bool isShow)
     {
-        string mapSoluationName = "MapBonus_Test";
-        string mapSoluationPath = "Prefabs/Maps/";
+        string mapSolutionName = "MapBonus_Test";
+        string mapSolutionPath = "Prefabs/Maps/";
 
-        resourceRequest = Resources.LoadAsync<GameObject>(mapSoluationPath + mapSoluationName);
+        resourceRequest = Resources.LoadAsync<GameObject>(mapSolutionPath + mapSolutionName);
 
         yield return resourceRequest;
 
-        barrierRequest = resourceRequest.asset as GameObject;
+        mapPrefab = resourceRequest.asset as GameObject;
 
         if (m_gameObject)
         {
@@ -83,26 +83,26 @@ public class MapCache : MonoBehaviour
             GameObject.Destroy(mapGameObject);
         }
 
-        LoadMapSolution(barrierRequest, isShow, mapSoluationName);
+        LoadMapSolution(mapPrefab, isShow, mapSolutionName);
 
         yield return null;
     }
 
 	void LoadMapConfigSync(bool isShow)
 	{		
-		string mapSoluationName = MapManager.Share.GetMapSolutionName();
-        string mapSoluationPath = MapManager.Share.GetMapSolutionPath();
+		string mapSolutionName = MapManager.Share.GetMapSolutionName();
+        string mapSolutionPath = MapManager.Share.GetMapSolutionPath();
 		
-		barrierRequest = Resources.Load<GameObject>(mapSoluationPath + mapSoluationName);
+		mapPrefab = Resources.Load<GameObject>(mapSolutionPath + mapSolutionName);
 		
 		if(m_gameObject)
 		{
-			GameObject goo = m_gameObject;
+			GameObject mapGameObject = m_gameObject;
 			m_gameObject = null;
-            GameObject.Destroy(goo);
+            GameObject.Destroy(mapGameObject);
 		}
 		
-		LoadMapSolution(barrierRequest, isShow, mapSoluationName);
+		LoadMapSolution(mapPrefab, isShow, mapSolutionName);
 	}
 
     void LoadMapSolution(GameObject request, bool isShow, string mapSolutionName)

@@ -19,7 +19,7 @@ public class MapLoop : MonoBehaviour
 
     public Quaternion vpRotation { get; set; }
 
-    const int kTrialAccount = 20;
+    const int kTrialCount = 20;
     
     public int mapNumber;
     
@@ -142,13 +142,13 @@ public class MapLoop : MonoBehaviour
 
     void UpdateVirtualPlayer()
     {
-        bool next_windows = d_runnedLength > d_curMap.m_mapScript.totalLength;
+        bool onNextMap = d_runnedLength > d_curMap.m_mapScript.totalLength;
 
-        MapCache mc = next_windows ? d_nextMap : d_curMap;
+        MapCache mc = onNextMap ? d_nextMap : d_curMap;
 
-        float relivePosition = next_windows ? d_runnedLength - d_curMap.m_mapScript.totalLength : d_runnedLength;
+        float lengthOnMap = onNextMap ? d_runnedLength - d_curMap.m_mapScript.totalLength : d_runnedLength;
 
-        float time = mc.m_mapScript.GetTime(relivePosition);
+        float time = mc.m_mapScript.GetTime(lengthOnMap);
         vpPosition = mc.m_mapScript.GetPoint(time);
         vpRotation = mc.m_mapScript.GetDirection(time);
     }
@@ -292,13 +292,13 @@ public class MapLoop : MonoBehaviour
 
     void CalculateLinePosition()
     {
-        bool next_windows = d_runnedLength > d_curMap.m_mapScript.totalLength;
+        bool onNextMap = d_runnedLength > d_curMap.m_mapScript.totalLength;
 
-        MapCache mc = next_windows ? d_nextMap : d_curMap;
+        MapCache mc = onNextMap ? d_nextMap : d_curMap;
 
-        float relivePosition = next_windows ? d_runnedLength - d_curMap.m_mapScript.totalLength : d_runnedLength;
+        float lengthOnMap = onNextMap ? d_runnedLength - d_curMap.m_mapScript.totalLength : d_runnedLength;
 
-        float time = mc.m_mapScript.GetTime(relivePosition);
+        float time = mc.m_mapScript.GetTime(lengthOnMap);
         vpPosition = mc.m_mapScript.GetPoint(time);
         vpRotation = mc.m_mapScript.GetDirection(time);
     }
@@ -306,9 +306,9 @@ public class MapLoop : MonoBehaviour
     //特殊情况下计算触发逻辑的位置
     public void CalculateTriggerPosition(float bonusLength)
     {
-        bool next_windows = bonusLength > d_curMap.m_mapScript.mergePoint.position.z;
+        bool onNextMap = bonusLength > d_curMap.m_mapScript.mergePoint.position.z;
 
-		if(next_windows)
+		if(onNextMap)
 		{
             d_nextMap.mapSection.ActivateTrigger(bonusLength);
         }
@@ -334,7 +334,7 @@ public class MapLoop : MonoBehaviour
         
         // Casts start from the death height and step down one unit at a time, 20 tries with 2-unit
         // rays.
-        for (int i = 0; i > -kTrialAccount; --i)
+        for (int i = 0; i > -kTrialCount; --i)
         {
             RaycastHit hit;
             if (Physics.Raycast(vpPosition + reverseUp * (i + lastDeadPosition.y), reverseUp * -1, out hit, 2f, m_groundLayer.value))
@@ -371,7 +371,7 @@ public class MapLoop : MonoBehaviour
         RaycastHit hit;
         Vector3 reverseUp = vpRotation * Vector3.up;
 		
-        for (int i = 0; i < kTrialAccount; ++i)
+        for (int i = 0; i < kTrialCount; ++i)
         {
             if (Physics.Raycast(vpPosition + reverseUp * (i+ lastDeadPosition.y), reverseUp * -1, out hit, 2f, m_groundLayer.value))
             {
@@ -442,9 +442,9 @@ public class MapLoop : MonoBehaviour
 		PlayerShoot.instance.Invulnerable = true;
         PlayerShoot.instance.ResetPosition(relivePosition.y);
 
-        bool next_windows = d_runnedLength > d_curMap.m_mapScript.totalLength;
+        bool onNextMap = d_runnedLength > d_curMap.m_mapScript.totalLength;
 
-        MapCache mc = next_windows ? d_nextMap : d_curMap;
+        MapCache mc = onNextMap ? d_nextMap : d_curMap;
 
         MapSection ms = mc.mapSection;
 
