@@ -66,7 +66,7 @@ public class GSMissionSituation : SceneState
         // The stage keeps the most star thresholds any of its runs reached; OnDisable saves it.
         int starsReached = (star >= stageMissionConfig.starOne ? 1 : 0) + (star >= stageMissionConfig.starTwo ? 1 : 0) + (star >= stageMissionConfig.starThree ? 1 : 0);
         stageMissionInfoOne.star = Mathf.Max(stageMissionInfoOne.star, starsReached);
-        bool  realfalg = false;
+        bool  isSuccess = false;
         GameObject StarOne = GenericHelper.FindChildByName(gameObject, "StarOne", true);
         // Treasure collected during the run is added on every result, success or failure.
         GameDataMng.UserInfo.treasureInGame += GameRuntimeData.freeTreasureInGame;
@@ -80,7 +80,7 @@ public class GSMissionSituation : SceneState
 			{
                 NewLabel.text = "通关成功";
 			}
-            realfalg = true;
+            isSuccess = true;
             if (StarOne) 
 			{
                 StarOne.GetComponent<UISprite>().spriteName = "MissionStarbg1";
@@ -161,13 +161,13 @@ public class GSMissionSituation : SceneState
 
         // The last stage has no successor, so unlocking is skipped when the stage id equals the
         // number of stage entries.
-        if (realfalg && GameRuntimeData.stageIDFinite != GameDataMng.UserInfo.StageMission.Count)
+        if (isSuccess && GameRuntimeData.stageIDFinite != GameDataMng.UserInfo.StageMission.Count)
         {
-            StageFiniteConfig stageConfigbgf;
+            StageFiniteConfig nextStageConfig;
             StageMissionInfo stageMissionInfo;
             GameDataMng.UserInfo.StageMission.TryGetValue(GameRuntimeData.stageIDFinite + 1, out stageMissionInfo);
-            GameDataMng.GameInfo.StageFiniteConfigs.TryGetValue(GameRuntimeData.stageIDFinite + 1, out stageConfigbgf);
-            if (stageMissionInfo !=null && stageConfigbgf != null)
+            GameDataMng.GameInfo.StageFiniteConfigs.TryGetValue(GameRuntimeData.stageIDFinite + 1, out nextStageConfig);
+            if (stageMissionInfo !=null && nextStageConfig != null)
             {
                 stageMissionInfo.locked = 1; 
                 // Maps a stage to its map page of ten stages, e.g. stageId 1..10 gives 1 and

@@ -36,7 +36,7 @@ public class GSModuleScore : MonoBehaviour {
 	/// Praise counter, separate from d_killCombo. It runs 0..20 and drops back to 10 after 20, so
 	/// Perfect repeats every 10 kills after the first.
 	/// </summary>
-	private int d_compliementCombo = 0;
+	private int d_complimentCombo = 0;
 	private float d_lastKillTime = 0.00f;
 	private float d_lastComboTime = 0.00f;
 	private bool d_aimEnabled = false;
@@ -80,32 +80,32 @@ public class GSModuleScore : MonoBehaviour {
 			// resets and the combo does not grow.
 			if (Time.time < d_lastKillTime + d_killTimeout)
             {
-				++d_compliementCombo;
-				if (d_compliementCombo == 2 && m_textureGood != null && m_tweenGood != null)
+				++d_complimentCombo;
+				if (d_complimentCombo == 2 && m_textureGood != null && m_tweenGood != null)
                 {
 					m_textureGood.enabled = true;
 					m_tweenGood.enabled = true;
 					m_tweenGood.ResetToBeginning();
 					m_tweenGood.PlayForward();
 				}
-                else if (d_compliementCombo == 5 && m_textureNice != null && m_tweenNice != null)
+                else if (d_complimentCombo == 5 && m_textureNice != null && m_tweenNice != null)
                 {
 					m_textureNice.enabled = true;
 					m_tweenNice.enabled = true;
 					m_tweenNice.ResetToBeginning();
 					m_tweenNice.PlayForward();
 				}
-                else if (d_compliementCombo == 10 && m_texturePerfect != null && m_tweenPerfect != null) 
+                else if (d_complimentCombo == 10 && m_texturePerfect != null && m_tweenPerfect != null) 
                 {
 					m_texturePerfect.enabled = true;
 					m_tweenPerfect.enabled = true;
 					m_tweenPerfect.ResetToBeginning();
 					m_tweenPerfect.PlayForward();
 				}
-                else if (d_compliementCombo == 20 && m_texturePerfect != null && m_tweenPerfect != null)
+                else if (d_complimentCombo == 20 && m_texturePerfect != null && m_tweenPerfect != null)
                 {
                     //20-10每增加10次显示一次
-                    d_compliementCombo -= 10;
+                    d_complimentCombo -= 10;
 					m_texturePerfect.enabled = true;
 					m_tweenPerfect.enabled = true;
 					m_tweenPerfect.ResetToBeginning();
@@ -114,7 +114,7 @@ public class GSModuleScore : MonoBehaviour {
 			}
             else
             {
-				d_compliementCombo = 0;
+				d_complimentCombo = 0;
 			}
 
 			if (Time.time < d_lastKillTime + d_killTimeout) 
@@ -204,7 +204,7 @@ public class GSModuleScore : MonoBehaviour {
 	/// Shared by both reward methods and by every instance, so the three landing spots rotate
 	/// centre, left, right across all reward calls.
 	/// </summary>
-	static int iAccount = 1;
+	static int landingSpot = 1;
 
 	/// <summary>
 	/// Clones the hidden "GoldenNumber" template, shows the dropped item's sprite on it and moves
@@ -214,7 +214,7 @@ public class GSModuleScore : MonoBehaviour {
     {
         GameObject goldenObject = GenericHelper.FindChildByName(this.gameObject, "Score", true);
         GameObject toCopyObj = GenericHelper.FindChildByName(goldenObject, "GoldenNumber", true);
-        Vector3 v3 = toCopyObj.transform.position;
+        Vector3 startPos = toCopyObj.transform.position;
 		
         GameObject createObj = NGUITools.AddChild(goldenObject,toCopyObj);
         createObj.SetActive(true);
@@ -222,23 +222,23 @@ public class GSModuleScore : MonoBehaviour {
         uisp.spriteName = dd.picture;
 
         Vector3 getToPos = new Vector3(this.transform.position.x, this.transform.position.y + 100, this.transform.position.z);
-        if (iAccount == 1)
+        if (landingSpot == 1)
         {
             getToPos = new Vector3(base.transform.position.x, base.transform.position.y + 100, this.transform.position.z);
-			++iAccount;
+			++landingSpot;
         }
-        else if (iAccount == 2)
+        else if (landingSpot == 2)
         {
             getToPos = new Vector3(base.transform.position.x - 220, base.transform.position.y + 100, this.transform.position.z);
-			++iAccount;
+			++landingSpot;
         }
-        else if (iAccount == 3)
+        else if (landingSpot == 3)
         {
             getToPos = new Vector3(base.transform.position.x +220, base.transform.position.y + 100, this.transform.position.z);
-			iAccount=1;
+			landingSpot=1;
         }
 		
-        createObj.transform.position = v3;
+        createObj.transform.position = startPos;
 		// islocal means getToPos, which is built from world coordinates, is used as a local
 		// position. "OnRewardFinish" must exist on this object for the callback.
 		iTween.MoveTo(createObj, iTween.Hash("position", getToPos, "time", 1.5f, "islocal", true,
@@ -251,7 +251,7 @@ public class GSModuleScore : MonoBehaviour {
     {
         GameObject goldenObject = GenericHelper.FindChildByName(this.gameObject, "Score", true);
         GameObject toCopyObj = GenericHelper.FindChildByName(goldenObject, "GoldenNumber", true);
-        Vector3 v3 = toCopyObj.transform.position;
+        Vector3 startPos = toCopyObj.transform.position;
 		
         GameObject createObj = NGUITools.AddChild(goldenObject,toCopyObj);
         createObj.SetActive(true);
@@ -259,32 +259,32 @@ public class GSModuleScore : MonoBehaviour {
         uisp.spriteName = dd.picture;
 
         Vector3 getToPos = new Vector3(this.transform.position.x, this.transform.position.y + 100, this.transform.position.z);
-        if (iAccount == 1)
+        if (landingSpot == 1)
         {
             getToPos = new Vector3(base.transform.position.x, base.transform.position.y + 150, this.transform.position.z);
-			++iAccount;
+			++landingSpot;
         }
-        else if (iAccount == 2)
+        else if (landingSpot == 2)
         {
             getToPos = new Vector3(base.transform.position.x - 220, base.transform.position.y + 150, this.transform.position.z);
-			++iAccount;
+			++landingSpot;
         }
-        else if (iAccount == 3)
+        else if (landingSpot == 3)
         {
             getToPos = new Vector3(base.transform.position.x +220, base.transform.position.y + 150, this.transform.position.z);
-			iAccount=1;
+			landingSpot=1;
         }
 		
-        createObj.transform.position = v3;
+        createObj.transform.position = startPos;
 		iTween.MoveTo(createObj, iTween.Hash("position", getToPos, "time", 1.5f, "islocal", true,
 			"oncompletetarget", transform.gameObject, "oncomplete", "OnRewardFinish"));
     }
 	
     void OnRewardFinish()
     {
-        GameObject dd = GenericHelper.FindChildByName(transform.gameObject, "GoldenNumber", true);
-        TweenAlpha per = dd.GetComponent<TweenAlpha>();
+        GameObject goldenNumber = GenericHelper.FindChildByName(transform.gameObject, "GoldenNumber", true);
+        TweenAlpha per = goldenNumber.GetComponent<TweenAlpha>();
         per.enabled = false;
-        dd.SetActive(false);
+        goldenNumber.SetActive(false);
     }
 }

@@ -269,38 +269,38 @@ public class GSPanelMain : SceneState
         hpAmount = max;
 
         PlayerData playerData = UserInfoUtil.GetRoleSelected();
-        string spritName = playerData.spriteNameInGame;
+        string spriteName = playerData.spriteNameInGame;
         UISprite heartSprite = GenericHelper.FindChildWidgetByName<UISprite>(sliderHP, "Heart");
 
         if (heartSprite)
         {
-            heartSprite.spriteName = spritName;
+            heartSprite.spriteName = spriteName;
         }
 
         GameObject backgroundSprite = GenericHelper.FindChildByName(sliderHP, "background");
         float heightY = backgroundSprite.transform.localPosition.y;
-        float orginX = heartSprite.gameObject.transform.localPosition.x;
+        float originX = heartSprite.gameObject.transform.localPosition.x;
 
-        GameObject tempObj = Resources.Load<GameObject>("UI/Prefab/HeartHP");
-        // Spacing is the fill sprite's width plus a 5 unit gap. tempObj is used here before its
+        GameObject heartPrefab = Resources.Load<GameObject>("UI/Prefab/HeartHP");
+        // Spacing is the fill sprite's width plus a 5 unit gap. heartPrefab is used here before its
         // null check below.
-        int offset = GenericHelper.FindChildWidgetByName<UISprite>(tempObj, "HeartHPf").width + 5;
-        if (tempObj)
+        int offset = GenericHelper.FindChildWidgetByName<UISprite>(heartPrefab, "HeartHPf").width + 5;
+        if (heartPrefab)
         {
             for (int i = 0; i < max; i++)
             {
-                GameObject obj = UnityEngine.Object.Instantiate(tempObj) as GameObject;
+                GameObject obj = UnityEngine.Object.Instantiate(heartPrefab) as GameObject;
                 obj.transform.SetParent(sliderHP.transform, false);
                 // Heart i is centred at origin + half the head sprite + (i + 0.5) spacings - 10.
-                // With a head 40 wide and spacing 25, heart 0 sits at orginX + 22.5 and heart 1 at
-                // orginX + 47.5.
-                obj.transform.localPosition = new Vector3(orginX + heartSprite.width * 0.5f + ((float)i + 0.5f) * offset - 10f, heightY, 0f); 
+                // With a head 40 wide and spacing 25, heart 0 sits at originX + 22.5 and heart 1 at
+                // originX + 47.5.
+                obj.transform.localPosition = new Vector3(originX + heartSprite.width * 0.5f + ((float)i + 0.5f) * offset - 10f, heightY, 0f); 
 
-                GameObject begbSprite = GenericHelper.FindChildByName(obj, "Spritebg");
+                GameObject bgSprite = GenericHelper.FindChildByName(obj, "Spritebg");
 
-                if (begbSprite)
+                if (bgSprite)
                 {
-                    begbSprite.SetActive(false);
+                    bgSprite.SetActive(false);
                 }
 
                 HealthPoint hp = obj.GetComponent<HealthPoint>();
@@ -510,15 +510,15 @@ public class GSPanelMain : SceneState
     /// </summary>
     void UpdateState(GameObject button, float startTime, float defaultTime)
     {
-        float currentTime = (Time.time - startTime) / defaultTime;
+        float progress = (Time.time - startTime) / defaultTime;
         // The button must have a "Block" child, or this throws.
         GameObject blockGo = GenericHelper.FindChildByName(button, "Block");
         UISprite blockSprite = blockGo.GetComponent<UISprite>();
         if (null != blockSprite)
         {
-            blockSprite.fillAmount = currentTime;
+            blockSprite.fillAmount = progress;
         }
-        if (currentTime >= 1.0f)
+        if (progress >= 1.0f)
         {
             button.SetActive(false);
         }
@@ -790,14 +790,14 @@ public class GSPanelMain : SceneState
             }
 
             // The "Destroy" child is a template; a copy is made for each hint.
-            GameObject assset = NGUITools.AddChild(DestroyHint, DestroyHintAsset);
+            GameObject marker = NGUITools.AddChild(DestroyHint, DestroyHintAsset);
 
-            assset.SetActive(true);
+            marker.SetActive(true);
             Vector3 vec = Camera.main.WorldToScreenPoint(go.transform.position);
             vec.z = 0f;
-            assset.transform.position = UICamera.currentCamera.ScreenToWorldPoint(vec);
-            assset.animation.Play("DestroyHit");
-            float time = assset.GetComponent<Animation>().GetClip("DestroyHit").length;
+            marker.transform.position = UICamera.currentCamera.ScreenToWorldPoint(vec);
+            marker.animation.Play("DestroyHit");
+            float time = marker.GetComponent<Animation>().GetClip("DestroyHit").length;
             AnimationEvent animationEvent = new AnimationEvent();
 
             animationEvent.time = time;
@@ -806,12 +806,12 @@ public class GSPanelMain : SceneState
 
             // At the end of the clip the event calls DestroySpawns with the copy. The event goes
             // onto the shared clip, so each call adds another.
-            animationEvent.objectReferenceParameter = assset;
+            animationEvent.objectReferenceParameter = marker;
 
-            assset.GetComponent<Animation>().GetClip("DestroyHit").AddEvent(animationEvent);
+            marker.GetComponent<Animation>().GetClip("DestroyHit").AddEvent(animationEvent);
 
             // Dictionary.Add throws if go already has a marker.
-            DestroyHintList.Add(go, assset);
+            DestroyHintList.Add(go, marker);
             
 
         }

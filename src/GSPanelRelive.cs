@@ -29,8 +29,8 @@ public class GSPanelRelive : SceneState
     // Use this for initialization
     void Start()
     {
-        GameObject ancher = GenericHelper.FindChildByName(gameObject, "AnchorScale");
-        GenericHelper.IpadScale(ancher);
+        GameObject anchor = GenericHelper.FindChildByName(gameObject, "AnchorScale");
+        GenericHelper.IpadScale(anchor);
 
         _gameOverAudio = gameObject.GetComponent<AudioSource>();
         if (_gameOverAudio != null)
@@ -139,16 +139,16 @@ public class GSPanelRelive : SceneState
         m_deadAlpha.enabled = false;
         m_deadAlpha.ResetToBeginning();
 
-        UIButton buttonButton = buttonRelive.GetComponent<UIButton>();
+        UIButton reliveButton = buttonRelive.GetComponent<UIButton>();
         // The button is only disabled for display. OnResurrect checks the price again because
         // onClick is attached whatever the button state.
         if (GameDataMng.UserInfo.Diamond < GameDataMng.BattleInfo.GetRevivePrice())
         {
-            buttonButton.enabled = false;
+            reliveButton.enabled = false;
         }
         else
         {
-            buttonButton.enabled = true;
+            reliveButton.enabled = true;
         }
         GameObject diamondObject = GenericHelper.FindChildByName(gameObject, "Diamond");
         diamondObject.GetComponent<UILabel>().text = string.Format("{0}", GameDataMng.UserInfo.Diamond);
@@ -193,7 +193,7 @@ public class GSPanelRelive : SceneState
         if ((specialEffectType == 4 && GameDataMng.BattleInfo.ReviveTime == 3))
         {
             GameRuntimeData.freeRevive = true;
-            buttonButton.enabled = true;
+            reliveButton.enabled = true;
             label.SetActive(false);
             labelFree.SetActive(true);
         }

@@ -24,7 +24,7 @@ public class GSStateManager : SceneState
     private GSPanelRelive mStateRelive;
     private StateFinal mStateFinal;
     private GSTimer mStateTimer;
-    private GSMissionFailure mStageMissionFailure;
+    private GSMissionFailure mStateMissionFailure;
     private GSMissionSituation mStateMissionSituation;
     public static GSStateManager Share
     {
@@ -65,7 +65,7 @@ public class GSStateManager : SceneState
 
     public void ToMissionFailure()
     {
-        ChangeToState(mStageMissionFailure);
+        ChangeToState(mStateMissionFailure);
     }
 
     public void SetTimer(System.Action finish)
@@ -113,7 +113,7 @@ public class GSStateManager : SceneState
         mStateFinal = AddChild<StateFinal>(panelFinal);
         mStateTimer = AddChild<GSTimer>(panelTimer);
         mStateMissionSituation = AddChild<GSMissionSituation>(panelMissionSituation);
-        mStageMissionFailure = AddChild<GSMissionFailure>(panelFailure);
+        mStateMissionFailure = AddChild<GSMissionFailure>(panelFailure);
     }
 
     // Update is called once per frame
