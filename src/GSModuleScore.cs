@@ -184,10 +184,10 @@ public class GSModuleScore : MonoBehaviour {
 
 		// The X limit uses the screenWidth field but the Y limit uses Screen.height. screenWidth
 		// starts at 0, which would pin X to the centre unless it is set.
-		float cx = Mathf.Clamp(frontSightTF.localPosition.x + GSModuleInput.axisChg.x * (float)Screen.width,
-			(float)screenWidth * -0.5f, (float) screenWidth * 0.5f);
-		float cy = Mathf.Clamp(frontSightTF.localPosition.y + GSModuleInput.axisChg.y * (float)Screen.height,
-			(float)Screen.height * -0.5f, (float)Screen.height * 0.5f);
+		float cx = Mathf.Clamp(frontSightTF.localPosition.x + GSModuleInput.axisChg.x * Screen.width,
+			screenWidth * -0.5f, screenWidth * 0.5f);
+		float cy = Mathf.Clamp(frontSightTF.localPosition.y + GSModuleInput.axisChg.y * Screen.height,
+			Screen.height * -0.5f, Screen.height * 0.5f);
 		frontSightTF.localPosition = new Vector3(cx, cy, 0.00f);
 
 		Vector3 target_pos = UICamera.mainCamera.WorldToScreenPoint(frontSightTF.position);target_pos.z = 0.00f;

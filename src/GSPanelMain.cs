@@ -294,7 +294,7 @@ public class GSPanelMain : SceneState
                 // Heart i is centred at origin + half the head sprite + (i + 0.5) spacings - 10.
                 // With a head 40 wide and spacing 25, heart 0 sits at originX + 22.5 and heart 1 at
                 // originX + 47.5.
-                obj.transform.localPosition = new Vector3(originX + heartSprite.width * 0.5f + ((float)i + 0.5f) * offset - 10f, heightY, 0f); 
+                obj.transform.localPosition = new Vector3(originX + heartSprite.width * 0.5f + (i + 0.5f) * offset - 10f, heightY, 0f); 
 
                 GameObject bgSprite = GenericHelper.FindChildByName(obj, "Spritebg");
 
