@@ -172,8 +172,7 @@ public class GSMissionSituation : SceneState
                 stageMissionInfo.locked = 1; 
                 // Maps a stage to its map page of ten stages, e.g. stageId 1..10 gives 1 and
                 // stageId 11 gives 2.
-                int i = (stageMissionInfo.stageId - 1) / 10 + 1;
-                GameDataMng.UserInfo.stageMapFinite = i;
+                GameDataMng.UserInfo.stageMapFinite = (stageMissionInfo.stageId - 1) / 10 + 1;
             }
         }
 

@@ -137,8 +137,7 @@ public class GSModuleScore : MonoBehaviour {
 
 			// Points = combo × new kills, e.g. combo 3 with 2 kills in one frame gives 6. A kill
 			// that breaks a combo scores by the old, already decayed combo, which may be 0.
-			int add = d_killCombo * (totalKills - d_lastKill);
-			GameScore.Score += add;
+			GameScore.Score += d_killCombo * (totalKills - d_lastKill);
 			d_lastKill = totalKills;
 		}
         else if (Time.time > d_lastComboTime + d_killTimeout) 
@@ -283,8 +282,7 @@ public class GSModuleScore : MonoBehaviour {
     void OnRewardFinish()
     {
         GameObject goldenNumber = GenericHelper.FindChildByName(transform.gameObject, "GoldenNumber", true);
-        TweenAlpha per = goldenNumber.GetComponent<TweenAlpha>();
-        per.enabled = false;
+        goldenNumber.GetComponent<TweenAlpha>().enabled = false;
         goldenNumber.SetActive(false);
     }
 }

@@ -369,16 +369,14 @@ public class GSPanelMain : SceneState
 
         if (m_mileageLabel != null) 
         {
-            int integer = (int)(GameScore.Mileage);
             // Mileage is cut to an int, not rounded, before display, so 99.9 shows as 99.
-            m_mileageLabel.text = string.Format("{0:D1}", (integer));
+            m_mileageLabel.text = string.Format("{0:D1}", (int)GameScore.Mileage);
         }
 
         //--------------------获取钻石效果1--------
         if(DiamondEffect == true)
         {
-            string path = "Effects/Player/fx_coinacquire";
-            PickEffect(path);
+            PickEffect("Effects/Player/fx_coinacquire");
             DiamondEffect = false;
         }
     }
@@ -389,8 +387,7 @@ public class GSPanelMain : SceneState
     /// </summary>
     void PickEffect(string path)
     {
-        string path2 = "fx_coinacquire";
-        GameObject pickEffect = Spawner.Spawn(path2, Vector3.zero, Quaternion.identity);
+        GameObject pickEffect = Spawner.Spawn("fx_coinacquire", Vector3.zero, Quaternion.identity);
         pickEffect.transform.parent = playerEffect.transform;
         pickEffect.transform.localPosition = Vector3.zero;
         StartCoroutine(Spawner.Kill(pickEffect, 1));

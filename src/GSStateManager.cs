@@ -72,8 +72,7 @@ public class GSStateManager : SceneState
     {
         // Assumes the timer state's own current state is a GSTimer; the cast throws if anything
         // else has been assigned.
-        GSTimer gState = (GSTimer)mStateTimer.mStateCurrent;
-        gState.StartCountDown(finish);
+        ((GSTimer)mStateTimer.mStateCurrent).StartCountDown(finish);
     }
 
     public void Exit()

@@ -446,9 +446,7 @@ public class MapLoop : MonoBehaviour
 
         MapCache mc = onNextMap ? d_nextMap : d_curMap;
 
-        MapSection ms = mc.mapSection;
-
-        ms.GenerateMode(relivePosition);
+        mc.mapSection.GenerateMode(relivePosition);
     }
 	
 	public void ExitBonus()
