@@ -56,7 +56,7 @@ public class GSMissionFail : MonoBehaviour
     void SaveEnergyInfo()
     {
 
-        GameRuntimeData.chooseModel = 2;
+        GameRuntimeData.chooseModel = (int)UIStateId.Shop;
         SceneManager.Share.GotoNextSceneViaPreLoading("ShootLevel_2_1");
     }
 

@@ -45,17 +45,17 @@ public class GSMissionFailure : SceneState {
 	{
         // chooseModel tells the main menu which page to open: 2 for weapon upgrade, 3 for role
         // upgrade, 5 for plain return.
-        GameRuntimeData.chooseModel = 2;
+        GameRuntimeData.chooseModel = (int)UIStateId.Shop;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
 	}
     void OnButtonRoleUpgrade()
 	{
-        GameRuntimeData.chooseModel = 3;
+        GameRuntimeData.chooseModel = (int)UIStateId.Character;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
 	}
 	void OnButtonReturn()
 	{
-        GameRuntimeData.chooseModel = 5;
+        GameRuntimeData.chooseModel = (int)UIStateId.Challenge;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
 	}
 	public void OnRestart()

@@ -104,20 +104,20 @@ public class GSMissionSituation : SceneState
 					int gold;
 					// firstReward maps item id 1 to gold and 2 to diamonds; a missing key leaves
 					// the amount at 0, which is still shown and added.
-					stageConfig.firstReward.TryGetValue (1, out gold);
+					stageConfig.firstReward.TryGetValue ((int)ItemTypeEnum.ITEMSTYPE_GOLD, out gold);
 					if (first) {
 						first.text = gold.ToString ();
 					}
 					
 					UILabel second = GenericHelper.FindChildWidgetByName<UILabel> (firstreward, "SecondReward", true);
 					int diamond;
-					stageConfig.firstReward.TryGetValue (2, out diamond);
+					stageConfig.firstReward.TryGetValue ((int)ItemTypeEnum.ITEMSTYPE_DIAMOND, out diamond);
 					if (second) {
 						second.text = diamond.ToString ();
 					}
 
-					UserInfoUtil.AddItem (1, gold);
-					UserInfoUtil.AddItem (2, diamond);
+					UserInfoUtil.AddItem ((int)ItemTypeEnum.ITEMSTYPE_GOLD, gold);
+					UserInfoUtil.AddItem ((int)ItemTypeEnum.ITEMSTYPE_DIAMOND, diamond);
 				}
 
 			} 
@@ -201,7 +201,7 @@ public class GSMissionSituation : SceneState
 
 	void ReturnToMainMenu()
 	{
-        GameRuntimeData.chooseModel = 5;
+        GameRuntimeData.chooseModel = (int)UIStateId.Challenge;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
 	}
 
@@ -381,7 +381,7 @@ public class GSMissionSituation : SceneState
 	{
 		if(m_rewarded)
 		{
-            GameRuntimeData.chooseModel = 5;
+            GameRuntimeData.chooseModel = (int)UIStateId.Challenge;
             SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
 		}
 		else

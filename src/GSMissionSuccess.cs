@@ -188,7 +188,7 @@ public class GSMissionSuccess : MonoBehaviour
         // Once rewarded, the button returns to the main menu with chooseModel 4.
         if (m_rewarded)
         {
-            GameRuntimeData.chooseModel = 4;
+            GameRuntimeData.chooseModel = (int)UIStateId.Skate;
             SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
 
         }

@@ -565,7 +565,7 @@ public class GSPanelMain : SceneState
     // 将关卡销毁
     public void OnMainmenu(GameObject go)
     {
-        GameRuntimeData.chooseModel = 4;
+        GameRuntimeData.chooseModel = (int)UIStateId.Skate;
         SceneManager.Share.GotoNextSceneViaPreLoading("MainMenu");
     }
 

@@ -190,7 +190,7 @@ public class GSPanelRelive : SceneState
 
         // A free revive is only offered when the weapon's special effect type is 4 and ReviveTime
         // is 3.
-        if ((specialEffectType == 4 && GameDataMng.BattleInfo.ReviveTime == 3))
+        if ((specialEffectType == 4 && GameDataMng.BattleInfo.ReviveTime == BattleInfo.MaxReviveTime))
         {
             GameRuntimeData.freeRevive = true;
             reliveButton.enabled = true;
