@@ -525,7 +525,7 @@ public class Barrier : MonoBehaviour
 		// Order matters: the missions and score are counted before the state becomes Dead, and the
 		// drop spawns at the current position.
 		GameScore.Kills ++;
-        SetDaylyMission();
+        SetDailyMission();
 		SetWeaponSpecialEffect();
 		ClowDeathEffect();
 		SetGameMission();
@@ -534,7 +534,7 @@ public class Barrier : MonoBehaviour
 		d_state = BarrierState.Dead;
 	}
 
-    private void SetDaylyMission()
+    private void SetDailyMission()
     {
         if (gameObject.name.Contains("Doraemon"))
         {

@@ -10,7 +10,7 @@ public class BowlingBall : SpawnerPhysicalBullet
     GameObject ballObj;
     float   distance;
     float   gravity;//重力
-    Vector3 starPos;
+    Vector3 startPos;
     Vector3 rotateDirection;
     // Use this for initialization
 	void Start () 
@@ -21,7 +21,7 @@ public class BowlingBall : SpawnerPhysicalBullet
         // Pushed 1 unit ahead on world Z, after the rotation reset, so it starts in front of the
         // launcher.
         transform.position += new Vector3(0, 0, 1);    
-        starPos = transform.position;
+        startPos = transform.position;
 	}
 
     // A ball the pool hands out again starts over where it is spawned; Start ran only for its first throw.
@@ -33,7 +33,7 @@ public class BowlingBall : SpawnerPhysicalBullet
     protected override void UpdateBullet()
     {
         WorldTypeChange(ballObj);
-        if (Vector3.Distance(starPos, transform.position) >= distance)
+        if (Vector3.Distance(startPos, transform.position) >= distance)
         {
             Spawner.Kill(gameObject);
         }

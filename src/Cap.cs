@@ -10,14 +10,14 @@ public class Cap : SpawnerPhysicalBullet {
     private GameObject capObj;
     private GameObject player;
     private float distance;
-    private Vector3 starPos;
+    private Vector3 startPos;
     private float rSpeed = 10;
     /// <summary>
     /// Sideways speed in units per second; its sign flips at the edges of the band.
     /// </summary>
     private float speedLR = 10;
 
-    private float starX;
+    private float startX;
 
 	// Use this for initialization
 	void Start () {
@@ -25,18 +25,18 @@ public class Cap : SpawnerPhysicalBullet {
         _transform.eulerAngles = Vector3.zero;
 
         capObj = transform.GetChild(0).gameObject;
-        starPos = transform.position;
+        startPos = transform.position;
         distance = d_range;
 
         // The band is fixed on the x where the player stood at spawn, not the player's current x.
-        starX = player.transform.position.x;
+        startX = player.transform.position.x;
 	}
 
     protected override void UpdateBullet()
     {
         WorldTypeChange();
 
-        if (Vector3.Distance(starPos, transform.position) >= distance)
+        if (Vector3.Distance(startPos, transform.position) >= distance)
         {
             Destroy(gameObject);
         }
@@ -44,11 +44,11 @@ public class Cap : SpawnerPhysicalBullet {
         float deltaMove = d_speed * Time.deltaTime;
 
         //特别处理
-        if (transform.position.x > starX + 2)
+        if (transform.position.x > startX + 2)
         {
             speedLR = -10;
         }
-        if (transform.position.x < starX -2)
+        if (transform.position.x < startX -2)
         {
             speedLR = 10;
         }

@@ -10,7 +10,7 @@ public class Curse : SpawnerPhysicalBullet
 
     GameObject player;
     GameObject      clone;
-    float           starTime;
+    float           startTime;
     Vector3         target;
     // Use this for initialization
     void Start()
@@ -24,7 +24,7 @@ public class Curse : SpawnerPhysicalBullet
         transform.localEulerAngles = Vector3.zero;
         transform.localPosition = new Vector3(0,0.3f,0);
 
-        starTime = Time.time;
+        startTime = Time.time;
         // The aim point is fixed once at start, 0.9 up and 28.5 forward from where the player
         // stood.
         target = player.transform.position + new Vector3(0, 0.9f, 28.5f);
@@ -34,7 +34,7 @@ public class Curse : SpawnerPhysicalBullet
     {
         WorldTypeChange(clone);
 
-        if (Time.time > starTime + d_usedTime)
+        if (Time.time > startTime + d_usedTime)
         {
             Spawner.Kill(clone);
             Destroy(gameObject);

@@ -7,22 +7,22 @@ public class FileObjScr : SpawnerPhysicalBullet {
 
     private GameObject player;
     private GameObject file;
-    private Vector3 starPos;
+    private Vector3 startPos;
     private float distance;
     private float rSpeed = 10;
     private float speedLR = 10;
 
-    private float starX;
+    private float startX;
     // Use this for initialization
     void Start()
     {
         player = PlayerShoot.instance.gameObject;
         file = transform.GetChild(0).gameObject;
         _transform.eulerAngles = Vector3.zero;
-        // starPos is taken before the 0.3 offset below, so that offset counts toward the range.
-        starPos = transform.position;
+        // startPos is taken before the 0.3 offset below, so that offset counts toward the range.
+        startPos = transform.position;
         distance = d_range;
-        starX = player.transform.position.x;
+        startX = player.transform.position.x;
         transform.rotation = Quaternion.identity;
         transform.position += new Vector3(0, 0, 0.3f);
     }
@@ -31,17 +31,17 @@ public class FileObjScr : SpawnerPhysicalBullet {
     {
         WorldTypeChange();
 
-        if (Vector3.Distance(starPos, transform.position) >= distance)
+        if (Vector3.Distance(startPos, transform.position) >= distance)
         {
             Destroy(gameObject);
         }
         float deltaMove = d_speed * Time.deltaTime;
 
-        if (transform.position.x > starX + 2)
+        if (transform.position.x > startX + 2)
         {
             speedLR = -10;
         }
-        if (transform.position.x < starX - 2)
+        if (transform.position.x < startX - 2)
         {
             speedLR = 10;
         }
