@@ -69,19 +69,19 @@ public class BoomMan : ExplodeEnemy
 		Vector3 deltaPos = pathPos - p_lastVP;
 		p_lastVP = pathPos;
 		
-		Vector3 norPos = ShootManager.instance.playerTransform.position - _transform.position;
-		float vecMag = norPos.magnitude;
+		Vector3 toPlayer = ShootManager.instance.playerTransform.position - _transform.position;
+		float vecMag = toPlayer.magnitude;
 		// The chase speed is split along the x and z direction to the player. A zero distance
 		// divides by zero.
-		float forwardSpeed = norPos.x / vecMag * d_forwardSpeed;
-		float addSpeed = norPos.z / vecMag * d_forwardSpeed;
+		float speedX = toPlayer.x / vecMag * d_forwardSpeed;
+		float speedZ = toPlayer.z / vecMag * d_forwardSpeed;
 
 		Vector3 playerPostion = ShootManager.instance.transform.position;
 		playerPostion = new Vector3(playerPostion.x,playerPostion.y,Mathf.Abs(playerPostion.z));
 		_transform.LookAt(playerPostion);
 		// The vertical move follows the path's height change, while the horizontal move heads
 		// toward the player in local space after LookAt.
-		_transform.Translate(forwardSpeed * Time.deltaTime, deltaPos.y, addSpeed * Time.deltaTime);
+		_transform.Translate(speedX * Time.deltaTime, deltaPos.y, speedZ * Time.deltaTime);
 		if (toward_barrier.magnitude < barrierData.attackAnimate)
 		{
 			Explode ();

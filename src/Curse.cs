@@ -42,10 +42,10 @@ public class Curse : SpawnerPhysicalBullet
 
         // Turns the forward direction toward the target, so the sweep direction is the normalised
         // direction to the target.
-        Quaternion tmpQuaternion = Quaternion.FromToRotation(transform.forward, (target-transform.position));
+        Quaternion aimRotation = Quaternion.FromToRotation(transform.forward, (target-transform.position));
         Vector3 point1 = transform.position;
         Vector3 point2 = point1 + Vector3.up * 2;
-        Vector3 dir = tmpQuaternion * transform.forward;
+        Vector3 dir = aimRotation * transform.forward;
         // The capsule has radius 2, spans 2 units upward, and is swept 100 units.
         RaycastHit[] hits = Physics.CapsuleCastAll(point1, point2, 2, dir, 100, hitLayers.value);
         

@@ -92,10 +92,10 @@ public class CurseAttack : Weapon {
 
     public override void OnFire(Vector3 target)
     {
-        Quaternion tmpQuaternion = Quaternion.FromToRotation(d_laserTF.forward, (target-d_laserTF.position));
+        Quaternion aimRotation = Quaternion.FromToRotation(d_laserTF.forward, (target-d_laserTF.position));
         Vector3 point1 = d_laserTF.position;
         Vector3 point2 = point1 + Vector3.up * 2;
-        Vector3 dir = tmpQuaternion * d_laserTF.forward;
+        Vector3 dir = aimRotation * d_laserTF.forward;
         RaycastHit[] hits = Physics.CapsuleCastAll(point1,point2,2, dir, 100, hitLayers.value);
 
         foreach (RaycastHit hit in hits)

@@ -144,8 +144,8 @@ public class DestructibleBarrier : Barrier {
     	d_state = BarrierState.Dead;
     }
 
-	private void SetModel(string another, bool other){
-		GenericHelper.FindChildByPartName(_transform.gameObject, another, true).SetActive(other);
+	private void SetModel(string partName, bool active){
+		GenericHelper.FindChildByPartName(_transform.gameObject, partName, true).SetActive(active);
 	}
 
     protected override void CustomBump()
@@ -219,21 +219,21 @@ public class DestructibleBarrier : Barrier {
 
     private void Explode()
     {
-        GameObject randomExplode;
+        GameObject explodeObject;
         if (gameObject.name.Contains("TOWER"))
         {
-            randomExplode = Spawner.Spawn("TowerExplode", transform.position, transform.rotation);
+            explodeObject = Spawner.Spawn("TowerExplode", transform.position, transform.rotation);
         }
         else
         {
-            randomExplode = Spawner.Spawn("fx_explosion_001", transform.position, transform.rotation);
+            explodeObject = Spawner.Spawn("fx_explosion_001", transform.position, transform.rotation);
         }
 
         // Spawned effects may lack SpawnerExplode, so it is added when missing.
-        SpawnerExplode explode = randomExplode.GetComponent<SpawnerExplode>();
+        SpawnerExplode explode = explodeObject.GetComponent<SpawnerExplode>();
         if (explode == null)
         {
-            explode = randomExplode.AddComponent<SpawnerExplode>();
+            explode = explodeObject.AddComponent<SpawnerExplode>();
         }
 		explode.Explode(barrierData.weaponDamage,barrierData.weaponInfo);
 		// weaponSpeed is used as the blast radius. Colliders named HeadBox are skipped, which
@@ -243,10 +243,10 @@ public class DestructibleBarrier : Barrier {
 		{
 			if(col.name != null && !col.name.Contains("HeadBox")){
 				// Assumes every Rayhit collider has a parent transform.
-				Health playerHealth = col.transform.parent.GetComponent<Health>();
-				if (playerHealth)
+				Health health = col.transform.parent.GetComponent<Health>();
+				if (health)
 				{
-					playerHealth.OnDamage(barrierData, true);
+					health.OnDamage(barrierData, true);
 				}
 			}
 		}
