@@ -60,9 +60,9 @@ public class Basketball : SpawnerPhysicalBullet  {
                     }
                     else
                     {
-                        // Boss hits multiply damage by kBossDamageRage and consume the ball.
+                        // Boss hits multiply damage by kBossDamageRate and consume the ball.
                         // Non-boss hits let it pass through and hit again on later frames.
-                        health.OnDamage(curDamage * kBossDamageRage);
+                        health.OnDamage(curDamage * kBossDamageRate);
                         Destroy(gameObject);
                     }
                 }
@@ -74,7 +74,7 @@ public class Basketball : SpawnerPhysicalBullet  {
                     }
                     else
                     {
-                        health.OnDamage(curDamage * kBossDamageRage, true);
+                        health.OnDamage(curDamage * kBossDamageRate, true);
                         Destroy(gameObject);
                     }
                     // Only burning hits record the last target.

@@ -77,7 +77,7 @@ public class BowlingBall : SpawnerPhysicalBullet
                     }
                     else
                     {
-                        health.OnDamage(curDamage * kBossDamageRage);
+                        health.OnDamage(curDamage * kBossDamageRate);
                         Destroy(gameObject);
                     }
                 }
@@ -89,7 +89,7 @@ public class BowlingBall : SpawnerPhysicalBullet
                     }
                     else
                     {
-                        health.OnDamage(curDamage * kBossDamageRage, true);
+                        health.OnDamage(curDamage * kBossDamageRate, true);
                         Destroy(gameObject);
                     }
                     LastBodyHealth = health;

@@ -81,7 +81,7 @@ public class Cap : SpawnerPhysicalBullet {
                     }
                     else
                     {
-                        health.OnDamage(curDamage * kBossDamageRage);
+                        health.OnDamage(curDamage * kBossDamageRate);
                         Destroy(gameObject);
                     }
                 }
@@ -93,7 +93,7 @@ public class Cap : SpawnerPhysicalBullet {
                     }
                     else
                     {
-                        health.OnDamage(curDamage * kBossDamageRage, true);
+                        health.OnDamage(curDamage * kBossDamageRate, true);
                         Destroy(gameObject);
                     }
                     LastBodyHealth = health;

@@ -71,7 +71,7 @@ public class Curse : SpawnerPhysicalBullet
                 }
                 else
                 {
-                    health.OnDamage(curDamage * kBossDamageRage, true);
+                    health.OnDamage(curDamage * kBossDamageRate, true);
                     Destroy(gameObject);
                 }
             }

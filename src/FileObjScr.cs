@@ -74,7 +74,7 @@ public class FileObjScr : SpawnerPhysicalBullet {
                     }
                     else
                     {
-                        health.OnDamage(curDamage * kBossDamageRage);
+                        health.OnDamage(curDamage * kBossDamageRate);
                         Destroy(gameObject);
                     }
                 }
@@ -86,7 +86,7 @@ public class FileObjScr : SpawnerPhysicalBullet {
                     }
                     else
                     {
-                        health.OnDamage(curDamage * kBossDamageRage, true);
+                        health.OnDamage(curDamage * kBossDamageRate, true);
                         Destroy(gameObject);
                     }
                     LastBodyHealth = health;

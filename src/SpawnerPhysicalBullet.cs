@@ -10,7 +10,7 @@ public class SpawnerPhysicalBullet : MonoBehaviour
     /// <summary>
     /// Damage on a boss is multiplied by this, and the projectile is spent on it.
     /// </summary>
-    protected const float kBossDamageRage = 2f;
+    protected const float kBossDamageRate = 2f;
 
     /// <summary>
     /// Hit radius around the projectile, set on its prefab.

@@ -45,7 +45,7 @@ public class Star : SpawnerPhysicalBullet
                     curDamage = curDamage * Utility.HarmRate();
                     if (barrier.IsBoss())
                     {
-                        curDamage = curDamage * kBossDamageRage;
+                        curDamage = curDamage * kBossDamageRate;
                     }
                 }
                 health.OnDamage(curDamage, isKindled);
