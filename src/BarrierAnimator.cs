@@ -188,23 +188,19 @@ public class BarrierAnimator : MonoBehaviour {
 	private int SetDeadMirror(){
 		// The integer upper bound is exclusive, so the result is 1 or 2, one value for each
 		// mirrored side.
-		int i = UnityEngine.Random.Range(1,3);
-		return i;
+		return UnityEngine.Random.Range(1,3);
 	}
 
 	public void SetDeadByWeaponCarrot(){
-		int i = SetDeadMirror();
-		mAnimator.SetInteger(DeathByWeaponCarrot_STATE,i);
+		mAnimator.SetInteger(DeathByWeaponCarrot_STATE,SetDeadMirror());
 	}
 
 	public void SetDeadByWeaponStar(){
-		int i = SetDeadMirror();
-		mAnimator.SetInteger(DeathByWeaponStar_STATE,i);
+		mAnimator.SetInteger(DeathByWeaponStar_STATE,SetDeadMirror());
 	}
 
 	public void SetDeadByWeaponBanana(){
-		int i = SetDeadMirror();
-		mAnimator.SetInteger(DeathByWeaponBanana_STATE,i);
+		mAnimator.SetInteger(DeathByWeaponBanana_STATE,SetDeadMirror());
 	}
 
 	public void SetDeadByWeaponPump(){
@@ -212,12 +208,10 @@ public class BarrierAnimator : MonoBehaviour {
 	}
 
 	public void SetDeadByWeaponBubble(){
-		int i = SetDeadMirror();
-		mAnimator.SetInteger(DeathByWeaponBubble_STATE,i);
+		mAnimator.SetInteger(DeathByWeaponBubble_STATE,SetDeadMirror());
 	}
 
 	public void SetDeadByWeaponCandy(){
-		int i = SetDeadMirror();
-		mAnimator.SetInteger(DeathByWeaponCandy_STATE,i);
+		mAnimator.SetInteger(DeathByWeaponCandy_STATE,SetDeadMirror());
 	}
 }

@@ -6,8 +6,7 @@ public class BoomMan : ExplodeEnemy
 	protected override void CustomIdle(Vector3 player_forward, Vector3 toward_barrier)
 	{
         
-		float ret = Vector3.Dot(player_forward, toward_barrier);
-		if (ret > 0.0f)
+		if (Vector3.Dot(player_forward, toward_barrier) > 0.0f)
 		{
 			if (null != gameObject.GetComponent<Health>()) {
 					Health health = gameObject.GetComponent<Health>();
@@ -29,8 +28,7 @@ public class BoomMan : ExplodeEnemy
 
 	protected override void CustomRun(Vector3 player_forward, Vector3 toward_barrier)
 	{
-		float ret = Vector3.Dot(player_forward, toward_barrier);
-		if (ret > 0.0f)
+		if (Vector3.Dot(player_forward, toward_barrier) > 0.0f)
 		{
 			if (null != gameObject.GetComponent<Health>()) {
 					Health health = gameObject.GetComponent<Health>();

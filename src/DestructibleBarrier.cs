@@ -100,8 +100,7 @@ public class DestructibleBarrier : Barrier {
         }
 		else if (toward_barrier.magnitude < barrierData.attackAnimate) 
 		{
-            float ret = Vector3.Dot(player_forward, toward_barrier);
-            if (ret > 0.0f)
+            if (Vector3.Dot(player_forward, toward_barrier) > 0.0f)
             {
                 if (null != _health)
                 {
