@@ -273,7 +273,7 @@ public class DestructibleBarrier : Barrier {
         DropData dropData = new DropData ();
         // The integer Range excludes its upper bound, so the reward is 1 or 2 points, shown with a
         // matching picture.
-        dropData.buff = (int)Random.Range (1, 3);
+        dropData.buff = Random.Range (1, 3);
 			dropData.picture = "add_" + dropData.buff;
 			GameScore.Score += dropData.buff;
 		GSModuleScore.instance.OnSetRewardNumber (dropData);
