@@ -675,7 +675,7 @@ public class Barrier : MonoBehaviour
         {
             isDead = true;
             // Stage missions are counted only in stage mode 0.
-            if ((int)GameDataMng.UserInfo.StageMode == 0)
+            if (GameDataMng.UserInfo.StageMode == StageModeType.Finite)
             {
                 GSStageMission.Share.MissionCount(barrierData.condition, 1);
             }

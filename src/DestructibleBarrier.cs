@@ -340,7 +340,7 @@ public class DestructibleBarrier : Barrier {
         {
 			isDead = true;
             // Mission progress is counted only in stage mode 0.
-            if (GameDataMng.UserInfo.StageMode == 0)
+            if (GameDataMng.UserInfo.StageMode == StageModeType.Finite)
             {
                  GSStageMission.Share.MissionCount(barrierData.condition, 1);
             }
