@@ -287,7 +287,7 @@ public class StateStage : SceneState
                 #region 武器装备
 
                 int weaponId = rewardId % 1000;
-                UserInfoUtil.AddWeapon(WeaponInfo.Create((int)weaponId));
+                UserInfoUtil.AddWeapon(WeaponInfo.Create(weaponId));
 
                 #endregion
             }
@@ -479,7 +479,7 @@ public class StateStage : SceneState
     /// </summary>
     public void OnButtonStage(GameObject go)
     {
-        GameRuntimeData.stageIDFinite = mapGroup.FindIndex(item => (GameObject)go.transform.parent.gameObject == item) + 1;
+        GameRuntimeData.stageIDFinite = mapGroup.FindIndex(item => go.transform.parent.gameObject == item) + 1;
 
         GameRuntimeData.stageIDFinite += ((int)stageMapFinite - 1) * 10;
 

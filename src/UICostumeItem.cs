@@ -311,9 +311,9 @@ public class UICostumeItem : MonoBehaviour
 										Destroy (tf.gameObject);
 						}
 
-						Object get = Resources.Load<GameObject> (path);
+						GameObject prefab = Resources.Load<GameObject> (path);
 						characterPiot.transform.rotation = Quaternion.identity;
-						GameObject model = NGUITools.AddChild (characterPiot, get as GameObject);
+						GameObject model = NGUITools.AddChild (characterPiot, prefab);
 
 						//狂风头顶特效单独处理
 						if (itemID == 2001) {		

@@ -365,7 +365,7 @@ public class UIStateManager : SceneState
 		// once.
 		if(changeMusic){
 			changeMusic = false;
-			SetCurrentMusic((int)GameRuntimeData.chooseModel);
+			SetCurrentMusic(GameRuntimeData.chooseModel);
 			if(currentMusic!=null)
 			currentMusic.Play();
 		}
