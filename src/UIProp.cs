@@ -74,11 +74,9 @@ public class UIProp : MonoBehaviour
                 // The level comes from the effect value, for example base 10, step 5, value 20
                 // gives (20-10)/5+1 = 3. A step of 0 causes a divide-by-zero error.
                 level = (item.Value - baseValue) / addedEffect + 1;
-                var tmpLevel = string.Format("LV.{0}", level);
-                currentLevel.GetComponent<UILabel>().text = tmpLevel;
+                currentLevel.GetComponent<UILabel>().text = string.Format("LV.{0}", level);
 
-                var tmpMaxLevel = string.Format("LV.{0}", prop.maxLevel);
-                maxLevel.GetComponent<UILabel>().text = tmpMaxLevel;
+                maxLevel.GetComponent<UILabel>().text = string.Format("LV.{0}", prop.maxLevel);
                 
                 description.GetComponent<UILabel>().text = prop.description;
 
@@ -253,8 +251,7 @@ public class UIProp : MonoBehaviour
         nextEffect.GetComponent<UILabel>().text = nextText;
 
         level = level + 1;
-        var tmpLevel = string.Format("LV.{0}", level);
-        currentLevel.GetComponent<UILabel>().text = tmpLevel;
+        currentLevel.GetComponent<UILabel>().text = string.Format("LV.{0}", level);
         GameDataMng.UserInfo.propList[id] = nextLevelEffect;
         nextLevelEffect = nextLevelEffect + addedEffect;
     }

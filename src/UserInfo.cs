@@ -587,9 +587,7 @@ public class UserInfo
     /// </summary>
     public static UserInfo Load(string account)
     {
-        var t = GameSaveLoadMng.loadStringFromFile<UserInfo>(Utility.GetAccountPath(account), false) ?? (new UserInfo(account));
-
-        return t;
+        return GameSaveLoadMng.loadStringFromFile<UserInfo>(Utility.GetAccountPath(account), false) ?? (new UserInfo(account));
     }
 
     public void Reset()
