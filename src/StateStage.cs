@@ -247,7 +247,7 @@ public class StateStage : SceneState
             {
                 #region 道具
 
-                if (rewardId == 2)
+                if (rewardId == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND)
                 {
                     TalkingDataHelper.OnReward(stageCompleteInfo.GetRewardAmount(), "通关界面宝箱奖励");
                 }

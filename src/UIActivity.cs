@@ -333,7 +333,7 @@ public class UIActivity : MonoBehaviour
             if (kvp.Key < 100)
             {
                 UserInfoUtil.AddItem(kvp.Key, kvp.Value);
-                if (kvp.Key == 2)
+                if (kvp.Key == (int)ItemTypeEnum.ITEMSTYPE_DIAMOND)
                 {
                     TalkingDataHelper.OnReward(kvp.Value, "活动奖励");
                 }

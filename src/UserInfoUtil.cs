@@ -25,13 +25,13 @@ public static class UserInfoUtil
         UserInfo user = GameDataMng.UserInfo;
         switch (itemId)
         {
-            case 1:
+            case (int)ItemTypeEnum.ITEMSTYPE_GOLD:
                 user.Gold += amount;
                 break;
-            case 2:
+            case (int)ItemTypeEnum.ITEMSTYPE_DIAMOND:
                 user.Diamond += amount;
                 break;
-            case 3:
+            case (int)ItemTypeEnum.ITEMSTYPE_ENERGY:
                 user.AddtionalEnergy += amount;
                 break;
             case 4:
