@@ -122,8 +122,8 @@ public class StatePrepare : SceneState
         }
         else
         {
-            MessageBoxData mbd = new MessageBoxData { body = "体力不足", Single = true };
-            UIMessageBox.Create(mUIRoot, mbd, (int n) => { });
+            MessageBoxData messageBoxData = new MessageBoxData { body = "体力不足", Single = true };
+            UIMessageBox.Create(mUIRoot, messageBoxData, (int n) => { });
             buttonStart.GetComponent<BoxCollider>().enabled = true;
         }
     }
@@ -137,8 +137,8 @@ public class StatePrepare : SceneState
         int roleid = currentcostume / 1000 - 1;
 		string currentRole = GameDataMng.UserInfo.userRoles[roleid].GetName ();
         dic.Add("roleInGame", currentRole);
-        string currenctCostume = GameDataMng.GameInfo.CostumeConfigs[currentcostume].name;
-        dic.Add("costumeInGame", currenctCostume);
+        string costumeName = GameDataMng.GameInfo.CostumeConfigs[currentcostume].name;
+        dic.Add("costumeInGame", costumeName);
 
         TalkingDataHelper.OnEvent("GameStarted", dic);
     }

@@ -119,7 +119,7 @@ public class StateStage : SceneState
     /// </summary>
     private void SetGridPosition(GameObject go, int maxStage)
     {
-        GameObject gameObject = this.gameObject.FindChildByName("UIGrid");
+        GameObject grid = this.gameObject.FindChildByName("UIGrid");
         UITexture spriteMapbg = go.FindChildWidgetByName<UITexture>("SpriteMapbg1");
 
         float deltaY = 0;
@@ -128,13 +128,13 @@ public class StateStage : SceneState
         // Slots 1-4 leave deltaY at 0, so the grid keeps its position.
         if (maxStage >= 1 && maxStage <= 4)
         {
-            gameObject.transform.localPosition -= new Vector3(0, deltaY, 0);
+            grid.transform.localPosition -= new Vector3(0, deltaY, 0);
         }
         else if (maxStage >= 5 || maxStage == 0)
         {
-            GameObject parent = gameObject.transform.parent.gameObject;
+            GameObject parent = grid.transform.parent.gameObject;
             deltaY += parent.GetComponent<UIPanel>().GetViewSize().y;
-            gameObject.transform.localPosition -= new Vector3(0, deltaY, 0);
+            grid.transform.localPosition -= new Vector3(0, deltaY, 0);
         }
         else
         {
@@ -146,7 +146,7 @@ public class StateStage : SceneState
                 deltaY += spriteMapbg2.height;
             }
 
-            gameObject.transform.localPosition -= new Vector3(0, deltaY, 0);
+            grid.transform.localPosition -= new Vector3(0, deltaY, 0);
         }
 
         #endregion
@@ -501,11 +501,11 @@ public class StateStage : SceneState
         else
         {
             string body = "通过第{0}关后才能解锁本关";
-            string missionName;
+            string message;
             // A closed stage names the stage before it as the one to clear.
             int num = GameRuntimeData.stageIDFinite - 1;
-            missionName = String.Format(body, num.ToString());
-            UIMessageBox.Create(SceneState.mUIRoot, new MessageBoxData() { body = missionName, Single = true }, null);
+            message = String.Format(body, num.ToString());
+            UIMessageBox.Create(SceneState.mUIRoot, new MessageBoxData() { body = message, Single = true }, null);
         }
     }
 

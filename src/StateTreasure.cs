@@ -30,23 +30,23 @@ public class StateTreasure : SceneState
         {
             GameObject target = NGUITools.AddChild(grid, template);
 
-            GameObject tar;
+            GameObject layout;
             // Key 1000 uses the item layout; every other key uses the treasure layout.
             if (pair.Key == 1000)
             {
-                tar = target.FindChildByName("Template_Item");
+                layout = target.FindChildByName("Template_Item");
             }
             else
             {
-                tar = target.FindChildByName("Template_Treasure");
+                layout = target.FindChildByName("Template_Treasure");
             }
 
             target.SetActive(true);
-            tar.SetActive(true);
+            layout.SetActive(true);
 
             // A UITreausre is added at runtime to each entry; id and mRoot are assigned before
             // init is called.
-            UITreausre treasureInfo = tar.AddComponent<UITreausre>();
+            UITreausre treasureInfo = layout.AddComponent<UITreausre>();
             treasureInfo.id = pair.Key;
             treasureInfo.mRoot = mRoot;
             treasureInfo.init();

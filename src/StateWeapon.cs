@@ -187,13 +187,13 @@ public class StateWeapon : SceneState
 
     public void OnButtonChoose(GameObject go)
     {
-        int index;
+        int weaponId;
         // A clicked object that is not in the map changes no selection but still refreshes the
         // highlights.
-        if (weaponGameObject.TryGetValue(go, out index))
+        if (weaponGameObject.TryGetValue(go, out weaponId))
         {
-            GameRuntimeData.currentselectEquipment = index;
-            weaponUpgrade.ShowWeapon(index);
+            GameRuntimeData.currentselectEquipment = weaponId;
+            weaponUpgrade.ShowWeapon(weaponId);
         }
 
         InitShopCondition();
