@@ -15,7 +15,7 @@ public class UIActivity : MonoBehaviour
     private GameObject introducelabel;//介绍 
     private GameObject chargeButton;
     private GameObject powerButton;
-    private GameObject sginButton;
+    private GameObject signButton;
     private GameObject signRepairButton;
 
     /// <summary>
@@ -28,7 +28,7 @@ public class UIActivity : MonoBehaviour
         GameRuntimeData.isSetRepairButton = false;
         chargeButton = GenericHelper.FindChildByName(anchorBottom, "ReChargeButton");
         powerButton = GenericHelper.FindChildByName(anchorBottom, "PhysicalPowerButton");
-        sginButton = GenericHelper.FindChildByName(anchorBottom, "SignButton");
+        signButton = GenericHelper.FindChildByName(anchorBottom, "SignButton");
         signRepairButton = GenericHelper.FindChildByName(anchorBottom, "SignRepairButton");
         activityTimeLabel = GenericHelper.FindChildByName(anchorBottom, "ActivityTimeLabel");//时间
         introducelabel = GenericHelper.FindChildByName(anchorBottom, "IntroduceLabel");//介绍
@@ -188,7 +188,7 @@ public class UIActivity : MonoBehaviour
         GameObject item = GenericHelper.FindChildByName(grid, "Item");
 
         scroll.SetActive(true);
-        sginButton.SetActive(true);
+        signButton.SetActive(true);
         signRepairButton.SetActive(true);
         grid.SetActive(true);
         dragObj.GetComponent<UIDragScrollView>().scrollView = scroll.GetComponent<UIScrollView>();

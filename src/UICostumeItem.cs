@@ -378,8 +378,8 @@ public class UICostumeItem : MonoBehaviour
 								// For a locked role, the costume's unlock button is shown greyed
 								// out.
 								bg.color = Color.gray;
-								UILabel lable = GenericHelper.FindChildWidgetByName<UILabel> (unlock, "label");
-								lable.color = Color.gray;
+								UILabel label = GenericHelper.FindChildWidgetByName<UILabel> (unlock, "label");
+								label.color = Color.gray;
 								UISprite sprite = GenericHelper.FindChildWidgetByName<UISprite> (unlock, "sprite");
 								sprite.color = Color.gray;
 						}

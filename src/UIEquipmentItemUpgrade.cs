@@ -34,7 +34,7 @@ public class UIEquipmentItemUpgrade : MonoBehaviour
 		private GameObject volumeObj;
 		private GameObject damageSlider;
 		private GameObject rateSlider;
-		private GameObject voumeSlider;
+		private GameObject volumeSlider;
 		private UILabel labelPrice;
 		private UISprite spritePrice;
 		private UILabel labelBuyPrice;
@@ -93,7 +93,7 @@ public class UIEquipmentItemUpgrade : MonoBehaviour
 				damageSlider = GenericHelper.FindChildByName (item, "Progress Bar2");
 				rateSlider = GenericHelper.FindChildByName (item, "Progress Bar3");
 				// Progress Bar1 is the volume bar, Bar2 damage, Bar3 rate.
-				voumeSlider = GenericHelper.FindChildByName (item, "Progress Bar1");
+				volumeSlider = GenericHelper.FindChildByName (item, "Progress Bar1");
 
 				labelMaxFlag = GenericHelper.FindChildByName (levelObj, "PropOld").GetComponent<UILabel> ();
 				currentLevel = GenericHelper.FindChildByName (levelObj, "CurrentLevel").GetComponent<UILabel> ();
@@ -158,7 +158,7 @@ public class UIEquipmentItemUpgrade : MonoBehaviour
 
 								damageSlider.SetActive (false);
 								rateSlider.SetActive (false);
-								voumeSlider.SetActive (false);
+								volumeSlider.SetActive (false);
 						} else {
 								buttonUnLock.SetActive (true);
 								// 引导主武器--购买
@@ -172,7 +172,7 @@ public class UIEquipmentItemUpgrade : MonoBehaviour
 
 								damageSlider.SetActive (true);
 								rateSlider.SetActive (true);
-								voumeSlider.SetActive (false);
+								volumeSlider.SetActive (false);
 
 								labelBuyPrice.text = weapon.GetBuyPrice (actionType).ToString ();
 								// Buy currency 1 shows gold; any other value shows the diamond
@@ -187,7 +187,7 @@ public class UIEquipmentItemUpgrade : MonoBehaviour
 
 						damageSlider.SetActive (true);
 						rateSlider.SetActive (true);
-						voumeSlider.SetActive (false);
+						volumeSlider.SetActive (false);
 
 
 						if (weapon.IsMaxLevel ()) {

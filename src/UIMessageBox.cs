@@ -24,12 +24,12 @@ public class UIMessageBox : MonoBehaviour
     /// </summary>
     public static UIMessageBox Create(string Body, bool isSingle=true, Action<int> callback=null)
     {
-        MessageBoxData tmp = new MessageBoxData();
+        MessageBoxData data = new MessageBoxData();
 
-        tmp.body = Body;
-        tmp.Single = isSingle;
+        data.body = Body;
+        data.Single = isSingle;
 
-        return Create(SceneState.mUIRoot, tmp, callback);
+        return Create(SceneState.mUIRoot, data, callback);
     }
 
     public static UIMessageBox Create(MessageBoxData data,Action<int> callback = null)
@@ -47,12 +47,12 @@ public class UIMessageBox : MonoBehaviour
         callMeObject.name = "MessageBox";
         UIMessageBox crtThis = callMeObject.AddComponent<UIMessageBox>();
 
-        Transform tContent1 = parent.transform;
+        Transform parentTransform = parent.transform;
 
-        GameObject LoginPanel1 = Resources.Load<GameObject>("UI/Prefab/UIprefab/Panel - Confirm");
+        GameObject confirmPanel = Resources.Load<GameObject>("UI/Prefab/UIprefab/Panel - Confirm");
         crtThis.mdata = data;
-        crtThis.root = Instantiate(LoginPanel1) as GameObject;
-        crtThis.root.transform.SetParent(tContent1, false);
+        crtThis.root = Instantiate(confirmPanel) as GameObject;
+        crtThis.root.transform.SetParent(parentTransform, false);
         crtThis.mcallback = callback;
 
         return crtThis;

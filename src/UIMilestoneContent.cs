@@ -14,7 +14,7 @@ public class UIMilestoneContent : MonoBehaviour
 
     public Action<int> mCallback;
 
-    public static UIMilestoneContent Create(GameObject parent, int MilesageId, Action<int> callback)
+    public static UIMilestoneContent Create(GameObject parent, int mileageId, Action<int> callback)
     {
         GameObject callMeObject = new GameObject();
         callMeObject.name = "MilestoneMessageBox";
@@ -22,7 +22,7 @@ public class UIMilestoneContent : MonoBehaviour
 
         crtThis.mRoot = parent.transform.root.gameObject.FindChildByName("Panel - MilesContent", true);
 
-        crtThis.mMileageId = MilesageId;
+        crtThis.mMileageId = mileageId;
         crtThis.mCallback = callback;
 
         return crtThis;

@@ -83,9 +83,9 @@ public class UIStageMission : MonoBehaviour
             var buyButtonLBL = buyItem.FindChildWidgetByName<UILabel>("Label1", true);
             buyButtonLBL.text = string.Format("点击购买{0}个{1}", stageMission.buyingAmount, skillData.showName);
                         
-            var tpm = buyItem.transform.parent.gameObject.FindChildByName("ItemIcon", true);
+            var itemIcon = buyItem.transform.parent.gameObject.FindChildByName("ItemIcon", true);
 
-            var spriteTipClick = tpm.FindChildWidgetByName<UISprite>("SpriteTipClick", true);
+            var spriteTipClick = itemIcon.FindChildWidgetByName<UISprite>("SpriteTipClick", true);
             spriteTipClick.spriteName = skillData.name;
 
             number.GetComponent<UILabel>().text = UserInfoUtil.GetItemNum(skillData.id).ToString();            
