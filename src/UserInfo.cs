@@ -263,9 +263,9 @@ public class UserInfo
                 new RankInfo()
             };
 
-        foreach (var tem in GameDataMng.GameInfo.shootData)
+        foreach (var role in GameDataMng.GameInfo.shootData)
         {
-            var data = tem.Value;
+            var data = role.Value;
 
             var info = new RoleInfo() { ID = data.id, Level = 0, IsLock = data.locked ? 1 : 0 };
             info.UpgradeItem = info.GetUpgradeConfig().BaseItem;
@@ -283,25 +283,25 @@ public class UserInfo
             userRoles.Add(info.ID, info);
         }
 
-        foreach (var VARIABLE in GameDataMng.GameInfo.StageFiniteConfigs)
+        foreach (var stage in GameDataMng.GameInfo.StageFiniteConfigs)
         {
             // Only stage 1 is created with locked = 1. Judging by this profile setup, that value
             // marks the stage as open.
-            if (VARIABLE.Key == 1)
+            if (stage.Key == 1)
             {
-                StageMission.Add(VARIABLE.Key, new StageMissionInfo(){stageId = VARIABLE.Key,locked = 1});
+                StageMission.Add(stage.Key, new StageMissionInfo(){stageId = stage.Key,locked = 1});
             }
             else
             {
-                StageMission.Add(VARIABLE.Key, new StageMissionInfo(){stageId = VARIABLE.Key});
+                StageMission.Add(stage.Key, new StageMissionInfo(){stageId = stage.Key});
             }
             
         }
 
         //添加欢乐礼包
-        foreach (var VARIABLE in GameDataMng.GameInfo.happyTimeData)
+        foreach (var item in GameDataMng.GameInfo.happyTimeData)
         {
-            happyMissionList.Add(VARIABLE.Key, new HappyTimeInfo(){ID = VARIABLE.Key});
+            happyMissionList.Add(item.Key, new HappyTimeInfo(){ID = item.Key});
         }
 
         foreach (var item in GameDataMng.GameInfo.starFiniteConfig)
@@ -315,27 +315,27 @@ public class UserInfo
         }
         // Activity configs are taken only while their keys run 1, 2, 3 in iteration order. Once a
         // key is skipped or out of order, no later config can match.
-        int stageId = 1;
+        int activityType = 1;
         //活动礼包数据填充
         foreach (var item in GameDataMng.GameInfo.ActivityConfigs)
         {
-            if (item.Key == stageId)
+            if (item.Key == activityType)
             {
                 // The loop runs Count + 1 times. Step 0 is keyed by keyIDOrig, and step i by
                 // StageConfigs[i - 1].keyIDFollow. Duplicate keys throw on Add.
                 for (int i = 0; i < item.Value.StageConfigs.Count + 1; i++)
                 {
-                    ActivityInfo newactivitInfo = new ActivityInfo(item.Key, i);
+                    ActivityInfo newActivityInfo = new ActivityInfo(item.Key, i);
                     if (i == 0)
                     {
-                        activityMissionList.Add(item.Value.keyIDOrig, newactivitInfo);
+                        activityMissionList.Add(item.Value.keyIDOrig, newActivityInfo);
                     }
                     else
                     {
-                        activityMissionList.Add(item.Value.StageConfigs[i - 1].keyIDFollow, newactivitInfo);
+                        activityMissionList.Add(item.Value.StageConfigs[i - 1].keyIDFollow, newActivityInfo);
                     }
                 }
-                stageId += 1;
+                activityType += 1;
             }
         }
 
@@ -343,9 +343,9 @@ public class UserInfo
         SetSkateInfos();
 
         //皮肤
-        foreach (var VARIABLE in GameDataMng.GameInfo.CostumeConfigs)
+        foreach (var costume in GameDataMng.GameInfo.CostumeConfigs)
         {
-            costumeList.Add(VARIABLE.Value.id, VARIABLE.Value.islocked);
+            costumeList.Add(costume.Value.id, costume.Value.islocked);
 
         }
         for (int i = 0; i < GameDataMng.GameInfo.shootData.Count; i++)
@@ -453,9 +453,9 @@ public class UserInfo
     public void SetRole()
     {
         userRoles.Clear();
-        foreach (var tem in GameDataMng.GameInfo.shootData)
+        foreach (var role in GameDataMng.GameInfo.shootData)
         {
-            var data = tem.Value;
+            var data = role.Value;
 
             var info = new RoleInfo() { ID = data.id, Level = 0, IsLock = data.locked ? 1 : 0 };
             info.UpgradeItem = info.GetUpgradeConfig().BaseItem;
@@ -510,26 +510,26 @@ public class UserInfo
     /// </summary>
     public void SetActivityMissionList()
     {
-        int stageId = 1;
+        int activityType = 1;
         //活动礼包数据填充
         GameDataMng.UserInfo.activityMissionList.Clear();
         foreach (var item in GameDataMng.GameInfo.ActivityConfigs)
         {
-            if (item.Key == stageId)
+            if (item.Key == activityType)
             {
                 for (int i = 0; i < item.Value.StageConfigs.Count + 1; i++)
                 {
-                    ActivityInfo newactivitInfo = new ActivityInfo(item.Key, i);
+                    ActivityInfo newActivityInfo = new ActivityInfo(item.Key, i);
                     if (i == 0)
                     {
-                        GameDataMng.UserInfo.activityMissionList.Add(item.Value.keyIDOrig, newactivitInfo);
+                        GameDataMng.UserInfo.activityMissionList.Add(item.Value.keyIDOrig, newActivityInfo);
                     }
                     else
                     {
-                        GameDataMng.UserInfo.activityMissionList.Add(item.Value.StageConfigs[i - 1].keyIDFollow, newactivitInfo);
+                        GameDataMng.UserInfo.activityMissionList.Add(item.Value.StageConfigs[i - 1].keyIDFollow, newActivityInfo);
                     }
                 }
-                stageId += 1;
+                activityType += 1;
             }
         }
     }
@@ -537,24 +537,24 @@ public class UserInfo
     public void SetCostumeList()
     {
         GameDataMng.UserInfo.costumeList.Clear();
-        foreach (var VARIABLE in GameDataMng.GameInfo.CostumeConfigs)
+        foreach (var costume in GameDataMng.GameInfo.CostumeConfigs)
         {
-            GameDataMng.UserInfo.costumeList.Add(VARIABLE.Value.id, VARIABLE.Value.islocked);
+            GameDataMng.UserInfo.costumeList.Add(costume.Value.id, costume.Value.islocked);
         }
     }
 
     public void SetStageMission()
     {
         StageMission.Clear();
-        foreach (var VARIABLE in GameDataMng.GameInfo.StageFiniteConfigs)
+        foreach (var stage in GameDataMng.GameInfo.StageFiniteConfigs)
         {
-            if (VARIABLE.Key == 1)
+            if (stage.Key == 1)
             {
-                StageMission.Add(VARIABLE.Key, new StageMissionInfo() { stageId = VARIABLE.Key, locked = 1 });
+                StageMission.Add(stage.Key, new StageMissionInfo() { stageId = stage.Key, locked = 1 });
             }
             else
             {
-                StageMission.Add(VARIABLE.Key, new StageMissionInfo() { stageId = VARIABLE.Key });
+                StageMission.Add(stage.Key, new StageMissionInfo() { stageId = stage.Key });
             }
 
         }
@@ -567,17 +567,17 @@ public class UserInfo
     /// </summary>
     public void SetSkateInfos()
     {
-        foreach (var VARIABLE in GameDataMng.GameInfo.skateData)
+        foreach (var skate in GameDataMng.GameInfo.skateData)
         {
-            SkateInfo newInfo = SkateInfo.CreateSkate(VARIABLE.Key);
+            SkateInfo newInfo = SkateInfo.CreateSkate(skate.Key);
             newInfo.level = newInfo.GetMaxLevel();
-            if (VARIABLE.Key == 1)
+            if (skate.Key == 1)
             {
                 newInfo.isUnlock = true;
                 newInfo.level = 1;
             }
 
-            SkateInfos.Add(VARIABLE.Key, newInfo);
+            SkateInfos.Add(skate.Key, newInfo);
         }
     }
 
@@ -707,7 +707,7 @@ public class WeaponInfo
         return info;
     }
 
-    private float damageGroth
+    private float damageGrowth
     {
         // Growth per level spreads the range from base to max over the level span. For example,
         // damage 10 to 30 over levels 1 to 5 gives 5 per level. When MaxLevel equals BaseLevel, or
@@ -715,12 +715,12 @@ public class WeaponInfo
         get { return (GetBaseData().damageMax - GetBaseData().damage) / (GetMaxLevel() - GetBaseLevel()); }
     }
 
-    private float rateGroth
+    private float rateGrowth
     {
         get { return (GetBaseData().frequencyMax - GetBaseData().frequency) / (GetMaxLevel() - GetBaseLevel()); }
     }
 
-    private float volumeGroth
+    private float volumeGrowth
     {
         get { return (GetBaseData().ammoMax - GetBaseData().ammo) / (GetMaxLevel() - GetBaseLevel()); }
     }
@@ -837,7 +837,7 @@ public class WeaponInfo
             return GetBaseData().damage;
         }
 
-        return GetBaseData().damage + damageGroth * (level - GetBaseLevel());
+        return GetBaseData().damage + damageGrowth * (level - GetBaseLevel());
     }
 
     public float GetVolume(int level)
@@ -847,7 +847,7 @@ public class WeaponInfo
             return GetBaseData().ammo;
         }
 
-        return GetBaseData().ammo + volumeGroth * (level - GetBaseLevel());
+        return GetBaseData().ammo + volumeGrowth * (level - GetBaseLevel());
     }
 
     public float GetRate(int level)
@@ -857,7 +857,7 @@ public class WeaponInfo
             return GetBaseData().frequency;
         }
 
-        return GetBaseData().frequency + rateGroth * (level - GetBaseLevel());
+        return GetBaseData().frequency + rateGrowth * (level - GetBaseLevel());
     }
 
     public float GetMaxDamage()
