@@ -59,7 +59,7 @@ public class GSPanelRelive : SceneState
         m_deadAlpha.SetOnFinished(OnDeadTween);
         // completeMission is only set in FINITE mode; in other modes it stays false and is never
         // read.
-        if (GameDataMng.UserInfo.StageMode == StageModeType.FINITE)
+        if (GameDataMng.UserInfo.StageMode == StageModeType.Finite)
         {
             StageFiniteMissionConfig stageConfig = GameDataMng.GameInfo.StageFiniteMissionConfigs[GameRuntimeData.stageIDFinite];
             
@@ -80,7 +80,7 @@ public class GSPanelRelive : SceneState
         // so the panel waits at least that long before it moves to another state.
         StartCountDown(() =>
         {
-            if (GameDataMng.UserInfo.StageMode == StageModeType.FINITE)
+            if (GameDataMng.UserInfo.StageMode == StageModeType.Finite)
             {
                 if (completeMission)
                 {
@@ -158,7 +158,7 @@ public class GSPanelRelive : SceneState
             OnResurrect();
         };
 
-        if (GameDataMng.UserInfo.StageMode == StageModeType.FINITE)
+        if (GameDataMng.UserInfo.StageMode == StageModeType.Finite)
         {
             // OnEnable runs before Start, so the flag Start sets is worked out here as well.
             completeMission = GSStageMission.Share.GetMissionNumber() >= GameDataMng.GameInfo.StageFiniteMissionConfigs[GameRuntimeData.stageIDFinite].starThree;

@@ -52,7 +52,7 @@ public class GSStageMission : MonoBehaviour {
 
     private void UpdateMission()
     {
-        if (!IsDistanceContidion() && GameDataMng.UserInfo.StageMode == StageModeType.FINITE)
+        if (!IsDistanceContidion() && GameDataMng.UserInfo.StageMode == StageModeType.Finite)
         {
             //Change Color
             Animation animation =

@@ -5,7 +5,6 @@
 public enum StageModeType
 {
     Finite = 0,
-    FINITE = Finite,
     Infinite = 1,
     SingleBossPlay = 2,
     Story = 3
