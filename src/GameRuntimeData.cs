@@ -140,11 +140,6 @@ public static class GameRuntimeData
         return items;
     }
 
-    public static WeaponData GetWeapon(int weaponId)
-    {
-        return GetWeaponData(weaponId);
-    }
-
     public static WeaponData GetWeaponData(int weaponId)
     {
         foreach (WeaponData data in GameDataMng.GameInfo.weaponData)

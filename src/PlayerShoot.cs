@@ -188,7 +188,7 @@ public class PlayerShoot : MonoBehaviour
         //更换为最重武器时，使用当前背包中的最重武器
         int weaponID = GameDataMng.GameInfo.CostumeConfigs[GameDataMng.UserInfo.currentSelectCostume].additionalSkillID;
         RoleInfo oneroleinfo = UserInfoUtil.GetOneRoleInfo(GameDataMng.UserInfo.RoleSelected);
-        oneroleinfo.SetHeavyWeaponDamage(GameRuntimeData.GetWeapon(weaponID).damageMax);
+        oneroleinfo.SetHeavyWeaponDamage(GameRuntimeData.GetWeaponData(weaponID).damageMax);
     }
 
     void Initialize()

@@ -552,7 +552,7 @@ public class PlayerSkill : MonoBehaviour {
 		}
 		RoleInfo roleInfo = UserInfoUtil.GetOneRoleInfo (curPlayer);
 		PlayerData playerData = roleInfo.baseData ();
-		WeaponData weapon = GameRuntimeData.GetWeapon (playerData.weaponId);
+		WeaponData weapon = GameRuntimeData.GetWeaponData (playerData.weaponId);
 		// The heavy-weapon cooldown shrinks with role level. Example: coolingTime 30, level 3 and
 		// timeCD 2 give 30 - 2*2 = 26 seconds, shown as 26 * cdRate.
 		longTime = (weapon.coolingTime) - ((roleInfo.Level - 1) * (roleInfo.baseData ().timeCD));

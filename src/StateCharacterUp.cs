@@ -396,7 +396,7 @@ public class StateCharacterUp : SceneState
 		int currentCostume = GameDataMng.UserInfo.costumeSelectList [selectRole];
 		int skillID = GameDataMng.GameInfo.CostumeConfigs [currentCostume].additionalSkillID;
 		
-		WeaponData weaponIntroduce = GameRuntimeData.GetWeapon (skillID);
+		WeaponData weaponIntroduce = GameRuntimeData.GetWeaponData (skillID);
 		
 		roleInfo = UserInfoUtil.GetOneRoleInfo (selectRole);
 		roleName.text = roleInfo.baseData().nameUI;

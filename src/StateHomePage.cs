@@ -721,7 +721,7 @@ public class StateHomePage : SceneState
         int costumeInfo = GameDataMng.UserInfo.costumeSelectList[selectRole];
         int weaponID = GameDataMng.GameInfo.CostumeConfigs[costumeInfo].additionalSkillID;
         WeaponData weaponData;
-        weaponData = GameRuntimeData.GetWeapon(weaponID);
+        weaponData = GameRuntimeData.GetWeaponData(weaponID);
 
         roleInfo = UserInfoUtil.GetOneRoleInfo(selectRole);
         roleName.text = roleInfo.baseData().nameUI;

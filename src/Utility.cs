@@ -71,7 +71,7 @@ public static class Utility
     public static float HarmRate()
     {
         RoleInfo role = UserInfoUtil.GetOneRoleInfo(GameDataMng.UserInfo.RoleSelected);
-        WeaponData weapon = GameRuntimeData.GetWeapon(role.baseData().weaponId);
+        WeaponData weapon = GameRuntimeData.GetWeaponData(role.baseData().weaponId);
         float gap = (weapon.damageMax - weapon.damage) / role.GetMaxLevel();
         return (weapon.damage + (role.Level - 1) * gap) / weapon.damage;
     }
