@@ -21,11 +21,11 @@ public class UICharacterItem : MonoBehaviour
     {
         ShowLock();
         // isSelected is not used; every call shows the lock and weapon state.
-        ShowCharater();
+        ShowCharacter();
         ShowWeapon();
     }
 
-    void ShowCharater()
+    void ShowCharacter()
     {
     }
 
