@@ -299,7 +299,7 @@ public class StateAccount : SceneState
     {
         LoginHistory.Instance().SetInfo(GameDataMng.UserInfo.Account);
         //判断时间，当今日日期大于上一次登陆日期时变更guide状态。
-        if ((GameDataMng.UserInfo.LastLoginTime != 0) && (ServerTime.CurrentSecond > ServerTime.TodayEndTime(GameDataMng.UserInfo.LastLoginTime)))
+        if ((GameDataMng.UserInfo.LastLoginTime != 0) && (ServerTime.CurrentSecond > GameDataMng.UserInfo.LastLoginTime))
         {
             GameDataMng.UserInfo.finishGuide = true;
             UserInfoUtil.Save();

@@ -94,6 +94,26 @@ public class GuideTests
         Assert.Empty(Debug.Errors);
     }
 
+    /// <summary>
+    /// A profile part-way through the guide that logs in again later the same day counts the guide as
+    /// ended, so the endless prepare's Start starts a run.
+    /// </summary>
+    [Fact]
+    public void ALaterLoginTheSameDayEndsTheGuide()
+    {
+        UserInfo user = NewPlayer(GuideType.FirstUpgradeWeapon);
+        user.LastLoginTime -= 1;
+        UserInfoUtil.Save();
+        Play.Login(user.Account);
+        Assert.True(GameDataMng.UserInfo.finishGuide);
+        Assert.True(Play.Saved().finishGuide);
+        Play.Click("ButtonInfinite");
+        Engine.Run(0.2f);
+        Play.Click("ButtonStart");
+        Engine.Run(0.6f);
+        Assert.Equal("ShootLevel_2_1", Engine.SceneName);
+    }
+
     /// <summary>Runs until a battle step stops the run (at most 5 s).</summary>
     static void UntilPaused()
     {
